@@ -1,0 +1,12 @@
+namespace Talrotro.OfficeTools.ChartWizard
+{
+    /// <summary>
+    /// Origin of a chart theme.
+    /// </summary>
+    internal enum ThemeSourceType
+    {
+        PresetTheme,
+        CustomTheme,
+        ReceivedTheme,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Talrotro.OfficeTools.DocumentTemplateTool
+{
+    /// <summary>
+    /// Provides delegates to allow the OK button to be accepted across mdis
+    /// </summary>
+    public delegate void AcceptOKButtonDelegate();
+}

@@ -1,0 +1,7 @@
+namespace Talrotro.OfficeTools.DocumentTemplateTool
+{
+    /// <summary>
+    /// Delegate for DynamicFilter Changed Event.
+    /// </summary>
+    public delegate void DynamicFilterChangedDelegate();
+}

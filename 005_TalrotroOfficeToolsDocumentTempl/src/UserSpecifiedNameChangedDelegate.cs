@@ -1,0 +1,10 @@
+using System;
+
+
+namespace Talrotro.OfficeTools.DocumentTemplateTool
+{
+    /// <summary>
+    /// Delegate for Custom Filtering User Input events.
+    /// </summary>
+    public delegate void UserSpecifiedNameChangedDelegate();
+}

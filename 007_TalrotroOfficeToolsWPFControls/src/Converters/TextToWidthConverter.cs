@@ -1,0 +1,75 @@
+using Talrotro.OfficeTools.WPF.Controls.Utils;
+using System;
+using System.Globalization;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace Talrotro.OfficeTools.WPF.Controls.Converters
+{
+    /// <summary>
+    /// Sizes a list column from the longest text any item shows in the named property; one-way
+    /// only.
+    /// </summary>
+    public class TextToWidthConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            try
+            {
+                int iMinWidth = 0;
+                // Value must be the bound element itself, so the binding passes the element rather
+                // than a property of it.
+                ItemsControl itemsControl = VisualTreeHelperMethods.GetVisualParent<ItemsControl>((System.Windows.FrameworkElement)value);
+                if (itemsControl == null)
+                {
+                    return 45;
+                }
+                var output = itemsControl.Items;
+                if (output == null)
+                {
+                    return 45;
+                }
+                // Parameter names the item property to measure, found by reflection on each item's
+                // own type.
+                string propName = (string)parameter;
+
+                foreach (var item in output)
+                {
+                    object propValue = item.GetType().GetProperty(propName).GetValue(item, null);
+                    if (propValue.ToString().Length > iMinWidth)
+                    {
+                        iMinWidth = propValue.ToString().Length;
+                    }
+                }
+
+                // Longest length maps to a width, e.g. 7 or 8 characters give 60; 9 or more give
+                // 65; 0 falls to the default 65.
+                switch (iMinWidth)
+                {
+                    case 1:
+                    case 2:
+                    case 3:
+                    case 4:
+                    case 5:
+                    case 6:
+                        return 45;
+                    case 7:
+                    case 8:
+                        return 60;
+                    default: return 65;
+                }
+            }
+            catch
+            {
+                // Any failure, such as a missing property or null value, falls back to the
+                // narrowest width.
+                return 45;
+            }
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Talrotro.OfficeTools.WPF.Controls
+{
+    public class DataMatrix : IEnumerable
+    {
+        public List<MatrixColumn> Columns { get; set; }
+
+        public List<object[]> Rows { get; set; }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            // Rows is copied at the start of each enumeration. It must be non-null when
+            // enumeration begins.
+            var tmpArr = Rows.ToArray();
+            return new GenericEnumerator(tmpArr);
+        }
+    }
+}

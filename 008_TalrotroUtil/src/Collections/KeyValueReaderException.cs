@@ -1,0 +1,11 @@
+using System;
+
+namespace Talrotro.Util.Collections
+{
+    public class KeyValueReaderException : Exception
+    {
+        public KeyValueReaderException() : base()
+        {
+        }
+    }
+}
