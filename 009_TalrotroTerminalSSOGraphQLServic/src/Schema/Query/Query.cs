@@ -38,7 +38,7 @@ public class Query
         if (lockStateService?.IsLocked == true)
         {
             // Thrown before any credentials are sent; a missing lock service counts as unlocked.
-            throw new InvalidOperationException(TerminalLockedMessage);
+            throw new GraphQLException(TerminalLockedMessage);
         }
 
         var args = new (string key, object value)[]
@@ -82,7 +82,7 @@ public class Query
         // Whitespace counts as missing, because an empty token cannot be used to sign in.
         if (string.IsNullOrWhiteSpace(token))
         {
-            throw new Exception("Invalid WAG Token Result");
+            throw new GraphQLException("Invalid WAG Token Result");
         }
 
         return new WagToken { Token = token };
@@ -98,7 +98,7 @@ public class Query
         // are passed through without parsing, so they keep whatever format the requester returns.
         if (string.IsNullOrWhiteSpace(token) || string.IsNullOrEmpty(credExpiration) || string.IsNullOrEmpty(tokenExpiration))
         {
-            throw new Exception("Invalid Access Token Result");
+            throw new GraphQLException("Invalid Access Token Result");
         }
 
         return new Types.AccessToken
