@@ -159,9 +159,10 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
             }
             // The caller's Binding object is changed in place. WPF forbids changing a binding once
-            // it is in use, so a fresh one must be passed for each call. TwoWay sends edits back
-            // to the source, and SourceUpdated lets listeners react to them.
+            // it is in use, so a fresh one must be passed for each call. OverridenTextBox commits
+            // an edit itself: into the cell's RowDataValue, or else back through this binding.
             binding.Mode = BindingMode.TwoWay;
+            binding.UpdateSourceTrigger = UpdateSourceTrigger.Explicit;
             binding.NotifyOnSourceUpdated = true;
             visualTree.SetBinding(TextBox.TextProperty, binding);
             

@@ -16,8 +16,8 @@ namespace Talrotro.OfficeTools.WPF.Controls
         public ConnectorItem()
         {
             _image = new Image();
-            // The image path is relative, so it resolves against the application's base location.
-            _image.Source = new BitmapImage(new Uri(@"Images\bb_excel_pane_arrowicon.png", UriKind.Relative));
+            // The arrow images are resources of this assembly, whatever application hosts it.
+            _image.Source = new BitmapImage(new Uri("pack://application:,,,/Talrotro.OfficeTools.WPF.Controls;component/Images/bb_excel_pane_arrowicon.png"));
             _image.Width = 8;
             _image.Height = 8;
             _image.Margin = new Thickness(5);
@@ -51,11 +51,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
             // NewValue of IsEnabledChanged is always a bool, so the cast holds.
             if ((bool)e.NewValue)
             {
-                _image.Source = new BitmapImage(new Uri(@"Images\bb_excel_pane_arrowicon.png", UriKind.Relative));
+                _image.Source = new BitmapImage(new Uri("pack://application:,,,/Talrotro.OfficeTools.WPF.Controls;component/Images/bb_excel_pane_arrowicon.png"));
             }
             else
             {
-                _image.Source = new BitmapImage(new Uri(@"Images\bb_excel_pane_arrowicon_grey.png", UriKind.Relative));
+                _image.Source = new BitmapImage(new Uri("pack://application:,,,/Talrotro.OfficeTools.WPF.Controls;component/Images/bb_excel_pane_arrowicon_grey.png"));
             }
         }
     }

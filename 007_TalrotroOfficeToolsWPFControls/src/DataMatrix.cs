@@ -5,9 +5,9 @@ namespace Talrotro.OfficeTools.WPF.Controls
 {
     public class DataMatrix : IEnumerable
     {
-        public List<MatrixColumn> Columns { get; set; }
+        public List<MatrixColumn> Columns { get; set; } = new List<MatrixColumn>();
 
-        public List<object[]> Rows { get; set; }
+        public List<object[]> Rows { get; set; } = new List<object[]>();
 
         IEnumerator IEnumerable.GetEnumerator()
         {

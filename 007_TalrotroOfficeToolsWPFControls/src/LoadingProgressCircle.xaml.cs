@@ -23,13 +23,14 @@ namespace Talrotro.OfficeTools.WPF.Controls
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
             _animatedImage.StopAnimate(); //stop the circle animation
-            Resource.LoadingCircle.Dispose(); //release the image resources
+            _animatedImage.AnimatedBitmap.Dispose(); //release the image resources
             
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             if (_animatedImage != null)
             {
+                _animatedImage.AnimatedBitmap = Resource.LoadingCircle;
                 _animatedImage.StartAnimate(); //start the circle animation
             }
         }

@@ -33,7 +33,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
             this._animatedImage.StopAnimate();
 
             // Dispose the image resource to release its handle.
-            Resource.LoadingDaisy.Dispose();
+            this._animatedImage.AnimatedBitmap.Dispose();
         }
 
         /// <summary>
@@ -47,6 +47,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
             // restarts the animation here.
             if (this._animatedImage != null)
             {
+                this._animatedImage.AnimatedBitmap = Resource.LoadingDaisy;
                 this._animatedImage.StartAnimate();
             }
         }

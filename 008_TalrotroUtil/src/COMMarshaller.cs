@@ -10,10 +10,11 @@ namespace Talrotro.Util
         /// <summary>
         /// Releases until the count reaches zero, so obj cannot be used afterwards. A negative
         /// count is logged and also ends the loop.
+        /// Objects that are not COM objects (the in-process stand-ins) hold no count and are left alone.
         /// </summary>
         public static void ReleaseObject(object obj)
         {
-            if (obj != null)
+            if (obj != null && Marshal.IsComObject(obj))
             {
                 int count = 0;
                 do

@@ -264,6 +264,9 @@ namespace Talrotro.Util
 
             using (Graphics graphics = control.CreateGraphics())
             {
+                // Without gdi32 (Mono off Windows) the graphics' own resolution gives the same figure.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    return graphics.DpiX / 96.0f;
                 int LogicalPixelsX = GetDeviceCaps(graphics.GetHdc(), (int)DeviceCap.LOGPIXELSX);
                 graphics.ReleaseHdc();
                 scale = LogicalPixelsX / 96.0f;

@@ -6,8 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Xml.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Talrotro.Util
 {
@@ -101,12 +100,12 @@ namespace Talrotro.Util
         }
 
         /// <summary>
-        /// Returns a new formula built from an XML round-trip copy, so changing Text does not touch
+        /// Returns a new formula built from a serialized copy, so changing Text does not touch
         /// this instance's tree. An index outside the parameter list throws.
         /// </summary>
         private ExcelFormula4 _ReplaceStringParam(int index, string value, bool addQuote)
         {
-            var tree = DeepCloneByXml(_expressionTree);
+            var tree = DeepCloneBySerialization(_expressionTree);
             // With quoting, value abc becomes "abc"; embedded quotes are not escaped.
             BuildParams(tree)[index].Text = addQuote ? ExcelFormula4.GetQuotedString(value) : value;
             var cloned = new ExcelFormula4(tree);
@@ -155,32 +154,18 @@ namespace Talrotro.Util
         #region Private Utility
 
         /// <summary>
-        /// Copies the tree by serializing and deserializing it. The cast requires the source to be
-        /// a concrete ExcelExpression, and every interface type that may appear in the tree has to
-        /// be in the extra-types list for the serializer to accept it.
+        /// Copies the tree by serializing and deserializing it. The node classes are
+        /// [Serializable], and the binary formatter keeps the child-to-parent links.
         /// </summary>
-        private static IExcelExpression DeepCloneByXml(IExcelExpression source)
+        private static IExcelExpression DeepCloneBySerialization(IExcelExpression source)
         {
-            var types = new Type[]
+            using (var ms = new MemoryStream())
             {
-                typeof (IBaseExpressionTreeMember),
-                typeof (IOperand),
-                typeof (ISimpleOperand),
-                typeof (IOperator),
-                typeof (IFunction),
-                typeof (IParenthesizedExcelExpression),
-                typeof (ICloseContainer),
-                typeof (IContainer),
-                typeof (IDelimiter),
-                typeof (IUnknown)
-            };
-            var sb = new StringBuilder();
-            var sw = new StringWriter(sb);
-            // Serializing into an in-memory string avoids any file or stream ownership.
-            XmlSerializer xs = new XmlSerializer(typeof(ExcelExpression), types);
-            xs.Serialize(sw, (ExcelExpression)source);
-            var sr = new StringReader(sb.ToString());
-            return xs.Deserialize(sr) as IExcelExpression;
+                var bf = new BinaryFormatter();
+                bf.Serialize(ms, source);
+                ms.Position = 0;
+                return (IExcelExpression)bf.Deserialize(ms);
+            }
         }
         #endregion
         static object syncObj = new object();

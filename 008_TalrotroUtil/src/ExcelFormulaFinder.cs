@@ -204,9 +204,8 @@ namespace Talrotro.Util
                     // Split current record into its components
                     string[] parsedResults = ((string)this.results[this.index]).Split(this.separator, StringSplitOptions.None);
 
-                    // Only "T" sets the array flag; a record starting with "|" leaves it false,
-                    // although its extent at index 3 still sets the array address and size.
-                    this.isArrayFormula = parsedResults[0] == "T";
+                    // "T" (one-cell array) and "|" (multi-cell array) both set the array flag.
+                    this.isArrayFormula = parsedResults[0] != "F";
                     this.address = new ExcelAddress(parsedResults[1]);
                     this.formula = parsedResults[2];
 
@@ -294,8 +293,6 @@ namespace Talrotro.Util
             {
                 get
                 {
-                    // Guarded by the "T" flag, so a multi-cell "|" record throws here even when
-                    // its extent was parsed.
                     if (!this.isArrayFormula)
                     {
                         throw new InvalidOperationException("Array direction requested on a non-array formula");
@@ -367,7 +364,7 @@ namespace Talrotro.Util
 
                     if (this.isArrayFormula)
                     {
-                        // Dereferences currentArrayAddress, so a "T" record must carry an extent
+                        // Dereferences currentArrayAddress, so an array record must carry an extent
                         // at index 3; an empty one leaves it null and this throws.
                         contained = this.currentArrayAddress.RowNum >= this.searchRange.RowNum &&
                             this.currentArrayAddress.Row2Num <= this.searchRange.Row2Num &&

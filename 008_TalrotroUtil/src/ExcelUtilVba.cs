@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using system = System;
-using Excel = Microsoft.Office.Interop.Excel;
+using _Excel = Microsoft.Office.Interop.Excel;
 
 namespace Talrotro.Util
 {
@@ -30,7 +30,7 @@ namespace Talrotro.Util
             }
         }
 
-        public static string GetUniqueId(Excel.Application app)
+        public static string GetUniqueId(_Excel.Application app)
         {
             // Application.Run takes the macro name followed by exactly 30 optional arguments.
             // Slots that are not used get Missing.Value so the macro sees them as omitted. Every
@@ -38,27 +38,27 @@ namespace Talrotro.Util
             return (string)app.Run("GetUniqueId", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool TestForDuplicateXLChartName(Excel.Application app, string chartName)
+        public static bool TestForDuplicateXLChartName(_Excel.Application app, string chartName)
         {
             return (bool)app.Run("TestForDuplicateChartName", chartName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void RenderXLFormula(Excel.Application app, string excelAddress, string chartName, string formula)
+        public static void RenderXLFormula(_Excel.Application app, string excelAddress, string chartName, string formula)
         {
             app.Run("InsertChartFormula", excelAddress, chartName, formula, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void CreateXLChart(Excel.Application app, string excelAddress, bool sizeAndMoveWithCell, string chartName, string xmlProperties)
+        public static void CreateXLChart(_Excel.Application app, string excelAddress, bool sizeAndMoveWithCell, string chartName, string xmlProperties)
         {
             app.Run("CreateXLChart", excelAddress, sizeAndMoveWithCell, chartName, xmlProperties, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void CreateExcelChartV4(Excel.Application app, string xmlProperties)
+        public static void CreateExcelChartV4(_Excel.Application app, string xmlProperties)
         {
             app.Run("CreateExcelChart", xmlProperties, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void TrySetNumberFormat(Excel.Application app, string address, string format)
+        public static void TrySetNumberFormat(_Excel.Application app, string address, string format)
         {
             // Only the calls wrapped in Check turn a macro-reported failure into an exception.
             // Calls without it ignore the macro's return value, and only a COM failure of Run
@@ -66,123 +66,123 @@ namespace Talrotro.Util
             Check(app.Run("TrySetNumberFormat", address, format, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na));
         }
 
-        public static void TrySetNumberFormats(Excel.Application app, string[] addresses, string[] formats)
+        public static void TrySetNumberFormats(_Excel.Application app, string[] addresses, string[] formats)
         {
             // The two arrays are passed to the macro as COM arrays. The macro decides how
             // addresses are paired with formats; no length check happens here.
             Check(app.Run("TrySetNumberFormats", addresses, formats, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na));
         }
 
-        public static void ClearTalrotroGroup(Excel.Application app, string range)
+        public static void ClearTalrotroGroup(_Excel.Application app, string range)
         {
             app.Run("ClearTalrotroGroup", range, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void ConfigureTalrotroGroup(Excel.Application app)
+        public static void ConfigureTalrotroGroup(_Excel.Application app)
         {
             app.Run("ConfigureTalrotroGroup", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroGroup(Excel.Application app, string range)
+        public static void SetTalrotroGroup(_Excel.Application app, string range)
         {
             app.Run("SetTalrotroGroup", range, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroIndent(Excel.Application app, string address, int indentLevel)
+        public static void SetTalrotroIndent(_Excel.Application app, string address, int indentLevel)
         {
             app.Run("SetTalrotroIndent", address, indentLevel, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroHyperlink(Excel.Application app, string range, string link)
+        public static void SetTalrotroHyperlink(_Excel.Application app, string range, string link)
         {
             app.Run("SetTalrotroHyperlink", range, link, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroComment(Excel.Application app, string range, string comment)
+        public static void SetTalrotroComment(_Excel.Application app, string range, string comment)
         {
             app.Run("SetTalrotroComment", range, comment, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroHideRange(Excel.Application app, string range, bool hide)
+        public static void SetTalrotroHideRange(_Excel.Application app, string range, bool hide)
         {
             app.Run("SetTalrotroHideRange", range, hide, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroHideSheet(Excel.Application app, string sheetName, bool hide)
+        public static void SetTalrotroHideSheet(_Excel.Application app, string sheetName, bool hide)
         {
             app.Run("SetTalrotroHideSheet", sheetName, hide, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void DeleteSheetIfExists(Excel.Application app, string sheetName)
+        public static void DeleteSheetIfExists(_Excel.Application app, string sheetName)
         {
             app.Run("TalrotroDeleteSheetIfExists", sheetName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroProtectSheet(Excel.Application app, string sheetName, bool protect)
+        public static void SetTalrotroProtectSheet(_Excel.Application app, string sheetName, bool protect)
         {
             app.Run("SetTalrotroProtectSheet", sheetName, protect, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroProtectWorkbookSheet(Excel.Application app, string bookName, string sheetName, bool protect)
+        public static void SetTalrotroProtectWorkbookSheet(_Excel.Application app, string bookName, string sheetName, bool protect)
         {
             app.Run("SetTalrotroProtectWorkbookSheet", bookName, sheetName, protect, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroButton(Excel.Application app, string range, string action, string label)
+        public static void SetTalrotroButton(_Excel.Application app, string range, string action, string label)
         {
             app.Run("SetTalrotroButton", range, action, label, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetTalrotroSmartTag(Excel.Application app, string range, string action)
+        public static void SetTalrotroSmartTag(_Excel.Application app, string range, string action)
         {
             app.Run("SetTalrotroSmartTag", range, action, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string GetExcelVersion(Excel.Application app)
+        public static string GetExcelVersion(_Excel.Application app)
         {
             return (string)app.Run("BBGetVersion", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string GetActiveWorkbook(Excel.Application app)
+        public static string GetActiveWorkbook(_Excel.Application app)
         {
             return (string)app.Run("BBGetActiveWorkbook", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool IsActiveSheetProtected(Excel.Application app)
+        public static bool IsActiveSheetProtected(_Excel.Application app)
         {
             return (bool)app.Run("IsActiveSheetProtected", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object[] GetActiveCellFormulaAndData(Excel.Application app, string address)
+        public static object[] GetActiveCellFormulaAndData(_Excel.Application app, string address)
         {
             // Direct cast: a result that is not an array throws InvalidCastException here, unlike
             // Find, which returns null.
             return (object[])app.Run("GetActiveCellFormulaAndData", address, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetActiveWorkbook(Excel.Application app, string workbook)
+        public static void SetActiveWorkbook(_Excel.Application app, string workbook)
         {
             app.Run("BBSetActiveWorkbook", workbook, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void ActivateActiveCell(Excel.Application app)
+        public static void ActivateActiveCell(_Excel.Application app)
         {
             app.Run("BBActivateActiveCell", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static Excel.XlCalculation GetCurrentCalc(Excel.Application app)
+        public static _Excel.XlCalculation GetCurrentCalc(_Excel.Application app)
         {
             // The macro's result is cast straight to the enum. Any integer fits the cast, so a
             // value outside XlCalculation will not throw here.
-            return (Excel.XlCalculation)app.Run("BBGetCurrentCalc", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
+            return (_Excel.XlCalculation)app.Run("BBGetCurrentCalc", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetCurrentCalc(Excel.Application app, Excel.XlCalculation set)
+        public static void SetCurrentCalc(_Excel.Application app, _Excel.XlCalculation set)
         {
             app.Run("BBSetCurrentCalc", set, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool GetEnableEvents(Excel.Application app)
+        public static bool GetEnableEvents(_Excel.Application app)
         {
             // A direct cast: this throws InvalidCastException if the macro returns anything other
             // than a Boolean, for example an error variant or Empty. The same holds for the other
@@ -190,12 +190,12 @@ namespace Talrotro.Util
             return (bool)app.Run("BBGetEnableEvents", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetEnableEvents(Excel.Application app, bool set)
+        public static void SetEnableEvents(_Excel.Application app, bool set)
         {
             app.Run("BBSetEnableEvents", set, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetCurrentCalcIfDifferent(Excel.Application app, Excel.XlCalculation set)
+        public static void SetCurrentCalcIfDifferent(_Excel.Application app, _Excel.XlCalculation set)
         {
             // The comparison with the current mode happens inside the macro. Use SetCurrentCalc to
             // assign the mode unconditionally.
@@ -207,7 +207,7 @@ namespace Talrotro.Util
         /// </summary>
         /// <param name="excelRange">The Excel Range in which to search for the string.</param>
         /// <param name="value">The string to search for. This string may contain wildcard characters.</param>
-        public static object[] Find(Excel.Application app, ExcelAddress excelRange, string value)
+        public static object[] Find(_Excel.Application app, ExcelAddress excelRange, string value)
         {
             // Uses "as", so any result that is not an object array becomes null rather than
             // throwing. Callers must handle null.
@@ -220,25 +220,25 @@ namespace Talrotro.Util
         /// </summary>
         /// <param name="excelRange">This may be a one-dimensional excel range, or an entire worksheet.</param>
         /// <param name="value">The value to search for</param>
-        public static string GetRehydrationRegion(Excel.Application app, ExcelAddress excelRange, string value)
+        public static string GetRehydrationRegion(_Excel.Application app, ExcelAddress excelRange, string value)
         {
             // Uses "as", so a result that is not a string, such as an error value, comes back as
             // null.
             return app.Run("BBGetRehydrationRegion", excelRange.ToString(), value, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na) as String;
         }
 
-        public static string GetCurrentRegion(Excel.Application app, string excelAddress)
+        public static string GetCurrentRegion(_Excel.Application app, string excelAddress)
         {
             // Returns null when the macro's result is not a string.
             return app.Run("GetCurrentRegionAddress", excelAddress, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na) as string;
         }
         
-        public static void BBRefreshTalrotroDataRange(Excel.Application app, string bookName, string sheetName)
+        public static void BBRefreshTalrotroDataRange(_Excel.Application app, string bookName, string sheetName)
         {
             app.Run("BBRefreshTalrotroDataRange", bookName, sheetName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetDefualtCursor(Excel.Application app)
+        public static void SetDefualtCursor(_Excel.Application app)
         {
             // A null application is ignored silently, so this method can be called during shutdown
             // or before attach without a check. No other method here guards against null, and they
@@ -247,155 +247,155 @@ namespace Talrotro.Util
             app.Run("SetDefualtCursor", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void ClearWorksheetContent(Excel.Application app, string bookName, string sheetName)
+        public static void ClearWorksheetContent(_Excel.Application app, string bookName, string sheetName)
         {
             app.Run("ClearWorksheetContent", bookName, sheetName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object CurrentSelection(Excel.Application app)
+        public static object CurrentSelection(_Excel.Application app)
         {
             return app.Run("BBCurrentSelection", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object CurrentSheetAddress(Excel.Application app)
+        public static object CurrentSheetAddress(_Excel.Application app)
         {
             return app.Run("BBCurrentSheet", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object[] SheetsAddress(Excel.Application app, bool allBooks)
+        public static object[] SheetsAddress(_Excel.Application app, bool allBooks)
         {
             // allBooks is passed straight to the macro. A result that is not an array comes back
             // as null.
             return app.Run("BBSheets", allBooks, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na) as object[];
         }
 
-        public static void AddNewSheet(Excel.Application app, string name, bool createNewBook)
+        public static void AddNewSheet(_Excel.Application app, string name, bool createNewBook)
         {
             app.Run("BBVbeAddNewSheet", name, createNewBook, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object Evaluate(Excel.Application app, string workbook, string worksheet, string address)
+        public static object Evaluate(_Excel.Application app, string workbook, string worksheet, string address)
         {
             return app.Run("BBEvaluate", workbook, worksheet, address, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool BBCheckForReservedNameRange(Excel.Application app, string workbook)
+        public static bool BBCheckForReservedNameRange(_Excel.Application app, string workbook)
         {
             return (bool)app.Run("BBCheckForReservedNameRange", workbook, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetFormula(Excel.Application app, string address, string formula, bool clearFormulaArray)
+        public static void SetFormula(_Excel.Application app, string address, string formula, bool clearFormulaArray)
         {
             // The fourth argument is always false here. The macro gets the formula as a string,
             // with clearFormulaArray controlling its third parameter.
             app.Run("SetTalrotroFormula", address, formula, clearFormulaArray, false, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetFormulaInActiveCell(Excel.Application app, string formula)
+        public static void SetFormulaInActiveCell(_Excel.Application app, string formula)
         {
             app.Run("SetFormulaInActiveCell", formula, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object GetFormula(Excel.Application app, string address)
+        public static object GetFormula(_Excel.Application app, string address)
         {
             return app.Run("GetFormula", address, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void ClearRangeContent(Excel.Application app, string address, int Cols, int Rows)
+        public static void ClearRangeContent(_Excel.Application app, string address, int Cols, int Rows)
         {
             // Note that the column count is passed before the row count, in the order the macro
             // expects.
             app.Run("ClearRangeContent", address, Cols, Rows, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetFormulaIfArray(Excel.Application app, string address, string formula)
+        public static void SetFormulaIfArray(_Excel.Application app, string address, string formula)
         {
             app.Run("SetTalrotroFormulaIfArray", address, formula, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetFormulaOrArray(Excel.Application app, string address, string formula)
+        public static void SetFormulaOrArray(_Excel.Application app, string address, string formula)
         {
             app.Run("SetFormulaOrArray", address, formula, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetFormula(Excel.Application app, string address, object[,] values)
+        public static void SetFormula(_Excel.Application app, string address, object[,] values)
         {
             // This overload uses the same macro as the string version but passes a 2-D array of
             // values, with both flags false. Unlike the string version, its status is checked.
             Check(app.Run("SetTalrotroFormula", address, values, false, false, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na));
         }
 
-        public static void SetFont(Excel.Application app, string address, object[,] values)
+        public static void SetFont(_Excel.Application app, string address, object[,] values)
         {
             Check(app.Run("SetFont", address, values, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na));
         }
 
-        public static void SetCellRangeProtection(Excel.Application app, string range, bool protect)
+        public static void SetCellRangeProtection(_Excel.Application app, string range, bool protect)
         {
             app.Run("BBCellRangeProtection", range, protect, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetCellSheetProtection(Excel.Application app, string sheet, bool protect)
+        public static void SetCellSheetProtection(_Excel.Application app, string sheet, bool protect)
         {
             app.Run("BBCellSheetProtection", sheet, protect, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetCellWorkbookSheetProtection(Excel.Application app, string workbook, string sheet, bool protect)
+        public static void SetCellWorkbookSheetProtection(_Excel.Application app, string workbook, string sheet, bool protect)
         {
             app.Run("BBCellWorkbookSheetProtection", workbook, sheet, protect, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static object NameCurrentSheetRange(Excel.Application app, string name)
+        public static object NameCurrentSheetRange(_Excel.Application app, string name)
         {
             return app.Run("BBSetCurrentSheetRangeName", name, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void AutoFitUsedRange(Excel.Application app)
+        public static void AutoFitUsedRange(_Excel.Application app)
         {
             app.Run("BBVbeAutoFitUsedRange", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
         
-        public static void AutoFitUsedRange(Excel.Application app, string bookName, string sheetName)
+        public static void AutoFitUsedRange(_Excel.Application app, string bookName, string sheetName)
         {
             app.Run("BBVbeAutoFitUsedRangeBookSheet", bookName, sheetName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void AutoFitRange(Excel.Application app, string address)
+        public static void AutoFitRange(_Excel.Application app, string address)
         {
             app.Run("BBVbeAutoFitRange", address, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void MsgBox(Excel.Application app, string message)
+        public static void MsgBox(_Excel.Application app, string message)
         {
             app.Run("BBMsgBox", message, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool GetSTRecognize(Excel.Application app)
+        public static bool GetSTRecognize(_Excel.Application app)
         {
             return (bool)app.Run("BBGetSTRecognize", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetSTRecognize(Excel.Application app, bool enable)
+        public static void SetSTRecognize(_Excel.Application app, bool enable)
         {
             app.Run("BBSetSTRecognize", enable, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string LocalizeFormula(Excel.Application app, string formula)
+        public static string LocalizeFormula(_Excel.Application app, string formula)
         {
             return (string)app.Run("LocalizeFormula", formula, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void SetCustomProperty(Excel.Application app, string propertyName, string propertyValue)
+        public static void SetCustomProperty(_Excel.Application app, string propertyName, string propertyValue)
         {
             app.Run("SetCustomProperty", propertyName, propertyValue, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void DeleteCustomProperty(Excel.Application app, string propertyName)
+        public static void DeleteCustomProperty(_Excel.Application app, string propertyName)
         {
             app.Run("DeleteCustomProperty", propertyName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string GetCustomPropertyValue(Excel.Application app, string propertyName)
+        public static string GetCustomPropertyValue(_Excel.Application app, string propertyName)
         {
             return (string)app.Run("GetCustomPropertyValue", propertyName, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
@@ -404,12 +404,12 @@ namespace Talrotro.Util
         /// firstTime is passed on to the macro, which decides how to handle the first message
         /// differently from later ones.
         /// </summary>
-        public static void StatusBar(Excel.Application app, string message, bool firstTime)
+        public static void StatusBar(_Excel.Application app, string message, bool firstTime)
         {
             app.Run("BBStatusBar", message, firstTime, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void ResetStatusBar(Excel.Application app)
+        public static void ResetStatusBar(_Excel.Application app)
         {
             app.Run("BBResetStatusBar", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
@@ -418,7 +418,7 @@ namespace Talrotro.Util
         /// The macro name says "out of bounds" while this method is named for out of range. The
         /// returned Boolean is whatever the macro reports, with no inversion here.
         /// </summary>
-        public static bool CheckOutOfRange(Excel.Application app, string address, int columns, int rows)
+        public static bool CheckOutOfRange(_Excel.Application app, string address, int columns, int rows)
         {
             // The macro returns either a Boolean result or a numeric status code. The bool? cast
             // separates the two cases: a Boolean is returned as it is, and anything else goes to
@@ -437,72 +437,72 @@ namespace Talrotro.Util
             return inRange.Value;
         }
 
-        public static void OpenWorkbook(Excel.Application app, string path)
+        public static void OpenWorkbook(_Excel.Application app, string path)
         {
             app.Run("BBOpenWorkbook", path, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void DDEExecute(Excel.Application app, string ddeApp, string topic, string command)
+        public static void DDEExecute(_Excel.Application app, string ddeApp, string topic, string command)
         {
             app.Run("BBDDEExecute", ddeApp, topic, command, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string GetIPAddress(Excel.Application app)
+        public static string GetIPAddress(_Excel.Application app)
         {
             return (string)app.Run("BBGetIPAddress", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool Date1904(Excel.Application app)
+        public static bool Date1904(_Excel.Application app)
         {
             return (bool)app.Run("BBDate1904", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool IsHidden(Excel.Application app, string excelAddress)
+        public static bool IsHidden(_Excel.Application app, string excelAddress)
         {
             return (bool)app.Run("BBIsHidden", excelAddress, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string FullName(Excel.Application app)
+        public static string FullName(_Excel.Application app)
         {
             return (string)app.Run("BBFullName", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string Path(Excel.Application app)
+        public static string Path(_Excel.Application app)
         {
             return (string)app.Run("BBPath", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static bool OpenWorkbookFormat(Excel.Application app, string path, object format)
+        public static bool OpenWorkbookFormat(_Excel.Application app, string path, object format)
         {
             // format is passed as object so that the caller can supply Missing.Value or any
             // variant the macro accepts.
             return (bool)app.Run("BBOpenWorkbookFormat", path, format, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static int GetColumnCount(Excel.Application app, string address)
+        public static int GetColumnCount(_Excel.Application app, string address)
         {
             return (int)app.Run("BBGetColumnCount", address, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
         
-        public static void RePublishPage(Excel.Application app)
+        public static void RePublishPage(_Excel.Application app)
         {
             // The method name does not match the macro name. It runs the RefreshCurrentSelection
             // macro.
             app.Run("RefreshCurrentSelection", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static void ToggleSmartTrace(Excel.Application app)
+        public static void ToggleSmartTrace(_Excel.Application app)
         {
             app.Run("ToggleSmartTrace", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na);
         }
 
-        public static string GetActiveCellAddress(Excel.Application app)
+        public static string GetActiveCellAddress(_Excel.Application app)
         {
             // Returns null when the macro gives back something that is not a string.
             return app.Run("GetActiveCellAddress", na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na, na) as string;
         }
 
-        public static object ConvertToDate(Excel.Application app, double num)
+        public static object ConvertToDate(_Excel.Application app, double num)
         {
             // The result is returned as the raw variant from the macro. No date conversion happens
             // on the .NET side.

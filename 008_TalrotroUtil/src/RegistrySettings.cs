@@ -191,6 +191,8 @@ namespace Talrotro.Util
 			{
 				get { return _lastDocTemplate; }
 			}
+
+			public static ISetting<string> LastDerivativeTemplate { get; } = StringSetting("LastSelectedDerivativeTemplate", null);
 		#endregion
 
 			/// <summary>

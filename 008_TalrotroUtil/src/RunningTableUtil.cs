@@ -30,6 +30,8 @@ namespace Talrotro.Util
         /// </summary>
         public static int AddObject(string monikerKey, object obj)
         {
+            if (!HasOle32) return LocalTable.Add(monikerKey, obj);
+
             IRunningObjectTable runningObjectTable;
             Check(GetRunningObjectTable(0, out runningObjectTable));
 
@@ -41,6 +43,8 @@ namespace Talrotro.Util
 
         public static void RemoveObject(int cookie)
         {
+            if (!HasOle32) { LocalTable.Remove(cookie); return; }
+
             IRunningObjectTable runningObjectTable;
             Check(GetRunningObjectTable(0, out runningObjectTable));
             runningObjectTable.Revoke(cookie);
@@ -52,6 +56,8 @@ namespace Talrotro.Util
         /// </summary>
         public static object GetObject(string monikerKey)
         {
+            if (!HasOle32) return LocalTable.Get(monikerKey);
+
             IRunningObjectTable runningObjectTable;
             Check(GetRunningObjectTable(0, out runningObjectTable));
 
@@ -72,6 +78,7 @@ namespace Talrotro.Util
         public static Hashtable GetObjects(string monikerFilter = null)
         {
             var dict = new Hashtable();
+            if (!HasOle32) return LocalTable.Find(monikerFilter);
             var numFetched = IntPtr.Zero;
             IRunningObjectTable runningObjectTable;
             IEnumMoniker monikerEnumerator;
@@ -164,6 +171,46 @@ namespace Talrotro.Util
         private static void Check(int hr)
         {
             Marshal.ThrowExceptionForHR(hr);
+        }
+
+        /// <summary>
+        /// Where there is no ole32 (Mono off Windows) the table is kept inside this process, under the item
+        /// moniker's display name ("!" + key).
+        /// </summary>
+        private static readonly bool HasOle32 = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        private static class LocalTable
+        {
+            private static readonly Hashtable Entries = new Hashtable();
+            private static int _lastCookie;
+
+            public static int Add(string monikerKey, object obj)
+            {
+                lock (Entries) { Entries[++_lastCookie] = new DictionaryEntry("!" + monikerKey, obj); return _lastCookie; }
+            }
+
+            public static void Remove(int cookie)
+            {
+                lock (Entries) Entries.Remove(cookie);
+            }
+
+            public static object Get(string monikerKey)
+            {
+                Hashtable found = Find(null);
+                if (!found.ContainsKey("!" + monikerKey))
+                    throw new COMException("Operation unavailable", unchecked((int)0x800401E3));
+                return found["!" + monikerKey];
+            }
+
+            public static Hashtable Find(string monikerFilter)
+            {
+                var dict = new Hashtable();
+                lock (Entries)
+                    foreach (DictionaryEntry entry in Entries.Values)
+                        if (string.IsNullOrEmpty(monikerFilter) || ((string)entry.Key).IndexOf(monikerFilter) != -1)
+                            dict[entry.Key] = entry.Value;
+                return dict;
+            }
         }
     }
 }

@@ -1,5 +1,3 @@
-using Talrotro.OfficeTools.Infrastructure.Util;
-
 namespace Talrotro.OfficeTools.IntelliClone.Util
 {
     public class MeteringUtil

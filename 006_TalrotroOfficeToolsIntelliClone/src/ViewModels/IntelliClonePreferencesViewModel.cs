@@ -4,7 +4,6 @@ using Talrotro.OfficeTools.Infrastructure.Common.Types;
 using Talrotro.OfficeTools.Infrastructure.Preferences;
 using Talrotro.Util.ServiceAdapters;
 using System.Globalization;
-using Talrotro.OfficeTools.Infrastructure.Util;
 
 namespace Talrotro.OfficeTools.IntelliClone.ViewModels
 {
@@ -15,8 +14,7 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
     {
         /// <summary>
         /// Accepts whole numbers of 0 or more, parsed with the process's current culture. For
-        /// example, "5" and "0" pass, while "-3" and "2.5" fail. Each result also sets the static
-        /// Apply flag, so the flag follows the last box validated.
+        /// example, "5" and "0" pass, while "-3" and "2.5" fail.
         /// </summary>
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
@@ -24,18 +22,15 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
             // value.ToString() throws if the binding passes null.
             if (!int.TryParse(value.ToString(), out val))
             {
-                IntelliClonePreferencesViewModel._isApplyButtonEnabled = false;
                 return new ValidationResult(false, "Illegal character.");
             }
 
             if (val >= 0)
             {
-                IntelliClonePreferencesViewModel._isApplyButtonEnabled = true;
                 return new ValidationResult(true, null);
             }
             else
             {
-                IntelliClonePreferencesViewModel._isApplyButtonEnabled = false;
                 return new ValidationResult(false, "Must be an number > or = 0.");
             }
         }
@@ -55,11 +50,9 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
             int val;
             if (!int.TryParse(value.ToString(), out val))
             {
-                IntelliClonePreferencesViewModel._isApplyButtonEnabled = false;
                 return new ValidationResult(false, "Illegal character.");
             }
 
-            IntelliClonePreferencesViewModel._isApplyButtonEnabled = true;
             return new ValidationResult(true, null);
         }
     }
@@ -314,19 +307,20 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
         }
 
         /// <summary>
-        /// The getter reads the static flag shared by every validation rule and view-model
-        /// instance. Setting true only raises a notification so the binding rereads the flag.
-        /// Setting false does nothing.
+        /// Whether Apply is enabled; the view sets it false while any of its boxes fails
+        /// validation.
         /// </summary>
         public bool TestApplyButtonEnabled
         {
             get { return _isApplyButtonEnabled; }
             set 
             {
-                if (value)
+                if (_isApplyButtonEnabled == value)
                 {
-                    OnPropertyChanged(nameof(TestApplyButtonEnabled));
+                    return;
                 }
+                _isApplyButtonEnabled = value;
+                OnPropertyChanged(nameof(TestApplyButtonEnabled));
             }
         }
 
@@ -433,11 +427,9 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
         }
 
         /// <summary>
-        /// Written by both validation rules, which are separate object instances, so it has to be
-        /// static for them to reach it. It starts true so Apply is enabled before any input is
-        /// validated.
+        /// Starts true so Apply is enabled before any input is validated.
         /// </summary>
-        public static bool _isApplyButtonEnabled = true;
+        private bool _isApplyButtonEnabled = true;
 
         /// <summary>
         /// Transpose

@@ -64,31 +64,37 @@ namespace Talrotro.OfficeTools.IntelliClone.Views
         }
         /// <summary>
         /// With UpdateSourceTrigger=PropertyChanged, validation runs on each text change, before
-        /// the key is released. Raising the notification here makes the Apply button reread the
-        /// flag the rule just set.
+        /// the key is released. Apply stays enabled only while no box shows a validation error.
         /// </summary>
         private void textBoxMaxBlanks_KeyUp(object sender, KeyEventArgs e)
         {
-            ViewModel.TestApplyButtonEnabled = true;
+            UpdateApplyButton();
+        }
+
+        private void UpdateApplyButton()
+        {
+            ViewModel.TestApplyButtonEnabled = !(Validation.GetHasError(textBoxMaxBlanks)
+                || Validation.GetHasError(textBoxCloneDownShiftRows) || Validation.GetHasError(textBoxCloneDownShiftColumns)
+                || Validation.GetHasError(textBoxCloneRightShiftRows) || Validation.GetHasError(textBoxCloneRightShiftColumns));
         }
 
         private void textBoxCloneDownShiftRows_KeyUp(object sender, KeyEventArgs e)
         {
-            ViewModel.TestApplyButtonEnabled = true;
+            UpdateApplyButton();
         }
 
         private void textBoxCloneDownShiftColumns_KeyUp(object sender, KeyEventArgs e)
         {
-            ViewModel.TestApplyButtonEnabled = true;
+            UpdateApplyButton();
         }
         private void textBoxCloneRightShiftRows_KeyUp(object sender, KeyEventArgs e)
         {
-            ViewModel.TestApplyButtonEnabled = true;
+            UpdateApplyButton();
         }
 
         private void textBoxCloneRightShiftColumns_KeyUp(object sender, KeyEventArgs e)
         {
-            ViewModel.TestApplyButtonEnabled = true;
+            UpdateApplyButton();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

@@ -122,7 +122,7 @@ namespace Talrotro.OfficeTools.WPF.Controls.Utils
         /// Depth-first search that returns the first descendant of type T in child order. The
         /// parent itself is never tested, and null comes back when nothing matches.
         /// </summary>
-        public static T GetVisualChild<T>(Visual parent) where T : Visual
+        public static T GetVisualChild<T>(this Visual parent) where T : Visual
         {
             T child = null;
             int numVisuals = VisualTreeHelper.GetChildrenCount(parent);
@@ -146,7 +146,7 @@ namespace Talrotro.OfficeTools.WPF.Controls.Utils
         /// returned as is. current must be a non-null Visual or Visual3D, because
         /// VisualTreeHelper.GetParent throws for other objects.
         /// </summary>
-        public static T GetVisualParent<T>(DependencyObject current)
+        public static T GetVisualParent<T>(this DependencyObject current)
             where T : DependencyObject
         {
             do

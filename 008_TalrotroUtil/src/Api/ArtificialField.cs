@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Talrotro.Util.Api.DataTypes;
 
 namespace Talrotro.Util.Api
 {
@@ -224,7 +225,7 @@ namespace Talrotro.Util.Api
             get { return _isMarketDefinedVWAP; }
         }
 
-        public bool IsMarketValid(Talrotro.Util.Api.FieldMarketApplicabilityMask market)
+        public bool IsMarketValid(FieldMarketApplicabilityMask market)
         {
             throw new Exception("The method or operation is not implemented.");
         }

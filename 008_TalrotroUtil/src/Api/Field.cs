@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Xml;
+using Talrotro.Util.Api.DataTypes;
 
 namespace Talrotro.Util.Api
 {

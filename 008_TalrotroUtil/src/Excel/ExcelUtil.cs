@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using Excel = Microsoft.Office.Interop.Excel;
+using _Excel = Microsoft.Office.Interop.Excel;
 using NLog;
 
 namespace Talrotro.Util.Excel
@@ -27,15 +27,15 @@ namespace Talrotro.Util.Excel
         /// Opens a blank workbook so the instance has an active book, then opens each add-in file
         /// by its full path.
         /// </summary>
-        public static Excel.Application StartAutomation(bool visible, params String[] addins)
+        public static _Excel.Application StartAutomation(bool visible, params String[] addins)
         {
-            Excel.Application excel = new Excel.ApplicationClass();
+            _Excel.Application excel = new _Excel.ApplicationClass();
 
             try
             {
                 excel.Visible = visible;
-                Excel.Workbooks books = null;
-                Excel.Workbook book = null;
+                _Excel.Workbooks books = null;
+                _Excel.Workbook book = null;
 
                 try
                 {
@@ -67,17 +67,17 @@ namespace Talrotro.Util.Excel
             }
         }
 
-        public static Excel.Application StartAutomation(bool visible, bool interactive, bool displayAlerts, params String[] addins)
+        public static _Excel.Application StartAutomation(bool visible, bool interactive, bool displayAlerts, params String[] addins)
         {
-            Excel.Application excel = new Excel.ApplicationClass();
+            _Excel.Application excel = new _Excel.ApplicationClass();
 
             try
             {
                 excel.Visible = visible;
                 excel.Interactive = interactive;
                 excel.DisplayAlerts = displayAlerts;
-                Excel.Workbooks books = null;
-                Excel.Workbook book = null;
+                _Excel.Workbooks books = null;
+                _Excel.Workbook book = null;
 
                 try
                 {
@@ -109,7 +109,7 @@ namespace Talrotro.Util.Excel
         /// Starts an invisible Excel automation without add-ins.
         /// </summary>
         /// <returns>An Excel automation object.</returns>
-        public static Excel.Application StartAutomation()
+        public static _Excel.Application StartAutomation()
         {
             return StartAutomation(false);
         }
@@ -119,7 +119,7 @@ namespace Talrotro.Util.Excel
         /// Stops the Excel automation.
         /// </summary>
         /// <param name="excel">The excel automation.</param>
-        public static void StopAutomation(ref Excel.Application excel)
+        public static void StopAutomation(ref _Excel.Application excel)
         {
             // Alerts are turned off first so Quit cannot be held up by a save prompt.
             excel.DisplayAlerts = false;
@@ -145,7 +145,7 @@ namespace Talrotro.Util.Excel
         /// Releases the specified Excel application. Sets the reference to null.
         /// </summary>
         /// <param name="application">The Excel application.</param>
-        public static void Release(ref Excel.Application application)
+        public static void Release(ref _Excel.Application application)
         {
             COMMarshaller.ReleaseObject(application);
             application = null;
@@ -156,7 +156,7 @@ namespace Talrotro.Util.Excel
         /// Releases the specified Excel workbooks. Sets the reference to null.
         /// </summary>
         /// <param name="workbooks">The Excel workbooks.</param>
-        public static void Release(ref Excel.Workbooks workbooks)
+        public static void Release(ref _Excel.Workbooks workbooks)
         {
             COMMarshaller.ReleaseObject( workbooks );
             workbooks = null;
@@ -167,7 +167,7 @@ namespace Talrotro.Util.Excel
         /// Releases the specified Excel workbook. Sets the reference to null.
         /// </summary>
         /// <param name="book">The Excel workbook.</param>
-        public static void Release(ref Excel.Workbook book)
+        public static void Release(ref _Excel.Workbook book)
         {
             COMMarshaller.ReleaseObject( book );
             book = null;
@@ -178,7 +178,7 @@ namespace Talrotro.Util.Excel
         /// Releases the specified Excel sheets. Sets the reference to null.
         /// </summary>
         /// <param name="sheets">The Excel sheets.</param>
-        public static void Release(ref Excel.Sheets sheets)
+        public static void Release(ref _Excel.Sheets sheets)
         {
             COMMarshaller.ReleaseObject( sheets );
             sheets = null;
@@ -189,7 +189,7 @@ namespace Talrotro.Util.Excel
         /// Releases the specified Excel sheet. Sets the reference to null.
         /// </summary>
         /// <param name="sheet">The Excel sheet.</param>
-        public static void Release(ref Excel.Worksheet sheet)
+        public static void Release(ref _Excel.Worksheet sheet)
         {
             COMMarshaller.ReleaseObject( sheet );
             sheet = null;
@@ -200,7 +200,7 @@ namespace Talrotro.Util.Excel
         /// Releases the specified Excel range. Sets the reference to null.
         /// </summary>
         /// <param name="range">The Excel range.</param>
-        public static void Release(ref Excel.Range range)
+        public static void Release(ref _Excel.Range range)
         {
             COMMarshaller.ReleaseObject( range );
             range = null;
@@ -220,14 +220,14 @@ namespace Talrotro.Util.Excel
         /// <summary>
         /// Requests an absolute address in A1 style.
         /// </summary>
-        public static ExcelAddress GetAddress( Excel.Range range )
+        public static ExcelAddress GetAddress( _Excel.Range range )
         {
-            return new ExcelAddress( range.get_AddressLocal( Missing.Value, Missing.Value, Excel.XlReferenceStyle.xlA1, true, Missing.Value ), false );
+            return new ExcelAddress( range.get_AddressLocal( Missing.Value, Missing.Value, _Excel.XlReferenceStyle.xlA1, true, Missing.Value ), false );
         }
 
-        public static string Evaluate(Excel.Worksheet sheet, string range)
+        public static string Evaluate(_Excel.Worksheet sheet, string range)
         {
-            Excel.Range excelRange = null;
+            _Excel.Range excelRange = null;
             try
             {
                 excelRange = sheet.get_Range(range, Missing.Value);
@@ -241,12 +241,12 @@ namespace Talrotro.Util.Excel
             }
         }
 
-        public static void SetFormula( Excel.Application excel, ExcelAddress range, Object data ) {
+        public static void SetFormula( _Excel.Application excel, ExcelAddress range, Object data ) {
             SetFormula(excel, range, data, false);
         }
 
-        public static void SetFormula( Excel.Application excel, ExcelAddress range, Object data, bool clearFormulaArray ) {
-            Excel.Range xrange = null;
+        public static void SetFormula( _Excel.Application excel, ExcelAddress range, Object data, bool clearFormulaArray ) {
+            _Excel.Range xrange = null;
             try {
                 xrange = excel.get_Range(range.ToString(), Missing.Value);
                 // Clearing FormulaArray first lets a cell that belongs to an array formula take a
@@ -261,9 +261,9 @@ namespace Talrotro.Util.Excel
             }
         }
 
-        public static Object GetNumberFormat(Excel.Application excel, ExcelAddress range)
+        public static Object GetNumberFormat(_Excel.Application excel, ExcelAddress range)
         {
-            Excel.Range xrange = null;
+            _Excel.Range xrange = null;
             try
             {
                 xrange = excel.get_Range(range.ToString(), Missing.Value);

@@ -33,9 +33,9 @@ namespace Talrotro.Util.Report
                 var formulaValue = value as String;
                 if (formulaValue != null)
                 {
-                    // Only strings starting with '=' count as formulas. Other values and empty
-                    // strings pass through unchanged.
-                    if (formulaValue.Length > 0 && formulaValue[0] == '=')
+                    // Only strings starting with '=' that call a function are cut. Other values,
+                    // empty strings and formulas without "(" pass through unchanged.
+                    if (formulaValue.Length > 0 && formulaValue[0] == '=' && formulaValue.IndexOf('(') >= 0)
                     {
                         int index = formulaValue.IndexOf('(');
                         value = formulaValue.Substring(0, index + 1) + ")";
