@@ -210,8 +210,8 @@ namespace Talrotro.ExpressData
                                 var name = xmlReader.GetAttribute("name");
                                 var value = xmlReader.GetAttribute("value");
                                 // Replaces every "{name}" placeholder in the whole text with the
-                                // parameter's value, before the text is parsed.
-                                sb.Replace("{" + name + "}", value);
+                                // parameter's value (escaped for XML), before the text is parsed.
+                                sb.Replace("{" + name + "}", System.Security.SecurityElement.Escape(value));
                             }
                         }
                         while (xmlReader.ReadToNextSibling("Parameter"));

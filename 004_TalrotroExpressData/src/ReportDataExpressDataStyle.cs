@@ -11,13 +11,32 @@ namespace Talrotro.ExpressData
     {
         private XPathNavigator _nav;
         private int _columns = -1;
+        private bool _isTransposed;
 
         public ReportDataExpressDataStyle(IXPathNavigable ixpath)
         {
             _nav = ixpath.CreateNavigator();
+            XPathNavigator clone = _nav.Clone();
+            // Transposed like the formula table (ReportDataTransposableExpressData), so the styles
+            // land on the same cells.
+            if (string.IsNullOrEmpty(clone.GetAttribute("isTitle", "")))
+            {
+                clone.MoveToParent();
+                _isTransposed = (clone.GetAttribute("dataTableOrientation", "") == "VerticalItems");
+            }
+        }
+
+        public int Columns
+        {
+            get { return _isTransposed ? TableRows : TableColumns; }
+        }
+
+        public int Rows
+        {
+            get { return _isTransposed ? TableColumns : TableRows; }
         }
  
-        public int Columns
+        private int TableColumns
         {
 					get {
 						if (_columns < 0)
@@ -41,7 +60,7 @@ namespace Talrotro.ExpressData
 					}
         }
 
-        public int Rows
+        private int TableRows
         {
             get { return _nav.SelectChildren(XPathNodeType.Element).Count; }
         }
@@ -56,6 +75,12 @@ namespace Talrotro.ExpressData
                     {
                         // return the global range as Dynamic XL calculates it
                         return ReportDataExcelType.Dynamic;
+                    }
+                    if (_isTransposed)
+                    {
+                        int temp = column;
+                        column = row;
+                        row = temp;
                     }
                     // Cell (0, 1) also gets the flags set on the table element itself.
                     if (0 == column && 1 == row)

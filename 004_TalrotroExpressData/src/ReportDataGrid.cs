@@ -75,6 +75,7 @@ namespace Talrotro.ExpressData
         {
             get
             {
+                if (column >= Columns || row >= Rows) return string.Empty;
                 int gridRow;
                 int gridCol;
                 CalcChildCordinate(ref column, ref row, out gridRow, out gridCol);
@@ -90,8 +91,8 @@ namespace Talrotro.ExpressData
 
         /// <summary>
         /// Turns a global cell into a grid cell plus a position local to that child. Example: row
-        /// heights 3 and 2, row 4 gives gridRow 1 and local row 1. Past the end, the grid index
-        /// stays 0 and the coordinate remains reduced.
+        /// heights 3 and 2, row 4 gives gridRow 1 and local row 1. Callers answer empty past
+        /// the grid's edge.
         /// </summary>
         void CalcChildCordinate(ref int column, ref int row, out int gridRow, out int gridCol)
         {
@@ -122,6 +123,7 @@ namespace Talrotro.ExpressData
 
         public string GetDisplayParameter(int column, int row)
         {
+            if (column >= Columns || row >= Rows) return null;
             int gridRow;
             int gridCol;
             CalcChildCordinate(ref column, ref row, out gridRow, out gridCol);
@@ -136,6 +138,7 @@ namespace Talrotro.ExpressData
 
         public bool GetUseParameterRefList(int column, int row, System.Collections.Generic.List<RelativeToBaseAddress> modelRefs)
         {
+            if (column >= Columns || row >= Rows) return false;
             int gridRow;
             int gridCol;
             CalcChildCordinate(ref column, ref row, out gridRow, out gridCol);

@@ -74,10 +74,12 @@ namespace Talrotro.OfficeTools.SmartTagDialog
         }
 
         /// <summary>
-        /// With no CharSet given, the string is marshalled as ANSI.
+        /// Sends the command to a terminal window through the terminal's add-in API.
         /// </summary>
-        [DllImport("Talrotro.Rtd.Ipc.Interop.dll")]
-        private static extern bool SendWintrvDDECommandInterop(string message, ushort terminalID);
+        private static void SendWintrvDDECommandInterop(string message, ushort terminalID)
+        {
+            Talrotro.Util.BofaddinImports.SendTerminalCommandInterop(message, terminalID);
+        }
 
         private void _verifyButton_Click(object sender, EventArgs e)
         {

@@ -5,7 +5,7 @@ using Microsoft.Office.Interop.Excel;
 namespace Talrotro.Util.Excel
 {
     /// <summary>
-    /// Lets a block tagged as CellStyle write font styles instead of formulas. Any other block
+    /// Lets a block tagged as CellStyle or Dynamic write font styles instead of formulas. Any other block
     /// falls through to the no-ranges formula path.
     /// </summary>
     public class ReportRendererExcelStyle : ReportRendererExcelNoRanges
@@ -30,7 +30,8 @@ namespace Talrotro.Util.Excel
             }
             catch { }
 
-            if (customType == ReportDataExcelType.CellStyle)
+            // ExpressData's style blocks answer Dynamic; they are font styles too.
+            if (customType == ReportDataExcelType.CellStyle || customType == ReportDataExcelType.Dynamic)
             {
                 return new SetFontCommand(excelApp, range, ReportDataAdaptor.ToArray(fontStyles));
             }

@@ -18,9 +18,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         Presentations Presentations { get; }
         /// <summary>dynamic, as the embedded interop types give it: callers assign the result straight to a string.</summary>
         dynamic Run(string MacroName, params object[] safeArrayOfParams);
+        event EApplication_PresentationOpenEventHandler PresentationOpen;
     }
 
-    public class ApplicationClass : Application
+    public partial class ApplicationClass : Application
     {
         /// <summary>Every Run call, in order.</summary>
         public readonly List<MacroCall> Calls = new List<MacroCall>();
@@ -31,7 +32,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public dynamic Run(string MacroName, params object[] safeArrayOfParams)
         {
             lock (Calls) Calls.Add(new MacroCall(MacroName, safeArrayOfParams));
-            return 0;
+            return CarryOutDocumentMacro(MacroName, safeArrayOfParams);
         }
     }
 

@@ -10,9 +10,10 @@ namespace Microsoft.Office.Interop.Word
         Document ActiveDocument { get; }
         Documents Documents { get; }
         object Run(string MacroName, params object[] args);
+        event ApplicationEvents4_DocumentOpenEventHandler DocumentOpen;
     }
 
-    public class ApplicationClass : Application
+    public partial class ApplicationClass : Application
     {
         /// <summary>Every Run call, in order.</summary>
         public readonly List<MacroCall> Calls = new List<MacroCall>();
@@ -23,7 +24,7 @@ namespace Microsoft.Office.Interop.Word
         public object Run(string MacroName, params object[] args)
         {
             lock (Calls) Calls.Add(new MacroCall(MacroName, args));
-            return 0;
+            return CarryOutDocumentMacro(MacroName, args);
         }
     }
 

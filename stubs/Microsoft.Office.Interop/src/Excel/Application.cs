@@ -28,6 +28,7 @@ namespace Microsoft.Office.Interop.Excel
         Range get_Range(object Cell1, [Optional] object Cell2);
         /// <summary>The indexed property Range[Cell1, Cell2].</summary>
         RangeIndexer Range { get; }
+        event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
     }
 
     public class RangeIndexer

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public class ApplicationClass : Application
+    public partial class ApplicationClass : Application
     {
         internal const int DISP_E_BADINDEX = unchecked((int)0x8002000B);
         internal const int APP_DEFINED_ERROR = unchecked((int)0x800A03EC);
@@ -164,7 +164,7 @@ namespace Microsoft.Office.Interop.Excel
                     Workbooks[S(0)].Activate();
                     return 0;
                 default:
-                    return 0;
+                    return CarryOutDocumentMacro(macro, a);
             }
         }
 

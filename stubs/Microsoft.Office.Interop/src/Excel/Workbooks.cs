@@ -30,7 +30,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public Workbook Add([Optional] object Template)
         {
-            return Open("Book" + ++added, true);
+            return AddBook("Book" + ++added);
         }
 
         /// <summary>The file's content is not read (no file format here): the book opens empty under the file's name.</summary>
@@ -39,15 +39,15 @@ namespace Microsoft.Office.Interop.Excel
             [Optional] object Origin, [Optional] object Delimiter, [Optional] object Editable, [Optional] object Notify,
             [Optional] object Converter, [Optional] object AddToMru, [Optional] object Local, [Optional] object CorruptLoad)
         {
-            return Open(System.IO.Path.GetFileName(Filename), true);
+            return AddBook(System.IO.Path.GetFileName(Filename));
         }
 
-        internal Workbook Open(string name, bool activate)
+        private Workbook AddBook(string name)
         {
             var book = new Workbook(app, name);
             book.Sheets.Add("Sheet1");
             List.Add(book);
-            if (activate) Active = book;
+            Active = book;
             return book;
         }
     }

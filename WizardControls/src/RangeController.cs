@@ -1,0 +1,10 @@
+namespace Talrotro.OfficeTools.UIProcess
+{
+	/// <summary>
+	/// Base of the wizard controllers whose pages pick spreadsheet ranges (part 002's
+	/// ChartWizardController derives from it).
+	/// </summary>
+	public class RangeController : Microsoft.ApplicationBlocks.UIProcess.ControllerBase
+	{
+	}
+}
