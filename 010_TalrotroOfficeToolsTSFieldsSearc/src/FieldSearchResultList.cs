@@ -133,6 +133,11 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 {
                     foreach (DataRowView row in previewList.SelectedItems)
                     {
+                        // An info row (a message such as "No Matches Found") is no field.
+                        if (row["FieldTypes"] is DBNull)
+                        {
+                            continue;
+                        }
                         // An empty or missing Mnemonic or Name keeps the value of the previous
                         // selected row, so a blank cell repeats the prior field's text rather than
                         // producing an empty one.
@@ -166,6 +171,10 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 {
                     foreach (DataGridViewRow row in dataGridView1.SelectedRows)
                     {
+                        if (_displayData.DefaultView[row.Index]["FieldTypes"] is DBNull)
+                        {
+                            continue;
+                        }
                         // Values are read through DefaultView by grid row index, which follows the
                         // view's order when it is sorted or filtered.
                         if (!String.IsNullOrEmpty(_displayData.DefaultView[row.Index]["Mnemonic"] as string))
@@ -219,7 +228,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         public void SetInfoMessage(string message)
         {
             // Replaces all results with a single row carrying only the message; it has no Mnemonic
-            // and no FieldTypes, so selecting it yields empty values.
+            // and no FieldTypes, so SelectedFields skips it.
             ClearResults();
             DataRow row = _displayData.NewRow();
             row["DisplayTitle"] = message;

@@ -75,6 +75,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 
         private int _excelVersion;
         private int _maxFields;
+        private bool _singleFieldSelectionMode;
+        private ISelectedFieldsModel _chartsModel;
 	    #endregion Client Data
 
 	    #region Constructors
@@ -252,6 +254,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         /// <param name="fields">the previously selected fields</param>
         public void GetBusinessModel(SortedList contentFilter, SortedList yellowKeys, IField[] fields)
         {
+            _chartsModel = null;
             talrotroFieldsControl.InitializeModel(contentFilter, yellowKeys);
 
             // History larger than MaxFields is cut down to its first MaxFields entries. For
@@ -271,6 +274,16 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             // This method requires a controller to be set already, which the constructor
             // guarantees.
             selectedFieldsController.Model = selectedFieldList;
+        }
+
+        /// <summary>
+        /// As above; the charts model (of a multi-security chart path) is given the selected fields
+        /// on every change.
+        /// </summary>
+        public void GetBusinessModel(SortedList contentFilter, SortedList yellowKeys, IField[] fields, ISelectedFieldsModel chartsModel)
+        {
+            GetBusinessModel(contentFilter, yellowKeys, fields);
+            _chartsModel = chartsModel;
         }
 
 		public void ResetUI(SortedList contentFilter, SortedList yellowKeys)
@@ -303,6 +316,14 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 		/// </summary>
 		public void UpdateState()
 		{
+			if (_chartsModel != null)
+			{
+				_chartsModel.Remove(_chartsModel.Fields);
+				foreach (IField field in selectedFieldList.Fields)
+				{
+					_chartsModel.Add(field);
+				}
+			}
 			// Passes null for both sender and args, so handlers must not rely on either.
 			if (StateUpdate != null)
 			{
@@ -356,6 +377,12 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             // Validity Check 
             // Check that the total number of Fields to be added is not more than the the maximum permissible
             ClearError();
+            // In single field mode the first new field replaces the selection.
+            if (_singleFieldSelectionMode && fieldList.Length > 0)
+            {
+                selectedFieldsController.RemoveAll();
+                fieldList = new[] { fieldList[0] };
+            }
             // The count cap takes no account of duplicates, so a batch that would be partly
             // ignored can still be refused.
             if ((_maxFields > 0) && ((this.selectedFieldList.Fields.Length + fieldList.Length) > _maxFields))
@@ -493,6 +520,16 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                     _excelVersion = Convert.ToInt32(t_version);   // Setting to value if possible.
                 }
             }
+        }
+
+        public bool SingleFieldSelectionMode
+        {
+            set { _singleFieldSelectionMode = value; }
+        }
+
+        public void DisableMarketDropDownButton()
+        {
+            talrotroFieldsControl.DisableMarketDropDownButton();
         }
 
         /// <summary>

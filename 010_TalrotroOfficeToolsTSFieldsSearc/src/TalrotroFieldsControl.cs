@@ -25,7 +25,11 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         {
             MostRecent,
             History,
-            Other
+            Other,
+            SINGLE_SECURITY_CHART,
+            MULTI_SECURITY_CHART,
+            EXP_TWO_SECURITY_SPREAD_RATIO_CHART,
+            SEASONALITY_PATH
         }
 
         public event AddFieldsHandler AddFields;
@@ -387,9 +391,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         {
             string fieldType = "";
 
-            // With exactly one checked type, the value read last from the enumerator decides the
-            // filter. If that value is neither STATIC nor REALTIME, an empty FilterGroup is
-            // returned.
+            // With exactly one checked type, that type decides the filter. If it is neither a
+            // static nor a real-time type, an empty FilterGroup is returned.
             int ilen = _multiYellowKeyPicker.CheckedFieldTypes.Count;
 
             FilterGroup pf = new FilterGroup();
@@ -404,7 +407,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                     fieldType = dictionaryEnumerator.Value.ToString();
                 }
 
-                if (fieldType.ToUpper() == "STATIC")
+                if (DeriveFieldTypeMask() == FieldTypeMask.Static)
                 {
                     // The STATIC filter is an And of two Or groups: fg1 with three conditions and
                     // fg2 with two.
@@ -462,7 +465,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                     pf.filterGroups[0] = fg1;
                     pf.filterGroups[1] = fg2;
                 }
-                else if (fieldType.ToUpper() == "REALTIME")
+                else if (DeriveFieldTypeMask() == FieldTypeMask.Realtime)
                 {
                     // The REALTIME filter is an And of a single tsapirt condition and an Or group
                     // of two conditions.
@@ -598,8 +601,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         }
 
         /// <summary>
-        /// The checked values are compared case-insensitively. Values other than STATIC or
-        /// REALTIME, and empty ones, are ignored.
+        /// STATIC and REALTIME are compared case-insensitively, beside the tool's field type
+        /// names. Other values, and empty ones, are ignored.
         /// </summary>
         private FieldTypeMask DeriveFieldTypeMask()
         {
@@ -612,11 +615,15 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 
                 if (!string.IsNullOrEmpty(fieldTypeString))
                 {
-                    if (string.Compare(fieldTypeString, "STATIC", true) == 0)
+                    // The fields search tool offers the ContentFilter names: HistoricalEOD is
+                    // static data, Quote and Intraday are real-time data.
+                    if (string.Compare(fieldTypeString, "STATIC", true) == 0
+                        || fieldTypeString == ContentFilter.HistoricalEOD.ToString())
                     {
                         fieldType |= FieldTypeMask.Static;
                     }
-                    else if (string.Compare(fieldTypeString, "REALTIME", true) == 0)
+                    else if (string.Compare(fieldTypeString, "REALTIME", true) == 0
+                        || fieldTypeString == ContentFilter.Quote.ToString() || fieldTypeString == ContentFilter.Intraday.ToString())
                     {
                         fieldType |= FieldTypeMask.Realtime;
                     }
@@ -1214,12 +1221,23 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         {
             _searchText.Enabled = !bLoading;
             _resetButton.Enabled = !bLoading;
-            _marketDropDownButton.Enabled = !bLoading;
+            _marketDropDownButton.Enabled = !bLoading && !_marketDropDownDisabled;
             _addButton.Enabled = !bLoading;
             _moreDetailsButton.Enabled = !bLoading;
             // The search button is disabled both when loading starts and when it ends. It is
             // enabled again only by an edit of the text or a filter change.
             _searchButton.Enabled = false;
+        }
+
+        private bool _marketDropDownDisabled;
+
+        /// <summary>
+        /// Keeps the filter drop-down off, also after a search ends.
+        /// </summary>
+        public void DisableMarketDropDownButton()
+        {
+            _marketDropDownDisabled = true;
+            _marketDropDownButton.Enabled = false;
         }
 
         private void OnSearchFilterUpdated()
