@@ -251,6 +251,14 @@ namespace Talrotro.OfficeTools.LinkManagerUI {
         }
 
         /// <summary>
+        /// Any click or key press in the form counts as the user working in it, which stops the
+        /// automatic close on completion.
+        /// </summary>
+        private void UserControl_PreviewInput(object sender, RoutedEventArgs e) {
+            dataMonitor.UserHasEngagedTheForm = true;
+        }
+
+        /// <summary>
         /// Always returns true, even for unknown commands; the result only chooses what is logged.
         /// A null message throws.
         /// </summary>

@@ -90,6 +90,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool
 				_templateHeirarchy = value;
 				InitMarkets();
 				InitPlayers();
+				InitModelTypes();
 				UpdatePlayerFolder();
 				TemplateHeirarchyForDisplayChanged();
 			}
@@ -124,6 +125,18 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool
 			// checked.
 			_checkedPlayers = _players;
 			_filteredPlayers = _players.Clone() as SortedList;
+		}
+
+		void InitModelTypes()
+		{
+			foreach (DbgTemplate template in _templateHeirarchy.Templates)
+			{
+				foreach (object modelType in template.modelTypes)
+				{
+					_modelTypes[modelType.ToString()] = modelType.ToString();
+				}
+			}
+			_filteredModelTypes = _modelTypes.Clone() as SortedList;
 		}
 
 		T_Folder _playerFolder;
@@ -447,6 +460,11 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool
 							matchFilter = _checkedPlayers.ContainsKey(player.ToString());
 							if (matchFilter) break;
 						}
+					}
+					// A template with model types is kept if at least one of them is checked.
+					if (matchFilter && _checkedModelTypes != null && template.modelTypes.Length > 0)
+					{
+						matchFilter = template.modelTypes.Any(modelType => _checkedModelTypes.ContainsKey(modelType.ToString()));
 					}
 					template.isIncluded = matchFilter;
 					// When a template fails the market or client checks, only an exact keyword

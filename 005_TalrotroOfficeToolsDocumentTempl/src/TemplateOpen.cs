@@ -196,7 +196,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool
             // Metering records only the file name of the resolved path, not the full location.
             TrackUsage(Path.GetFileName(path), "Open");
 
-            if (ApiRegistrySettings.IsEnabledForXltpTemplateTool)
+            if (ApiRegistrySettings.IsEnabledForXltpTemplateTool && !ApiRegistrySettings.IsEnabledForBundleTemplateTool)
             {
                 this.Close();
             }

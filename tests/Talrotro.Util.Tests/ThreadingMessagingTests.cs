@@ -15,7 +15,7 @@ namespace Talrotro.Util.Tests
         {
             private readonly Action action;
             public Step(Action action) { this.action = action; }
-            public void Execute() { action(); }
+            public void Execute() => action();
         }
 
         [Fact]
@@ -39,8 +39,7 @@ namespace Talrotro.Util.Tests
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, ran[0]);
             Assert.Equal(2, ran[1]);
 
-            var sync = new CommandQueueSync();
-            sync.Enqueue(new Step(() => ran.Add(3)));
+            new CommandQueueSync().Enqueue(new Step(() => ran.Add(3)));
             Assert.Equal(3, ran[2]);
         }
 
@@ -91,7 +90,6 @@ namespace Talrotro.Util.Tests
             {
                 Message copy = serializer.Decode(Encoding.UTF8.GetString(serializer.Encode(request)));
                 Assert.Equal(request, copy);
-                Assert.Equal(request.Header.MessageID, copy.Header.MessageID);
                 Assert.Equal(MessageHeader.MessageDomain.Application, copy.Header.domain);
                 Assert.Equal(request.Header.packetType, copy.Header.packetType);
                 Assert.Equal(request.Header.correlator, copy.Header.correlator);

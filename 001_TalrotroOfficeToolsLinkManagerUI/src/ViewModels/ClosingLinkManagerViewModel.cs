@@ -2,8 +2,6 @@ using Talrotro.OfficeTools.LinkManagerUI.Utils;
 
 namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 {
-    delegate void QuitApplicationEventHandler();
-
     class ClosingLinkManagerViewModel : ViewModelBase
     {
 

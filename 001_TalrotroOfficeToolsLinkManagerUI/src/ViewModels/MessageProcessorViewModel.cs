@@ -25,8 +25,9 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
     using Util = Talrotro.Util;
     using System.Collections.ObjectModel;
     using DataModel;
-    using LinkManagerUI.Utils;
-    using Window = Excel.Window;
+    using Talrotro.OfficeTools.LinkManagerUI.Utils;
+    using Window = Microsoft.Office.Interop.Excel.Window;
+    using LinkState = Talrotro.OfficeTools.DataModel.LinkState;
     using NLog;
     using OfficeTools.Infrastructure.ComShim;
 
@@ -211,6 +212,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 
 		public void onIncomingResponseMessage(object correlator, string msg)
 		{
+			Interlocked.CompareExchange(ref lastRequestCorrelator, null, correlator);
 
 			if (OFC_IncomingResponseMessage != null)
 			{
@@ -964,8 +966,6 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 					{
 						// MAy occur if the window s/b closed but wasn't....
 						hwnd = -1;
-						onIncomingResponseMessage(requestCorrelator, hwnd.ToString());
-						requestCorrelator = null;
 					}
 					exApp = null;
 					onIncomingResponseMessage(requestCorrelator, hwnd.ToString());
@@ -1002,7 +1002,11 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 				}));
 				backgroundExcelThread.Start();
 			}
-			
+			else
+			{
+				res = false;
+				onIncomingResponseMessage(requestCorrelator, "false");
+			}
 
 
 			return res;

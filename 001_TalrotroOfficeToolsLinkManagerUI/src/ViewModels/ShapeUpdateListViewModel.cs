@@ -105,12 +105,12 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                         {
                             foreach (var shapeUpdate in AllShapes)
                             {
-                                // Selects items needing action that are not in the RalroMex
+                                // Selects items needing action that are not in the DealMaven
                                 // states, plus items with no action pending whose workbook is
                                 // open.
                                 if ((shapeUpdate.CurrentShapeUpdateStatus == ShapeUpdateStatus.ClickForAction
-                                    && shapeUpdate.CurrentLinkState != LinkState.RalroMexReady
-                                    && shapeUpdate.CurrentLinkState != LinkState.RalroMexBroken)
+                                    && shapeUpdate.CurrentLinkState != LinkState.DealMavenReady
+                                    && shapeUpdate.CurrentLinkState != LinkState.DealMavenBroken)
                                     || (shapeUpdate.CurrentShapeUpdateStatus == ShapeUpdateStatus.NoAction
                                     && shapeUpdate.CurrentLinkState == LinkState.OpenWorkbook))
                                 {
@@ -139,8 +139,8 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                             foreach (var shapeUpdate in AllShapes)
                             {
                                 if ((shapeUpdate.CurrentShapeUpdateStatus == ShapeUpdateStatus.ClickForAction
-                                    && shapeUpdate.CurrentLinkState != LinkState.RalroMexReady
-                                    && shapeUpdate.CurrentLinkState != LinkState.RalroMexBroken)
+                                    && shapeUpdate.CurrentLinkState != LinkState.DealMavenReady
+                                    && shapeUpdate.CurrentLinkState != LinkState.DealMavenBroken)
                                     || (shapeUpdate.CurrentShapeUpdateStatus == ShapeUpdateStatus.NoAction
                                     && shapeUpdate.CurrentLinkState == LinkState.OpenWorkbook))
                                 {
@@ -168,7 +168,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                             foreach (var shapeUpdate in AllShapes)
                             {
                                 if ((shapeUpdate.CurrentShapeUpdateStatus == ShapeUpdateStatus.ClickForAction
-                                    && shapeUpdate.CurrentLinkState == LinkState.RalroMexReady))
+                                    && shapeUpdate.CurrentLinkState == LinkState.DealMavenReady))
                                 {
                                     shapeUpdate.DoUpdate();
                                 }
@@ -215,6 +215,20 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 
         private void SortList()
         {
+            ArrayList elements = new ArrayList();
+            for (int i = 0; i < AllShapes.Count; i++)
+            {
+                elements.Add(new SortElement(i, AllShapes[i]));
+            }
+            elements.Sort(new ListItemComparer());
+            for (int i = 0; i < elements.Count; i++)
+            {
+                int from = AllShapes.IndexOf((ShapeUpdateViewModel)((SortElement)elements[i]).Item);
+                if (from != i)
+                {
+                    AllShapes.Move(from, i);
+                }
+            }
         }
 
         #endregion
@@ -314,9 +328,9 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 
             foreach (ShapeUpdateViewModel shapeUpdateVM in AllShapes)
             {
-                // Committed items follow the locked filter, while Updated and Current follow the
+                // Locked items follow the locked filter, while Updated and Current follow the
                 // completed filter. All others stay visible.
-                if ((shapeUpdateVM.CurrentShapeUpdateStatus == ShapeUpdateStatus.Committed) && !showLocked)
+                if ((shapeUpdateVM.CurrentShapeUpdateStatus == ShapeUpdateStatus.Locked) && !showLocked)
                 {
                     shapeUpdateVM.Visibility = Visibility.Collapsed;
                 }

@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
+using LinkState = Talrotro.OfficeTools.DataModel.LinkState;
 
 namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 {

@@ -8,6 +8,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views {
     public partial class AnimatedProgress : UserControl {
         public AnimatedProgress() {
             InitializeComponent();
+            _animatedImage.AnimatedBitmap = Resource.WaitingIcon;
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
         {
             // Loaded and Unloaded are wired in XAML and start and stop the animation.
             InitializeComponent();
+            _animatedImage.AnimatedBitmap = Resource.WaitingIcon;
         }
 
         /// <summary>

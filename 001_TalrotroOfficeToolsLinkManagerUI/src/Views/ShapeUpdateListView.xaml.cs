@@ -67,11 +67,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
 
             }
 
-            // The value is read from the "HostApplication" entry although the check is on
-            // "defaultAnimationDuration". double.Parse throws if that entry is not numeric.
+            // The host may set the duration in seconds; double.Parse throws if it is not numeric.
             if (ApplicationProperties.GlobalProperties.ContainsKey(@"defaultAnimationDuration"))
             {
-                defaultAnimationDuration = double.Parse(ApplicationProperties.GlobalProperties[@"HostApplication"].ToString());
+                defaultAnimationDuration = double.Parse(ApplicationProperties.GlobalProperties[@"defaultAnimationDuration"].ToString());
             }
 
             this.Loaded +=

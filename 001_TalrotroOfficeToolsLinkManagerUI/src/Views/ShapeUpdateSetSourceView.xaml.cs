@@ -32,11 +32,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                 
             }
 
-            // As in the list view, the key that is checked differs from the key that is read, and
-            // the parse throws if that entry is not numeric.
+            // As in the list view, the host may set the duration; the parse throws if it is not numeric.
             if (ApplicationProperties.GlobalProperties.ContainsKey(@"defaultAnimationDuration"))
             {
-                defaultAnimationDuration = double.Parse(ApplicationProperties.GlobalProperties[@"HostApplication"].ToString());
+                defaultAnimationDuration = double.Parse(ApplicationProperties.GlobalProperties[@"defaultAnimationDuration"].ToString());
             }
 
             this.myDataGrid.Grid.SelectedIndex = 0;

@@ -48,7 +48,8 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
                             var downloadWebRequest = WebRequest.Create(proxyUrl + redirectToS3Url);
                             using (var response = downloadWebRequest.GetResponse())
                             {
-                                var dataFolder = Path.Combine(Path.GetTempPath(), @"Talrotro\data\");
+                                var dataFolder = Path.Combine(Path.GetTempPath(), "Talrotro", "data") + Path.DirectorySeparatorChar;
+                                Directory.CreateDirectory(dataFolder);
                                 var tempPath = $"{dataFolder}{metadata.name}";
 
                                 // Rejects names such as "..\x" that would place the file outside

@@ -34,7 +34,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             }
 
             // The trailing separator marks the export target as a directory.
-            var destPath = Path.Combine(Path.GetTempPath(), @"Talrotro\data\");
+            var destPath = Path.Combine(Path.GetTempPath(), "Talrotro", "data") + Path.DirectorySeparatorChar;
 
             app.Export(((SmartApplication)app).Versions.Latest, destPath);
 
@@ -57,7 +57,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             var methodBase = System.Reflection.MethodBase.GetCurrentMethod();
             var fileName = methodBase.Module.FullyQualifiedName;
 
-            var url = $"{Path.GetDirectoryName(fileName)}\\devurl.txt";
+            var url = Path.Combine(Path.GetDirectoryName(fileName), "devurl.txt");
             if (File.Exists(url))
             {
                 LogManager.GetCurrentClassLogger().Warn("Using development server for inventory data access.");
@@ -74,6 +74,16 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             ITemplateInventoryAccessor streamReader = new BasvTemplateInventoryAccessor(isDerivTemplates: false);
             
             return streamReader.GetTemplateHierarchy(culture);
+        }
+
+        public static DbgTemplateHeirarchy GetDerivativeTemplateHierarchy(System.Globalization.CultureInfo culture)
+        {
+            return new BasvTemplateInventoryAccessor(isDerivTemplates: true).GetTemplateHierarchy(culture);
+        }
+
+        public static ITemplateInventoryAccessor GetWebServiceTemplateInventoryAccessor()
+        {
+            return new WebServiceTemplateInventoryAccessor();
         }
 
         public static System.Drawing.Image GetScreenPreview(Talrotro.OfficeTools.DataModel.DbgTemplate metadata)

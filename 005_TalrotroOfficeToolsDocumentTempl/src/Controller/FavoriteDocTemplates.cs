@@ -61,7 +61,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
             }
             var favTreeNode = _favoritesTree.SelectedNode;
             dialog.SetParentPath(favTreeNode.FullPath);
-            if (dialog.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(dialog.FolderName))
             {
                 _model.Favorites.AddFolder(favTreeNode, dialog.FolderName);
                 foreach (TreeNode node in favTreeNode.Nodes)

@@ -97,7 +97,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
         [System.Runtime.InteropServices.DllImport("user32")]
         private static extern int SetWindowPos(int hwnd, int hWndInsertAfter, int x, int y, int cx, int cy, int wFlags);
 
-        public void LinkWithModel(Model.DocTemplateModel model)
+        public void LinkWithModel(DocTemplateModel model)
         {
             _model = model;
             _model.FilterResourceMgr = _multiYellowKeyPicker.ResourceManager;
@@ -717,10 +717,10 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
                 // above the parent window and not behind it. The window is set back to normal
                 // after the 100 ms sleep, so the host stays topmost only briefly. Both calls pass
                 // SWP_NOMOVE | SWP_NOSIZE, so position and size are left alone.
-                SetWindowPos(ctl.Handle.ToInt32(), HWND_TOPMOST, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE); // show it top most
+                if (ShellAPI.IsWindows) SetWindowPos(ctl.Handle.ToInt32(), HWND_TOPMOST, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE); // show it top most
                 _popup.Show(_filterDropdownButton);
                 System.Threading.Thread.Sleep(100);
-                SetWindowPos(ctl.Handle.ToInt32(), HWND_NOTOPMOST, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE);   // then set it back to normal
+                if (ShellAPI.IsWindows) SetWindowPos(ctl.Handle.ToInt32(), HWND_NOTOPMOST, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE);   // then set it back to normal
 			}
 			// The flag is cleared after every click, so it only ever skips the one click that
 			// closed the popup.
@@ -788,9 +788,8 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
                     OptShowFile.ShowFile, OptIdentify.ByName);
                 if (_model.SelectedTemplate != null)
                 {
-                    // Favorites nodes are matched by the upper-cased template name, the same form
-                    // used by the TemplatesByName lookup in _favoritesTree_AfterSelect.
-                    SelectRecentSelected(this._favoritesTree.Nodes, this._model.SelectedTemplate.name.ToUpper());
+                    // Favorites nodes are named by the template name as stored (OptIdentify.ByName).
+                    SelectRecentSelected(this._favoritesTree.Nodes, this._model.SelectedTemplate.name);
                 }
             }
         }

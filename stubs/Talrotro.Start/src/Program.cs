@@ -13,10 +13,11 @@ namespace Talrotro.Start
         static readonly Dictionary<string, Func<IDictionary<string, string>, Form>> Tools =
             new Dictionary<string, Func<IDictionary<string, string>, Form>>(StringComparer.OrdinalIgnoreCase)
         {
-            { "ChartWizard", ChartWizardTool.Start },
             { "FieldsSearchTool", FieldsSearchTool.Start },
             { "ExpressData", ExpressData.Start },
             { "SmartTagOptions", SmartTagOptions.Start },
+            { "TemplateOpen", TemplateOpenTool.Start },
+            { "DerivativeTemplateOpen", TemplateOpenTool.StartDerivatives },
         };
 
         [STAThread]
