@@ -29,7 +29,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI {
         /// </summary>
         private void OnSmartClientMessage(int enc, string schema, byte[] msg) {
             _lastMessageCookie = schema;
-            this._linkManagerUI.OFC_IncomingMessage(msg.ToString());
+            this._linkManagerUI.OFC_IncomingMessage(System.Text.Encoding.UTF8.GetString(msg));
         }
 
         /// <summary>
@@ -45,6 +45,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI {
             this._linkManagerUI.OFC_OutgoingMessage += onMessageFromLinkmanagerToSC;
             this._linkManagerUI.OFC_IncomingResponseMessage += onResponseFromLinkManagerToSC;
             this._linkManagerUI.OFC_QuitApplication += OFC_QuitApplication;
+            this._smartClientHostAdapter.MessageReceived += OnSmartClientMessage;
         }
 
         /// <summary>

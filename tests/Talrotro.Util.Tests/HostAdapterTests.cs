@@ -56,6 +56,13 @@ namespace Talrotro.Util.Tests
 
             Message request = host.SendRequest(new Dictionary<string, string> { { "Message", "status?" } }, true);
             Assert.Equal("re: status?", host.ResponseTo(request).Content["Message"]);
+
+            // A message in another encoding is no Message: it reaches the tool's raw handler with its schema.
+            string raw = null;
+            tool.Adapter.MessageReceived += (encoding, schema, bytes) => raw = schema + ":" + System.Text.Encoding.UTF8.GetString(bytes);
+            host.SendRaw(1, "linkmanager", System.Text.Encoding.UTF8.GetBytes("addShape 8"));
+            Assert.Equal("linkmanager:addShape 8", raw);
+            Assert.Single(tool.Oneways);
         }
 
         [Fact]

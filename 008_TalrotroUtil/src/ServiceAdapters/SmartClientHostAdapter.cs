@@ -61,6 +61,12 @@ namespace Talrotro.Util.ServiceAdapters
 
         public IDictionary<string, string> InitializationParameters { get; private set; }
 
+        /// <summary>
+        /// Raised on the tool's context for a host message in an encoding other than the Message encodings, with
+        /// its encoding, schema and bytes.
+        /// </summary>
+        public event Action<int, string, byte[]> MessageReceived;
+
         public void SendOnewayMessage(IDictionary<string, string> message, bool isApplicationMessage)
         {
             Send(Message.CreateOnewayMessage(message, isApplicationMessage));
@@ -99,8 +105,14 @@ namespace Talrotro.Util.ServiceAdapters
         /// Runs on the host's thread. A message the tool has no sink or command for is logged and
         /// dropped; if it is a request, the host gets a failure answer.
         /// </summary>
-        private void OnHostMessage(int encoding, byte[] bytes)
+        private void OnHostMessage(int encoding, string schema, byte[] bytes)
         {
+            Action<int, string, byte[]> raw = MessageReceived;
+            if (raw != null && encoding != MessageHeader.MESSAGE_ENCODING_JSON && encoding != MessageHeader.MESSAGE_ENCODING_XML)
+            {
+                Deliver(null, () => { raw(encoding, schema, bytes); return true; });
+                return;
+            }
             Message message = null;
             try
             {

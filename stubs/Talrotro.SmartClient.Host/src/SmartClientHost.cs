@@ -74,8 +74,17 @@ namespace Talrotro.SmartClient.Hosting
             if (_tool == null)
                 throw new InvalidOperationException("No tool is connected to the host");
             Print("host -> tool", message);
-            _tool(MessageHeader.MESSAGE_ENCODING_JSON, _json.Encode(message));
+            _tool(MessageHeader.MESSAGE_ENCODING_JSON, typeof(Message).FullName, _json.Encode(message));
             return message;
+        }
+
+        /// <summary>Sends a message that is no Message, in its own encoding and schema.</summary>
+        public void SendRaw(int encoding, string schema, byte[] message)
+        {
+            if (_tool == null)
+                throw new InvalidOperationException("No tool is connected to the host");
+            Print("host -> tool: " + schema + " in encoding " + encoding);
+            _tool(encoding, schema, message);
         }
 
         private void Print(string direction, Message message)

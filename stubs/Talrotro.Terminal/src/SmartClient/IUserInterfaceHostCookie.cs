@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 namespace Talrotro.SmartClient.Hosting
 {
-    /// <summary>Called by the host for each message it sends to the tool.</summary>
-    public delegate void HostMessageHandler(int encoding, byte[] message);
+    /// <summary>Called by the host for each message it sends to the tool; the schema names the message's kind.</summary>
+    public delegate void HostMessageHandler(int encoding, string schema, byte[] message);
 
     public interface IUserInterfaceHostCookie
     {
