@@ -75,6 +75,7 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
 
             _navigationTaskpaneHost = new NavigationTaskpane(_cookie, Tiling, UnTiling);
             _navigationTaskpaneHost.Dock = DockStyle.Fill;
+            _navigationTaskpaneHost.OnDataTransparencyCall += _navigationTaskpaneHost_OnDataTransparencyCall;
 
             DoTaskPaneAttachment();
 
@@ -340,7 +341,7 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
         }
 
         /// <summary>
-        /// The getter returns the first control only when there is more than one. The setter always
+        /// The getter returns the shown control, or null when there is none. The setter always
         /// marks the context as DataTransparency, whatever control is set.
         /// </summary>
         public Control ContentControl
@@ -348,7 +349,7 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
             get
             {
                 if(Controls!= null)
-                    if (Controls.Count >1)
+                    if (Controls.Count > 0)
                        return Controls[0];
                 return null;
             }

@@ -14,6 +14,7 @@ namespace Talrotro.Start
             new Dictionary<string, Func<IDictionary<string, string>, Form>>(StringComparer.OrdinalIgnoreCase)
         {
             { "FieldsSearchTool", FieldsSearchTool.Start },
+            { "NavigationPane", NavigationPane.Start },
             { "ExpressData", ExpressData.Start },
             { "SmartTagOptions", SmartTagOptions.Start },
             { "TemplateOpen", TemplateOpenTool.Start },
