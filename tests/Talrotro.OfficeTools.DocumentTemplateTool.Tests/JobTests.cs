@@ -125,6 +125,8 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
             Assert.Equal("stand-in workbook FxCarry.xlsx (SmartClient)", File.ReadAllText(exported).Trim());
             Assert.Equal("FxCarry.xlsx", new TcTemplateLocationAccessor().GetTemplateLocation(template));
             Assert.Contains("command 1 fifw xltp /open FxCarry<go>", BofaddinImports.Calls);
+            var bundled = new BundleTemplateLocationAccessor().GetTemplateLocation(model.FindTemplateByName("DividendMonitor.xlsx"));
+            Assert.Equal(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "bundles", "tmpl", "1", "DividendMonitor.xlsx")), File.ReadAllText(bundled));
             Assert.Null(model.FindTemplateByName("NoSuchTemplate.xls"));   // not found: the dialog says so
         }
 

@@ -35,15 +35,24 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             }
             catch (WebException webException)
             {
-                if (webException.Response != null)
+                var redirect = webException.Response;
+                // Mono fails a 308 without handing the response on; asked without redirects, it returns it.
+                if (redirect == null && webException.Status == WebExceptionStatus.UnknownError)
+                {
+                    var again = (HttpWebRequest)WebRequest.Create(url);
+                    again.AllowAutoRedirect = false;
+                    try { redirect = again.GetResponse(); } catch (WebException) { }
+                }
+                if (redirect != null)
                 {
                     try
                     {
-                        if (((HttpWebResponse)webException.Response).StatusCode == (HttpStatusCode)308)
+                        if (((HttpWebResponse)redirect).StatusCode == (HttpStatusCode)308)
                         {
                             // The Location header is a relative path, so it is joined to the proxy
                             // base below.
-                            string redirectToS3Url = webException.Response.Headers["location"];
+                            string redirectToS3Url = redirect.Headers["location"];
+                            redirect.Close();
 
                             var downloadWebRequest = WebRequest.Create(proxyUrl + redirectToS3Url);
                             using (var response = downloadWebRequest.GetResponse())
