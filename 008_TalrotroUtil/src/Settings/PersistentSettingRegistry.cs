@@ -72,7 +72,7 @@ namespace Talrotro.Util
             }
         }
 
-        private static T FromStored(object stored)
+        internal static T FromStored(object stored)
         {
             Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
             if (type.IsInstanceOfType(stored))
@@ -247,14 +247,7 @@ namespace Talrotro.Util
                 object stored = PersistenceSettingHelper.GetPersistenceSetting(_collectionId, _version, _name);
                 if (stored == null)
                     return _defaultValue;
-                if (_fromStore != null)
-                    return _fromStore(stored);
-                Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-                if (type.IsInstanceOfType(stored))
-                    return (T)stored;
-                if (type.IsEnum)
-                    return (T)Enum.Parse(type, stored.ToString());
-                return (T)Convert.ChangeType(stored, type, System.Globalization.CultureInfo.InvariantCulture);
+                return _fromStore != null ? _fromStore(stored) : PersistentSettingRegistry<T>.FromStored(stored);
             }
             set
             {
