@@ -123,9 +123,10 @@ namespace Talrotro.OfficeTools.ChartWizard
                     _panelLoading.Visible = false;
                 }
                 // The previous cursor is saved and restored once the row is added.
-                IntPtr handle = SetCursor(LoadCursor(IntPtr.Zero, IDC_WAIT));
+                Cursor handle = Cursor.Current;
+                Cursor.Current = Cursors.WaitCursor;
                 dataGridView.Rows.Add(cells);
-                SetCursor(handle);
+                Cursor.Current = handle;
 
             }
             SetBusinessModel();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.ApplicationBlocks.UIProcess;
@@ -272,8 +273,8 @@ namespace Talrotro.OfficeTools.ChartWizard
                 // back from the model.
                 if (Controller.ChartWizardPath == ChartWizardPath.MultipleSecurityChartPath)
                 {
-                    ((ComboItem<MultiSecurityNoSpreadRatioChartsModel.Period>) _comboBoxPeriod.SelectedItem).DataValue =
-                        ((MultiSecurityNoSpreadRatioChartsModel) _model).ChartPeriod;
+                    _comboBoxPeriod.SelectedItem = _comboBoxPeriod.Items.Cast<ComboItem<MultiSecurityNoSpreadRatioChartsModel.Period>>()
+                        .First(item => item.DataValue == ((MultiSecurityNoSpreadRatioChartsModel) _model).ChartPeriod);
 
                     switch (((MultiSecurityNoSpreadRatioChartsModel) _model).ChartDataStyle)
                     {

@@ -1,4 +1,3 @@
-using Talrotro.OfficeTools.UIIntegration;
 using Microsoft.ApplicationBlocks.UIProcess;
 using System;
 using System.ComponentModel;
@@ -333,7 +332,7 @@ namespace Talrotro.OfficeTools.ChartWizard
     /// <summary>
     /// It implements IOfficeComponent interface for managing presentations.
     /// </summary>
-    public partial class PowerPointComponent : Talrotro.OfficeTools.UIIntegration.IOfficeComponent, IDisposable
+    public partial class PowerPointComponent : IOfficeComponent, IDisposable
     {
         /// <summary>
         /// Holds component cookie (for powerpoint, it is the running table of active powerpoint application).
@@ -824,7 +823,7 @@ namespace Talrotro.OfficeTools.ChartWizard
         /// </summary>
         public ApplicationType AppType
         {
-            get { return UIIntegration.ApplicationType.PowerPoint; }
+            get { return ApplicationType.PowerPoint; }
         }
 
         #region IDisposable Members

@@ -10,13 +10,10 @@ namespace Talrotro.OfficeTools.ChartWizard
     using Microsoft.Office.Interop.Excel;
     using Talrotro.OfficeTools.DataModel.Charts;
     using Talrotro.OfficeTools.DataModel;
-    using Talrotro.OfficeTools.DataModel.Templates;
     using Talrotro.Util;
     using Talrotro.Util.Excel;
     using Talrotro.Util.Report;
     using Talrotro.Util.Api.DataTypes;
-    using Talrotro.Tools.CompatibilityLib;
-    using Talrotro.Excel.FormulaRendering;
     using System.Configuration;
 
     /// <summary>
@@ -108,10 +105,9 @@ namespace Talrotro.OfficeTools.ChartWizard
                     controller.SavedChartsModel.SelectedSavedChart.HideFooterText = this.GetParameter(10);
                     controller.SavedChartsModel.SelectedSavedChart.HideFooterDate = this.GetParameter(11);
                     controller.SavedChartsModel.SelectedSavedChart.AutoLinkSecurity = this.GetParameter(12);
-                    // This static flag is recomputed only at the end of this method. Here it still
-                    // holds the value left by the previous launch in this process, which decides
-                    // whether slots 13 and 14 are read.
-                    if (IsChartThemeOverrideEnabled)
+                    // The static flag is only recomputed at the end of this method; for PowerPoint
+                    // and Word it becomes the registry setting read here.
+                    if (ApiRegistrySettings.IsChartThemeOverrideEnabled)
                     {
                         controller.SavedChartsModel.SelectedSavedChart.ThemeOverrideOwnersUUID = this.GetParameter(13);
                         controller.ThemeOverrideOwnersUUID = this.GetParameter(13);
@@ -179,7 +175,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                     controller.SavedChartsModel.SelectedSavedChart.HideFooterText = this.GetParameter(10);
                     controller.SavedChartsModel.SelectedSavedChart.HideFooterDate = this.GetParameter(11);
                     controller.SavedChartsModel.SelectedSavedChart.AutoLinkSecurity = this.GetParameter(12);
-                    if (IsChartThemeOverrideEnabled)
+                    if (ApiRegistrySettings.IsChartThemeOverrideEnabled)
                     {
                         controller.SavedChartsModel.SelectedSavedChart.ThemeOverrideOwnersUUID = this.GetParameter(13);
                         controller.ThemeOverrideOwnersUUID = this.GetParameter(13);

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 
 using AxBlpCompXLib;
 
-using Talrotro.OfficeTools.AddinCore;
 using Talrotro.OfficeTools.BChartLib;
 using Talrotro.OfficeTools.DataModel;
 using Talrotro.OfficeTools.DataModel.Charts;
@@ -375,7 +374,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                     this.comboBoxBookmarks.Visible = false;
                 }
             }
-            else if (controller.AppType == Talrotro.OfficeTools.AddinCore.ApplicationType.Excel)
+            else if (controller.AppType == ApplicationType.Excel)
             {
                 this._spExportOption.Visible = false;
 
@@ -2437,7 +2436,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             this.rangePickerFormulaRange.Range = "";
             this.rangePickerFormulaRange.Size = new System.Drawing.Size(260, 21);
             this.rangePickerFormulaRange.TabIndex = 5;
-            this.rangePickerFormulaRange.Load += new System.EventHandler(this.rangePickerFormulaRange_Load);
+            this.rangePickerFormulaRange.Enter += new System.EventHandler(this.rangePickerFormulaRange_Load);
             // 
             // checkBoxFormulaLinking
             // 

@@ -1,4 +1,3 @@
-using Talrotro.OfficeTools.BChartAdapter;
 using Talrotro.OfficeTools.DataModel.Charts;
 using Talrotro.OfficeTools.UIProcess;
 using Talrotro.OfficeTools.ChartWizard.Services;
@@ -222,16 +221,16 @@ namespace Talrotro.OfficeTools.ChartWizard
                     _panelLoading.Visible = false;
                 }
 
-                // The wait cursor is shown while a row is added, then the previous cursor handle
-                // returned by SetCursor is restored.
-                IntPtr pWait = SetCursor(LoadCursor(IntPtr.Zero, IDC_WAIT));
+                // The wait cursor is shown while a row is added, then the previous cursor is restored.
+                Cursor pWait = Cursor.Current;
+                Cursor.Current = Cursors.WaitCursor;
                 // A grid with no columns would throw on Rows.Add, so such a row is dropped.
                 if (dataGridView.ColumnCount != 0)
                 {
                     dataGridView.Rows.Add(cells);
                 }
 
-                SetCursor(pWait);
+                Cursor.Current = pWait;
             }
 
             // Runs on every call, and after Invoke also on the calling thread. The model is
@@ -525,7 +524,8 @@ namespace Talrotro.OfficeTools.ChartWizard
 
                 Int32 rowIndex = collection[0].Index;
                 string key = (string)_dataGridViewFolderNames.Rows[rowIndex].Cells[0].Value;
-                List<ChartElement> list = _foldersCollection[key];
+                // Under Mono a new row is selected before its cells are filled, so the key can still be null.
+                List<ChartElement> list = key == null ? null : _foldersCollection[key];
 
                 if (list != null)
                 {
@@ -676,14 +676,9 @@ namespace Talrotro.OfficeTools.ChartWizard
         }
         private void InitChartNameGrid()
         {
-            _dataGridViewChartNames.DataSource = _dataTableChartNames;
-
             DataColumn column0 = new DataColumn("folderNameColumn", typeof(String));
             column0.Caption = "Folder Name";
             _dataTableChartNames.Columns.Add(column0);
-            // A grid column exists only after the matching DataColumn has been added through the
-            // DataSource binding, so each index is set right after its Add.
-            _dataGridViewChartNames.Columns[0].Visible = false;
 
             DataColumn column1 = new DataColumn("shortcutColumn", typeof(Int32));
             column1.Caption = "Shortcut";
@@ -692,28 +687,34 @@ namespace Talrotro.OfficeTools.ChartWizard
             DataColumn column2 = new DataColumn("chartIdColumn", typeof(Int32));
             column2.Caption = "Id";
             _dataTableChartNames.Columns.Add(column2);
-            _dataGridViewChartNames.Columns[2].Visible = false;
 
             DataColumn column3 = new DataColumn("chartNameColumn", typeof(String));
             column3.Caption = "Chart Name";
             _dataTableChartNames.Columns.Add(column3);
-            _dataGridViewChartNames.Columns[3].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 
 
             DataColumn column4 = new DataColumn("dateAccessedColumn", typeof(string));
             column4.Caption = "Last Viewed";
             _dataTableChartNames.Columns.Add(column4);
-            _dataGridViewChartNames.Columns[4].Width = 140;
 
 
             DataColumn column5 = new DataColumn("chartTypeColumn", typeof(string));
             column5.Caption = "Type";
             _dataTableChartNames.Columns.Add(column5);
-            _dataGridViewChartNames.Columns[5].Width = 50;
 
             DataColumn column6 = new DataColumn("chartUUIDColumn", typeof(Int32));
             column6.Caption = "ChartUUID";
             _dataTableChartNames.Columns.Add(column6);
+
+            // The grid makes its columns from the table's when bound, so it is bound once they all exist
+            // (and once it has its window, which Mono's grid rebinds to, remaking the columns).
+            IntPtr gridWindow = _dataGridViewChartNames.Handle;
+            _dataGridViewChartNames.DataSource = _dataTableChartNames;
+            _dataGridViewChartNames.Columns[0].Visible = false;
+            _dataGridViewChartNames.Columns[2].Visible = false;
+            _dataGridViewChartNames.Columns[3].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            _dataGridViewChartNames.Columns[4].Width = 140;
+            _dataGridViewChartNames.Columns[5].Width = 50;
             _dataGridViewChartNames.Columns[6].Visible = false;
 
 

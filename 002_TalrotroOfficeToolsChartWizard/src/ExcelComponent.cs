@@ -309,7 +309,7 @@ namespace Talrotro.OfficeTools.ChartWizard
         public event OnComponentOpenHandler OnComponentOpen;
 
 
-        public Util.ApplicationType AppType
+        public ApplicationType AppType
         {
             get { return ApplicationType.Excel; }
         }

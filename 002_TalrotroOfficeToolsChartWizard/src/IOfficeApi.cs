@@ -1,11 +1,8 @@
 using System;
-using Talrotro.OfficeTools.Common;
 using NLog;
 using Microsoft.Office.Interop;
 using Word = Microsoft.Office.Interop.Word;
 using Excel = Microsoft.Office.Interop.Excel;
-using Talrotro.OfficeTools.Common.Parser;
-using Talrotro.OfficeTools.ChartWizard.WizardControl.Helpers;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 namespace Talrotro.OfficeTools.ChartWizard

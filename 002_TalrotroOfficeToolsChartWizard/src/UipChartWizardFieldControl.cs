@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Talrotro.OfficeTools.DataModel.Charts;
-using Talrotro.OfficeTools.FieldsSearchTool;
+using Talrotro.OfficeTools.TSFieldsSearchTool;
 using Talrotro.OfficeTools.UIProcess;
 using Talrotro.OfficeTools.Wizard;
 using Talrotro.Util;
@@ -100,7 +100,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             SortedList selectedYellowKeys = WizardController.SelectedYellowKeys;
             if (selectedYellowKeys.Count == 0)
             {
-                var ms = MARKETSECTOR.EQUITY.ToString();
+                var ms = MARKETSECTOR.Equity.ToString();
                 selectedYellowKeys.Add(ms, ms);
             }
 
@@ -290,7 +290,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             switch (e.Key)
             {
 
-                case "DataWizardPath":
+                case "ChartWizardPath":
                     InitializePath();
                     control.SetNewFilters(GetContentFilter(), WizardController.SelectedYellowKeys);
                     break;

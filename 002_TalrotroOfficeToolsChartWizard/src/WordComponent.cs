@@ -5,8 +5,6 @@ using Talrotro.Util;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Talrotro.Util.Excel;
-using IA = Talrotro.OfficeTools.DataModel.ConvertToImageAdapter;
-using OA = Talrotro.Excel.FormulaRendering.OfficeAdapter;
 
 namespace Talrotro.OfficeTools.ChartWizard
 {
@@ -419,7 +417,7 @@ namespace Talrotro.OfficeTools.ChartWizard
         public event OnComponentOpenHandler OnComponentOpen;
 
 
-        public Util.ApplicationType AppType
+        public ApplicationType AppType
         {
             get { return ApplicationType.Word; }
         }

@@ -84,11 +84,12 @@ namespace Talrotro.Util
             // ConfigurationManager caches its loaded configuration in private static fields;
             // clearing them forces the next read to load from the newly set APP_CONFIG_FILE.
             // Without this step the old settings stay in effect.
-            typeof(ConfigurationManager).GetField("s_initState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-            typeof(ConfigurationManager).GetField("s_configSystem", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // (Mono's ConfigurationManager has none of these fields: there nothing is cleared.)
+            typeof(ConfigurationManager).GetField("s_initState", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, 0);
+            typeof(ConfigurationManager).GetField("s_configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             // The client path cache is cleared too, otherwise the old file path would still be
-            // resolved. First throws if the type is not found.
-            typeof(ConfigurationManager).Assembly.GetTypes().Where((Type x) => x.FullName == "System.Configuration.ClientConfigPaths").First().GetField("s_current", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // resolved.
+            typeof(ConfigurationManager).Assembly.GetTypes().Where((Type x) => x.FullName == "System.Configuration.ClientConfigPaths").FirstOrDefault()?.GetField("s_current", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
         }
     }
 }

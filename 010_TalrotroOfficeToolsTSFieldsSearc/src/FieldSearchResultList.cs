@@ -217,7 +217,9 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             // Values above 2 are capped to 2; zero or a negative value hides all type icons and
             // text. Each icon takes about 20 pixels, so 2 types give a 40 pixel column.
             _numberOfFieldTypesShown = Math.Min(value, MAX_NUMBER_OF_FIELD_TYPES_SHOWN);
-            ColFieldType.Width = 20 * _numberOfFieldTypesShown;
+            // A grid column cannot be narrower than its MinimumWidth: with no types it is hidden instead.
+            ColFieldType.Visible = _numberOfFieldTypesShown > 0;
+            ColFieldType.Width = Math.Max(ColFieldType.MinimumWidth, 20 * _numberOfFieldTypesShown);
         }
 
         public void SetFieldsSearchToolMode(bool value)

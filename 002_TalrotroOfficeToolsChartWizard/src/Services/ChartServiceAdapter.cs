@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Script.Serialization;
-using Talrotro.OfficeTools.Common;
 using NLog;
-using Talrotro.OfficeTools.ChartWizard.WizardControl.DataEntryPage;
 using Talrotro.Util;
 
 namespace Talrotro.OfficeTools.ChartWizard.Services

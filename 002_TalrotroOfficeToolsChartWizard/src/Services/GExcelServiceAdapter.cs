@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Script.Serialization;
-using Talrotro.OfficeTools.Common;
 using NLog;
-using Talrotro.OfficeTools.ChartWizard.WizardControl.Model;
-using Talrotro.OfficeTools.ChartWizard.WizardControl.DataEntryPage;
-using static Talrotro.OfficeTools.ChartWizard.WizardControl.DataEntryPage.ThemeOptionsControl;
-using Talrotro.OfficeTools.ChartWizard.WizardControl.DataEntryPage.RKLookupLibrary;
 using Talrotro.Util;
 
 namespace Talrotro.OfficeTools.ChartWizard.Services

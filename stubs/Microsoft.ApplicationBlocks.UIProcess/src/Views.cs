@@ -100,7 +100,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
 
         public WizardContainer()
         {
-            Size = new Size(600, 460);
+            Size = new Size(680, 520);
             FlowLayoutPanel buttons = new FlowLayoutPanel
             {
                 Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(4)
@@ -112,6 +112,9 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             _next.Click += delegate { Transition(t => t.DoNext()); };
             _finish.Click += delegate { if (Transition(t => t.DoFinish())) _navigator.OnNavigated(); };
             _cancel.Click += delegate { if (Transition(t => t.DoCancel())) _navigator.OnCancelled(); };
+            // The container has its window from the start, as the host's does, so the pages' controls get theirs
+            // when added and work finished on other threads is marshalled to this one.
+            CreateControl();
         }
 
         public Button BackButton { get { return _back; } }

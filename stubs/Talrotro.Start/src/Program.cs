@@ -13,6 +13,7 @@ namespace Talrotro.Start
         static readonly Dictionary<string, Func<IDictionary<string, string>, Form>> Tools =
             new Dictionary<string, Func<IDictionary<string, string>, Form>>(StringComparer.OrdinalIgnoreCase)
         {
+            { "ChartWizard", ChartWizardTool.Start },
             { "FieldsSearchTool", FieldsSearchTool.Start },
             { "NavigationPane", NavigationPane.Start },
             { "ExpressData", ExpressData.Start },
