@@ -125,7 +125,11 @@ namespace Talrotro.OfficeTools.ChartWizard
                 // The previous cursor is saved and restored once the row is added.
                 Cursor handle = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
-                dataGridView.Rows.Add(cells);
+                // The row gets its cells before it is added: Mono's grid selects a new row (raising
+                // SelectionChanged) before it fills in the values given to Rows.Add.
+                DataGridViewRow row = new DataGridViewRow();
+                row.CreateCells(dataGridView, cells);
+                dataGridView.Rows.Add(row);
                 Cursor.Current = handle;
 
             }

@@ -227,7 +227,11 @@ namespace Talrotro.OfficeTools.ChartWizard
                 // A grid with no columns would throw on Rows.Add, so such a row is dropped.
                 if (dataGridView.ColumnCount != 0)
                 {
-                    dataGridView.Rows.Add(cells);
+                    // The row gets its cells before it is added: Mono's grid selects a new row (raising
+                    // SelectionChanged) before it fills in the values given to Rows.Add.
+                    DataGridViewRow row = new DataGridViewRow();
+                    row.CreateCells(dataGridView, cells);
+                    dataGridView.Rows.Add(row);
                 }
 
                 Cursor.Current = pWait;
@@ -524,8 +528,7 @@ namespace Talrotro.OfficeTools.ChartWizard
 
                 Int32 rowIndex = collection[0].Index;
                 string key = (string)_dataGridViewFolderNames.Rows[rowIndex].Cells[0].Value;
-                // Under Mono a new row is selected before its cells are filled, so the key can still be null.
-                List<ChartElement> list = key == null ? null : _foldersCollection[key];
+                List<ChartElement> list = _foldersCollection[key];
 
                 if (list != null)
                 {

@@ -59,7 +59,10 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                 Assert.True(Wizard.Pump(() => themes.Items.Count > 0));
                 themes.SelectedItem = themes.Items.Cast<ThemeInfo>().First(t => t.ThemeId == 7);
                 wizard.Find<Button>("_btnDefaultTheme").PerformClick();
-                Assert.Equal("4242:7", new ChartWizardController().ExcelChartThemeDefault);
+                ChartWizardController next = new ChartWizardController();
+                Assert.Equal("4242:7", next.ExcelChartThemeDefault);
+                next.ExcelChartThemeDefault = null;
+                next.UpdateChartSettings();
             }
         }
 

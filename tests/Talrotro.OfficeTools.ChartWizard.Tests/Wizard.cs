@@ -10,6 +10,9 @@ using Talrotro.Start;
 using Talrotro.Util;
 using Talrotro.Util.ServiceAdapters;
 
+// One wizard at a time: the tests share the process's windows, settings and Office stand-ins.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Talrotro.OfficeTools.ChartWizard.Tests
 {
     /// <summary>The chart wizard as the start program opens it, in a form, over a copy of the chart store.</summary>
@@ -92,6 +95,8 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
 
         public void Dispose()
         {
+            // Replies of the chart service still on their way are delivered before the window goes.
+            Pump(() => false, 500);
             _form.Dispose();
             File.Delete(Store);
         }

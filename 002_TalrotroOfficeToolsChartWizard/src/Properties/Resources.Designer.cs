@@ -47,11 +47,6 @@ namespace Talrotro.OfficeTools.ChartWizard.Properties
             get { return ResourceManager.GetString("WizardCaptionPropertiesStep", resourceCulture); }
         }
 
-        internal static string WizardCaptionSavedAndTemplatesStep
-        {
-            get { return ResourceManager.GetString("WizardCaptionSavedAndTemplatesStep", resourceCulture); }
-        }
-
         internal static string WizardPathSingleSecurityChart
         {
             get { return ResourceManager.GetString("WizardPathSingleSecurityChart", resourceCulture); }

@@ -115,12 +115,16 @@ namespace Microsoft.Office.Interop.Word
     {
         public event ApplicationEvents4_DocumentOpenEventHandler DocumentOpen;
 
+        public ApplicationClass()
+        {
+            Documents.Opened += document => DocumentOpen?.Invoke(document);
+        }
+
         private object CarryOutDocumentMacro(string macro, object[] a)
         {
             if (macro == "BBOpenPresentation")
             {
-                Document document = Documents.Open(a[0]);
-                DocumentOpen?.Invoke(document);
+                Documents.Open(a[0]);
                 return true;
             }
             Document active = ActiveDocument;

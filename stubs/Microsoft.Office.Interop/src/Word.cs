@@ -32,6 +32,8 @@ namespace Microsoft.Office.Interop.Word
     {
         private readonly List<Document> list = new List<Document>();
         internal Document Active;
+        /// <summary>Raised for each document added or opened (the application's DocumentOpen).</summary>
+        internal event System.Action<Document> Opened;
 
         public int Count => list.Count;
 
@@ -47,7 +49,9 @@ namespace Microsoft.Office.Interop.Word
         private Document Open(Document document)
         {
             list.Add(document);
-            return Active = document;
+            Active = document;
+            Opened?.Invoke(document);
+            return document;
         }
     }
 

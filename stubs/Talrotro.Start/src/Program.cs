@@ -14,6 +14,7 @@ namespace Talrotro.Start
             new Dictionary<string, Func<IDictionary<string, string>, Form>>(StringComparer.OrdinalIgnoreCase)
         {
             { "ChartWizard", ChartWizardTool.Start },
+            { "BulkChartSharing", ChartWizardTool.StartSharing },
             { "FieldsSearchTool", FieldsSearchTool.Start },
             { "NavigationPane", NavigationPane.Start },
             { "ExpressData", ExpressData.Start },

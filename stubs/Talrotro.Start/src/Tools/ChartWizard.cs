@@ -4,6 +4,7 @@
 //   cell=Sheet1!B2 (Excel)   bookmarks="id;title;value|..." (Word)   other key=value pairs (ChartNumber, ChartType,
 //   ChartUUID, SecurityOverride, HideFooterText, HideFooterDate, AutoLinkSecurity, ThemeOverride...) pass on as given.
 // When the wizard closes, the macros that reached the Office application are printed.
+// BulkChartSharing opens the bulk chart sharing dialog over the same chart store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +41,12 @@ namespace Talrotro.Start
             Form window = SmartClientWindow.Open("Chart Library", parameters, cookie => Content(cookie));
             window.FormClosed += delegate { Console.WriteLine(printCalls()); };
             return window;
+        }
+
+        /// <summary>The bulk chart sharing dialog, as the Excel-side host opens it (a modal tool).</summary>
+        public static Form StartSharing(IDictionary<string, string> args)
+        {
+            return new BulkChartSharingControl();
         }
 
         /// <summary>What ChartWizardMainWindow does, without its WPF frame: metering, the launcher, its container.</summary>

@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+using Xunit;
+
+namespace Talrotro.OfficeTools.ChartWizard.Tests
+{
+    public class BulkChartSharingTests
+    {
+        [Fact]
+        public void TickedChartsMakeTheSubjectAndSendAccepts()
+        {
+            using (Wizard store = new Wizard("Excel", "ImportChart"))
+            using (BulkChartSharingControl dialog = new BulkChartSharingControl())
+            {
+                dialog.Show();
+                DataGridView charts = (DataGridView)dialog.Controls.Find("_dataGridViewChartNames", true)[0];
+                Assert.True(Wizard.Pump(() => charts.Rows.Count == 5));
+                foreach (int row in new[] { 0, 2, 0 })
+                {
+                    charts.CurrentCell = charts.Rows[row].Cells[3];
+                    typeof(DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(charts, new object[] { new DataGridViewCellEventArgs(3, row) });
+                }
+                Assert.Equal((string)charts.Rows[2].Cells[2].Value, dialog.Controls.Find("_tbbxSubject", true)[0].Text);
+                ((Button)dialog.Controls.Find("_btnSend", true)[0]).PerformClick();
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            }
+        }
+    }
+}
