@@ -71,8 +71,23 @@ namespace Talrotro.OfficeTools.ChartWizard
 
         private void _btnSend_Click(object sender, EventArgs e)
         {
-            this.DialogResult = DialogResult.OK;
-            
+            // The ticked charts go to the words of To; a failed share is shown like a failed list.
+            List<int> chartIds = new List<int>();
+            foreach (SharedChartElement chart in _chartCollection.Values)
+            {
+                if (chart.IsCheckedForShared)
+                    chartIds.Add(chart.ChartId);
+            }
+            string[] recipients = _tbxTo.Text.Split(new[] { ' ', ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            try
+            {
+                GExcelServiceAdapter.SendRequest(GExcelRequestType.ChartShareRequest, Tuple.Create(chartIds, recipients));
+                this.DialogResult = DialogResult.OK;
+            }
+            catch (ApplicationException ex)
+            {
+                this.SetError(ex.Message);
+            }
         }
         
       

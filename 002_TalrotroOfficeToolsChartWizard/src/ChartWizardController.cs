@@ -56,7 +56,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             // Word and PowerPoint give no cell: the chart is then placed as at A1.
             OriginAddress = new ExcelAddress("A1", false);
             ChartControlWidth = ApiRegistrySettings.IsEnabledTcHost ? ApiRegistrySettings.ChartWidth : 368;
-            ChartControlHeight = ApiRegistrySettings.IsEnabledTcHost ? ApiRegistrySettings.ChartHeight : 226;
+            ChartControlHeight = ApiRegistrySettings.IsEnabledTcHost ? ApiRegistrySettings.ChartHeight : 216;
             _excelChartThemeDefault = ExcelChartThemeDefaultSetting.Value;
         }
 

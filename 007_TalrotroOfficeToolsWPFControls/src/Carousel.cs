@@ -710,21 +710,20 @@ namespace Talrotro.OfficeTools.WPF.Controls
             //cycle the spot array
             for (int i = 0; i < _items.Count; i++)
             {
-                // numOfSpots is not used here; every call shifts the spot array by exactly one.
                 if (d == Direction.Left)
                 {
-                    spotArray[i] = spotArray[i] + 1;
+                    spotArray[i] = spotArray[i] + numOfSpots;
 
                     // Example with 6 items: spot value 5 becomes 6 and wraps to 0.
-                    if (spotArray[i] == _items.Count)
-                        spotArray[i] = 0;
+                    if (spotArray[i] >= _items.Count)
+                        spotArray[i] -= _items.Count;
                 }
                 else
                 {
-                    spotArray[i] = spotArray[i] - 1;
+                    spotArray[i] = spotArray[i] - numOfSpots;
 
-                    if (spotArray[i] == -1)
-                        spotArray[i] = _items.Count - 1;
+                    if (spotArray[i] < 0)
+                        spotArray[i] += _items.Count;
                 }
             }
 

@@ -23,7 +23,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
 		public static readonly DependencyProperty HeaderFontSizeProperty =
             DependencyProperty.Register("HeaderFontSize", typeof(int), typeof(SectionPanel),
-                         new UIPropertyMetadata(null));
+                         new UIPropertyMetadata(11));
 
 		public static readonly DependencyProperty ContentProperty =
 					 DependencyProperty.Register("Content", typeof(UIElement), typeof(SectionPanel),

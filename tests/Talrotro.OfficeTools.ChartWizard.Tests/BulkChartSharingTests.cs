@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Talrotro.OfficeTools.ChartWizard.Tests
@@ -6,7 +8,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
     public class BulkChartSharingTests
     {
         [Fact]
-        public void TickedChartsMakeTheSubjectAndSendAccepts()
+        public void TickedChartsMakeTheSubjectAndSendSharesThem()
         {
             using (Wizard store = new Wizard("Excel", "ImportChart"))
             using (BulkChartSharingControl dialog = new BulkChartSharingControl())
@@ -21,8 +23,13 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                         .Invoke(charts, new object[] { new DataGridViewCellEventArgs(3, row) });
                 }
                 Assert.Equal((string)charts.Rows[2].Cells[2].Value, dialog.Controls.Find("_tbbxSubject", true)[0].Text);
+                dialog.Controls.Find("_tbxTo", true)[0].Text = "ann, bob";
                 ((Button)dialog.Controls.Find("_btnSend", true)[0]).PerformClick();
                 Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                // Only the chart still ticked goes to the store, shared with each word of To.
+                XElement[] shared = XDocument.Load(store.Store).Root.Elements("chart").Where(c => c.Attribute("sharedWith") != null).ToArray();
+                Assert.Equal(charts.Rows[2].Cells[1].Value.ToString(), (string)shared.Single().Attribute("id"));
+                Assert.Equal("ann bob", (string)shared.Single().Attribute("sharedWith"));
             }
         }
     }

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Office.Interop;
+using Talrotro.OfficeTools.DataModel.Charts;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -46,7 +47,27 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                 Assert.Equal("CreateXLChart", chart.Macro);
                 Assert.Equal("Sheet1!$D$4", chart.Args[0]);
                 Assert.Contains("<chartNumber>106</chartNumber>", (string)chart.Args[3]);
+                Assert.Contains("<chartcontrolheight>216</chartcontrolheight>", (string)chart.Args[3]);
                 Assert.StartsWith("=BChart(", (string)excel.get_Range("Sheet1!A1").Formula);
+            }
+        }
+
+        [Fact]
+        public void BackAndAnotherChartShowsThatChartInThePreview()
+        {
+            using (Wizard wizard = new Wizard("Excel", "ImportChart"))
+            {
+                DataGridView charts = wizard.Find<DataGridView>("_dataGridViewChartNames");
+                Assert.True(Wizard.Pump(() => charts.Rows.Count == 5));
+                charts.Rows[0].Selected = true;
+                wizard.Container.NextButton.PerformClick();
+                wizard.Container.BackButton.PerformClick();
+                wizard.Find<DataGridView>("_dataGridViewChartNames").Rows[3].Selected = true;
+                wizard.Container.NextButton.PerformClick();
+                // What the layout reads back from the chart control is the chart picked last.
+                MultiSecurityNoSpreadRatioChartsModel chart = wizard.Controller.MultiSecurityNoSpreadRatioChartsModel;
+                Assert.True(Wizard.Pump(() => chart.ChartName == "IBM Price History"));
+                Assert.Equal("IBM US Equity", chart.MultiSecurityDefinitionItems.Single().Security1.DisplayName);
             }
         }
 

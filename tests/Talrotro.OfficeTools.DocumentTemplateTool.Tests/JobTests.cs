@@ -18,6 +18,9 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
     /// <summary>One test per job of issue 6, through the part's own code.</summary>
     public class JobTests
     {
+        /// <summary>Services' settings (user registry, favourites folder...) before a test reaches them.</summary>
+        public JobTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Services).TypeHandle);
+
         static string[] Names(TreeNodeCollection nodes) => nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
 
         static string[] Included(DocTemplateModel model) =>
@@ -94,6 +97,18 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
             Assert.Equal(160, preview.Width);
             var fallback = TemplateLibraryAccessorFacade.GetScreenPreview(model.FindTemplateByName("YieldCurve.xls"));
             Assert.Equal(16, fallback.Width);
+            // The panel shows the selection's preview, and none once nothing is selected (a search that finds nothing).
+            Services.OnUiThread(() =>
+            {
+                using (var panel = new Controller.SelectedTemplate())
+                {
+                    panel.LinkWithModel(model);
+                    model.SelectedTemplate = model.FindTemplateByName("EquityScreen.xls");
+                    Assert.NotNull(Services.Find<PictureBox>(panel, "_screenShot").Image);
+                    model.SelectedTemplate = null;
+                    Assert.Null(Services.Find<PictureBox>(panel, "_screenShot").Image);
+                }
+            });
         }
 
         [Fact]

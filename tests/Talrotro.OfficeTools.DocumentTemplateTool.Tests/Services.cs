@@ -15,7 +15,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
 {
     /// <summary>
     /// The stand-in template services on a free loopback port, and the settings that point the
-    /// tool at them (proxy, terminal INI, SmartClient apps, favourites folder, Excel on PATH).
+    /// tool at them (proxy, terminal INI, SmartClient apps, favourites folder, Excel on PATH, user registry).
     /// </summary>
     static class Services
     {
@@ -27,6 +27,8 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         {
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Dir);
+            // Mono's user registry (~/.mono/registry; MONO_REGISTRY_PATH moves only the machine's) in Dir, before a key opens.
+            typeof(Microsoft.Win32.Registry).Assembly.GetType("Microsoft.Win32.KeyHandler")?.GetField("user_store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.SetValue(null, Path.Combine(Dir, "registry"));
             Server = new TemplateServer(0, Path.Combine(bin, "data"));
             var ini = Path.Combine(Dir, "terminal.ini");
             File.WriteAllText(ini, "[Terminal]\nPublicProxy=" + Server.Url + "\n");

@@ -36,6 +36,8 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Tests
 
         public LinkManagerTests()
         {
+            // The preferences file under $XDG_CONFIG_HOME (Mono's application data), not the user's.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "t001-" + Guid.NewGuid()));
             ApplicationProperties.GlobalProperties["RunningMode"] = "LinkManager";
             ApplicationProperties.GlobalProperties["RecordingTraceFolder"] = "";
             _proc = NewProcessor(_data);

@@ -75,5 +75,12 @@ namespace Talrotro.OfficeTools.WPF.Controls.Tests
             Assert.Equal(new DateTime(2024, 1, 12, 23, 59, 0), day.Change(date, 12, false));
             Assert.Equal(date, month.Change(date, 13, false));
         }
+
+        [Fact]
+        public void SectionPanelIsCreatedWithAnIntHeaderFontSize()
+        {
+            // WPF refuses to register an int property whose default is no int, so the type could not be created.
+            Assert.IsType<int>(new SectionPanel().GetValue(SectionPanel.HeaderFontSizeProperty));
+        }
     }
 }

@@ -162,6 +162,17 @@ namespace Talrotro.Util.Tests
         }
 
         [Fact]
+        public void ExcelRehydrationRegion_ReadsArrayOrCurrentRegion()
+        {
+            var app = NewExcel();
+            app.get_Range("Sheet1!C2:C4").FormulaArray = "=BDH(\"IBM US Equity\",\"PX_LAST\")";
+            app.get_Range("Sheet1!E2:F3").Formula = "=BDS(\"IBM US Equity\",\"DVD_HIST\")";
+            var region = new ExcelRehydrationRegion(app);
+            Assert.Equal("$C$2:$C$4", region.GetRehydrationRegion("Sheet1!C3", "BDH"));
+            Assert.Equal("$E$2:$F$3", region.GetRehydrationRegionBDHBDS("Sheet1!E2", "BDS"));
+        }
+
+        [Fact]
         public void ExcelStateSavers_SetAndRestoreExcelState()
         {
             var app = NewExcel();

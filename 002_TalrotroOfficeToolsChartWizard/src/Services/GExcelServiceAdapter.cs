@@ -84,6 +84,10 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                     case GExcelRequestType.ChartThemeListRequest:
                         break;
                     case GExcelRequestType.ChartShareRequest:
+                        // input is a Tuple of the chart ids and the recipients.
+                        Tuple<List<int>, string[]> share = (Tuple<List<int>, string[]>)input;
+                        share.Item1.ForEach(id => chartrequest.GetElement("chartIds").AppendValue(id));
+                        Array.ForEach(share.Item2, r => chartrequest.GetElement("recipients").AppendValue(r));
                         break;
                     case GExcelRequestType.ChartWorkspacesListRequest:
 

@@ -32,13 +32,15 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
 
         private void SelectedTemplateChanged(DbgTemplate template)
         {
-            // No selection clears every field, including the preview.
+            // No selection clears every field, and the preview: its picture is set through Image,
+            // which an empty ImageLocation leaves on screen.
             if(template == null)
             {
                 _descriptiontextBox.Text = @"";
                 _dateValue.Text = @"";
                 _versionValue.Text = @"";
                 _screenShot.ImageLocation = @"";
+                _screenShot.Image = null;
                 return;
             }
             _descriptiontextBox.Text = template.description;

@@ -1,8 +1,8 @@
 // Stands in for the terminal's chart ActiveX control (AxBlpCompXLib.AxBlpCompCtrl), a renderer these machines lack:
 // it draws a plain placeholder naming the component, keeps the properties it is given and answers them back, and
-// raises ComponentCreated and MethodInvoked as the control does. A G chart it is asked to show (chart_number) is read
-// from the terminal's chart store (TALROTRO_CHART_STORE, else charts.xml beside this assembly), as the control loads
-// it from the terminal: its securities, fields, periodicity, dates and title.
+// raises ComponentCreated and MethodInvoked as the control does. A G chart it is asked to show (chart_number, when
+// created or later) is read from the terminal's chart store (TALROTRO_CHART_STORE, else charts.xml beside this
+// assembly), as the control loads it from the terminal: its securities, fields, periodicity, dates and title.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -47,14 +47,20 @@ namespace AxBlpCompXLib
 
         public int FreezeComponent { get; set; }
 
-        /// <summary>Setting it switches the component (as the control does, raising ComponentCreated).</summary>
+        /// <summary>
+        /// Setting it switches the component; as with the control, ComponentCreated comes from the message loop, after
+        /// the properties the caller sets next.
+        /// </summary>
         public string ComponentType
         {
             get { return _componentType; }
             set
             {
                 _componentType = value;
-                Created();
+                if (IsHandleCreated)
+                    BeginInvoke((MethodInvoker)Created);
+                else
+                    Created();
             }
         }
 
@@ -64,7 +70,6 @@ namespace AxBlpCompXLib
             _componentType = componentType;
             _properties.Clear();
             Store(properties);
-            LoadChart(GetProperty("chart_number"));
             Created();
         }
 
@@ -132,11 +137,16 @@ namespace AxBlpCompXLib
 
         public void EndInit() { }
 
+        /// <summary>Keeps the pairs; a chart number among them loads that chart, on creation or later.</summary>
         private void Store(object properties)
         {
             object[] pairs = properties as object[] ?? new object[0];
             for (int i = 0; i + 1 < pairs.Length; i += 2)
+            {
                 _properties[Convert.ToString(pairs[i])] = pairs[i + 1];
+                if (Convert.ToString(pairs[i]) == "chart_number")
+                    LoadChart(pairs[i + 1]);
+            }
         }
 
         private void LoadChart(object chartNumber)

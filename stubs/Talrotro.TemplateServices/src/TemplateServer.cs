@@ -1,16 +1,13 @@
 // Stand-in for the template library's outside services, reached through the SmartClient proxy: the template
 // metadata service (POST http://templates.example:10799/xltsvsvc/1/2), the media server
 // (GET http://media.example:8220/?a={imageid}&p=ImgRaw), the bundle proxy (GET /{bundle}/version/{v}/{name},
-// answered 308 to /bundles/{bundle}/{v}/{name}) and the DBG template web service
-// (GET .../Service.asmx/GetDbgTemplates?manifestFileName=...). One small HTTP server on 127.0.0.1 answers
-// them all, as a proxy (absolute request URLs) and as the bundle proxy/web service itself, from files under
-// its data folder.
+// answered 308 to /bundles/{bundle}/{v}/{name}). One small HTTP server on 127.0.0.1 answers them all, as a proxy
+// (absolute request URLs) and as the bundle proxy itself, from files under its data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -104,13 +101,6 @@ namespace Talrotro.TemplateServices
             else if ((match = Regex.Match(url.AbsolutePath, "^/bundles/([^/]+)/([^/]+)/([^/]+)$")).Success)
             {
                 SendFile(stream, Path.Combine(_dataDir, "bundles", match.Groups[1].Value, match.Groups[2].Value, Path.GetFileName(Uri.UnescapeDataString(match.Groups[3].Value))), "application/vnd.ms-excel");
-            }
-            else if (url.AbsolutePath.EndsWith("/GetDbgTemplates") && query["manifestFileName"] != null)
-            {
-                var file = Path.Combine(_dataDir, "dbg", Path.GetFileName(query["manifestFileName"]));
-                if (!File.Exists(file)) { NotFound(stream); return; }
-                var xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><string xmlns=\"http://tempuri.org/\">" + SecurityElement.Escape(File.ReadAllText(file)) + "</string>";
-                Send(stream, "200 OK", "text/xml", Encoding.UTF8.GetBytes(xml), "");
             }
             else
             {

@@ -141,6 +141,10 @@ namespace Microsoft.Office.Interop.Excel
                     return Resolve(S(2), null, evaluated).Value2;
                 case "GetCurrentRegionAddress":
                     return CurrentRegion(R(0)).get_AddressLocal();
+                case "BBGetRehydrationRegion":
+                case "BBGetRehydrationRegionBDHBDS":
+                    var from = R(0);
+                    return (from.Sheet.Peek(from.Row, from.Col)?.Array ?? CurrentRegion(from)).get_AddressLocal();
                 case "BBFind":
                     return Find(R(0), S(1));
                 case "GetValues":

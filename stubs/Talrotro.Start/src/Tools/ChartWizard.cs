@@ -4,7 +4,7 @@
 //   cell=Sheet1!B2 (Excel)   bookmarks="id;title;value|..." (Word)   other key=value pairs (ChartNumber, ChartType,
 //   ChartUUID, SecurityOverride, HideFooterText, HideFooterDate, AutoLinkSecurity, ThemeOverride...) pass on as given.
 // When the wizard closes, the macros that reached the Office application are printed.
-// BulkChartSharing opens the bulk chart sharing dialog over the same chart store.
+// BulkChartSharing opens the bulk chart sharing dialog over the same chart store and prints how it ended.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,10 +43,15 @@ namespace Talrotro.Start
             return window;
         }
 
-        /// <summary>The bulk chart sharing dialog, as the Excel-side host opens it (a modal tool).</summary>
+        /// <summary>The bulk chart sharing dialog, as the Excel-side host opens it (a modal tool); prints its result.</summary>
         public static Form StartSharing(IDictionary<string, string> args)
         {
-            return new BulkChartSharingControl();
+            using (BulkChartSharingControl dialog = new BulkChartSharingControl())
+            {
+                dialog.ShowTool();
+                Console.WriteLine("Bulk chart sharing: " + dialog.DialogResult);
+            }
+            return null;
         }
 
         /// <summary>What ChartWizardMainWindow does, without its WPF frame: metering, the launcher, its container.</summary>

@@ -1,6 +1,7 @@
 // Does the Office add-in options dialog's part for the Smart Tag page (part 011): a window with OK and Cancel
 // hosting the page, which gets the model through SetModel; OK closes only when the page allows it
-// (CanSwitchOrClose). When the window closes, the model's settings are printed.
+// (CanSwitchOrClose); Enter stays with the page (the function box adds on Enter). When the window closes, the
+// model's settings are printed.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -31,7 +32,6 @@ namespace Talrotro.Start
             };
             cancel.Click += delegate { form.Close(); };
             form.Controls.AddRange(new Control[] { page, ok, cancel });
-            form.AcceptButton = ok;
             form.CancelButton = cancel;
             page.SetModel(model);
             form.FormClosed += delegate
