@@ -95,11 +95,13 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                 DataGridView charts = wizard.Find<DataGridView>("_dataGridViewChartNames");
                 Assert.True(Wizard.Pump(() => charts.Rows.Count == 5));
                 charts.Rows[0].Selected = true;
-                Wizard.AnswerMessageBox("Yes");
-                // The Delete key as .NET's grid handles it (Mono's grid deletes the row without asking first).
-                typeof(DataGridView).GetMethod("OnUserDeletingRow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(charts, new object[] { new DataGridViewRowCancelEventArgs(charts.Rows[0]) });
-                Assert.True(Wizard.Pump(() => !System.IO.File.ReadAllText(wizard.Store).Contains("id=\"101\"")));
+                using (Wizard.AnswerMessageBox("Yes"))
+                {
+                    // The Delete key as .NET's grid handles it (Mono's grid deletes the row without asking first).
+                    typeof(DataGridView).GetMethod("OnUserDeletingRow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(charts, new object[] { new DataGridViewRowCancelEventArgs(charts.Rows[0]) });
+                    Assert.True(Wizard.Pump(() => !System.IO.File.ReadAllText(wizard.Store).Contains("id=\"101\"")));
+                }
             }
         }
 

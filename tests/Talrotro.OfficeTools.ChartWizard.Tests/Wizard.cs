@@ -74,8 +74,8 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
             return done();
         }
 
-        /// <summary>Answers the next message box with the button of that text.</summary>
-        public static void AnswerMessageBox(string button)
+        /// <summary>Answers the next message box with the button of that text; the test disposes the timer.</summary>
+        public static IDisposable AnswerMessageBox(string button)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += delegate
@@ -91,6 +91,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         public void Dispose()
