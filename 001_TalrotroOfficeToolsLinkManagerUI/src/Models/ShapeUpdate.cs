@@ -62,11 +62,17 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Models
             }
             set
             {
-                // Assumes the current file is already non-null; unsubscribes the old file before
+                // Null is allowed both before and after; unsubscribes the old file before
                 // swapping so the old file stops raising events through this row.
-                _currentFile.PropertyChanged -= OnContentPropertyChanged;
+                if (_currentFile != null)
+                {
+                    _currentFile.PropertyChanged -= OnContentPropertyChanged;
+                }
                 _currentFile = value;
-                _currentFile.PropertyChanged += OnContentPropertyChanged;
+                if (_currentFile != null)
+                {
+                    _currentFile.PropertyChanged += OnContentPropertyChanged;
+                }
                 OnPropertyChanged("CurrentFile");
             }
         }
@@ -126,7 +132,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Models
             {
                 // Leaving a locked state while the stored status is Updating resets the row to
                 // ClickForAction and NotCurrent.
-                if (_isLockedForUpdates && (CurrentShapeUpdateStatus == ShapeUpdateStatus.Updating))
+                if (_isLockedForUpdates && (_currentShapeUpdateStatus == ShapeUpdateStatus.Updating))
                 {
                     CurrentShapeUpdateStatus = ShapeUpdateStatus.ClickForAction;
                     CurrentLinkState = LinkState.NotCurrent;
