@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Threading;
 using Talrotro.Util.Threading;
 using System.Security.Permissions;
@@ -96,16 +98,16 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Utils
                     action.Execute();
                     dequeued = true;
                 }
-                catch
+                catch (Exception ex)
                 {
+                    LOGGER.Error(ex, "Command failed; it is queued again at the tail.");
                     // Queue the command for later execution
                     DequeueSafe(action);
                     EnqueueTail(action);
                 }
 
-                // Removes the command only if it is still at the head; when a new command was
-                // pushed to the head during execution, the finished one stays queued and runs
-                // again.
+                // Removes the finished command from the queue, even when a new command was
+                // pushed to the head during execution.
                 if (dequeued) DequeueSafe(action);
                 // Yields the rest of the time slice to other threads between commands.
                 Thread.Sleep(0);
@@ -117,9 +119,18 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Utils
             lock (syncRoot)
             {
                 // The identity check stops a command from removing a different one that was put at
-                // the head after it.
-                if (queue.Count > 0 && queue.Head == action)
+                // the head after it; those are put back in their original order.
+                var ahead = new Stack<ICommand>();
+                while (queue.Count > 0)
+                {
+                    var head = queue.Head;
                     queue.DequeueHead();
+                    if (head == action) break;
+                    ahead.Push(head);
+                }
+
+                while (ahead.Count > 0)
+                    queue.EnqueueHead(ahead.Pop());
             }
         }
 
