@@ -181,9 +181,8 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 
             foreach (object item in paramList)
             {
-                // The check uses the exact runtime type, so an instance of a class derived from
-                // ViewModelBase is not pushed here.
-                if (item.GetType() == typeof(ViewModelBase))
+                // Any instance of ViewModelBase or a class derived from it is pushed here.
+                if (item is ViewModelBase)
                 {
                     ViewModelBase newItem = (ViewModelBase)item;
                     this._viewModelStack.Push(newItem);
