@@ -348,10 +348,14 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 
         /// <summary>
         /// Sets the status to Updating before handing over the new file, so listeners of the file
-        /// change already see an update in progress. NewFile must be non-null here.
+        /// change already see an update in progress. Does nothing while NewFile is null.
         /// </summary>
         public void DoUpdate()
         {
+                if ((NewFile == null))
+                {
+                    return;
+                }
                 this._shapeUpdate.CurrentShapeUpdateStatus = ShapeUpdateStatus.Updating;
                 this._shapeUpdate.NewFile = NewFile._shapeAndSourceFile;
         }
@@ -899,6 +903,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
         public void OnShapeAndSourceFileCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             // Only additions are mirrored; removals from the data model do not reach this list.
+            if ((e.NewItems == null))
+            {
+                return;
+            }
             foreach (ShapeAndSourceFile item in e.NewItems)
             {
                 ShapeAndSourceFileViewModel tmpVM = null;
@@ -941,7 +949,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                     {
                         if (((this.CurrentShapeUpdateStatus != ShapeUpdateStatus.ClickForAction) || (item._shapeAndSourceFile.SourceFile.LastEdit < this.CurrentFile._shapeAndSourceFile.SourceFile.LastEdit)))
                         {
-                            if (((this.CurrentShapeUpdateStatus == ShapeUpdateStatus.ClickForAction) || (item._shapeAndSourceFile.SourceFile.LastEdit < this.NewFile._shapeAndSourceFile.SourceFile.LastEdit)))
+                            if (((this.CurrentShapeUpdateStatus == ShapeUpdateStatus.ClickForAction) || (this.NewFile != null && item._shapeAndSourceFile.SourceFile.LastEdit < this.NewFile._shapeAndSourceFile.SourceFile.LastEdit)))
                             {
                                 item.Visibility = System.Windows.Visibility.Collapsed;
                                 continue;
@@ -1037,7 +1045,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
             {
                 // When the chosen new file turns invalid, selection falls back to the current file
                 // if it is still valid, otherwise to nothing.
-                if ((NewFile.FullPath != "" && NewFile.ValidationStatus == Talrotro.OfficeTools.DataModel.ShapeAndSourceFileValidationStatus.Invalid))
+                if ((NewFile != null && NewFile.FullPath != "" && NewFile.ValidationStatus == Talrotro.OfficeTools.DataModel.ShapeAndSourceFileValidationStatus.Invalid))
                 {
                     if ((this.CurrentFile.ValidationStatus != Talrotro.OfficeTools.DataModel.ShapeAndSourceFileValidationStatus.Invalid))
                     {
