@@ -161,10 +161,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                 if (currentResizer < resizeOrder.Length - 1 && totalWidth - colWidth[resizeOrder[currentResizer]] + minWidth > Root.ActualWidth)
                 {
                     ContainerGrid.ColumnDefinitions[resizeOrder[currentResizer]].Width = new GridLength(minWidth);
+                    totalWidth -= colWidth[resizeOrder[currentResizer]] - minWidth;
                     currentResizer++;
 
                     ContainerGrid.ColumnDefinitions[resizeOrder[currentResizer]].Width = new GridLength(1, GridUnitType.Star);
-                    totalWidth -= colWidth[resizeOrder[currentResizer]] - minWidth;
                 }
                 else
                     accepted = true;
@@ -205,10 +205,12 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                 if (m.Success)
                 {
                     string part0 = value.Substring(0, m.Index);
-                    string part1 = m.Groups[2].Value + @"\";
-                    // Substring(1) removes the first character of the folder group, and TrimEnd
+                    string folders = m.Groups[3].Value;
+                    bool rooted = folders.StartsWith(@"\");
+                    string part1 = m.Groups[2].Value + (rooted ? @"\" : "");
+                    // A leading backslash of the folder group is removed, and TrimEnd
                     // removes the trailing backslash. Txt3 shows that backslash separately.
-                    string part2 = m.Groups[3].Value.Substring(1).TrimEnd('\\');
+                    string part2 = (rooted ? folders.Substring(1) : folders).TrimEnd('\\');
                     // The file name is whatever follows root + separator + folders in the match.
                     string part4 = m.Value.Substring(part1.Length + 1 + part2.Length);
                     string part5 = value.Substring(m.Index + m.Length);
@@ -245,6 +247,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                     me.Txt1.MinWidth = 0;
                     me.Txt2.Text = value;
                     me.Txt2.MinWidth = 5;
+                    me.Col2.MaxWidth = double.PositiveInfinity;
                     me.Txt3.Text = "";
                     me.Txt3.MinWidth = 0;
                     me.Txt4.Text = "";
