@@ -49,7 +49,11 @@ namespace Talrotro.OfficeTools.ChartWizard
             bulkSharingSubject = new List<string>();
             _helpKeyword = _helpProvider.GetHelpKeyword(this);
             // The chart list request starts while the dialog is built, so rows may arrive before
-            // or after it is shown.
+            // or after it is shown; the handle is created first so replies can be marshalled.
+            if (!this.IsHandleCreated)
+            {
+                this.CreateHandle();
+            }
             GetBusinessModel();
         }
 
@@ -311,6 +315,10 @@ namespace Talrotro.OfficeTools.ChartWizard
 
         private void _dataGridViewChartNames_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.ColumnIndex != 3)
+            {
+                return;
+            }
             var checkCell = new DataGridViewCheckBoxCell();
             checkCell = (DataGridViewCheckBoxCell)_dataGridViewChartNames.Rows[_dataGridViewChartNames.CurrentRow.Index].Cells[3];
             int chartIdValue = (int)_dataGridViewChartNames.Rows[_dataGridViewChartNames.CurrentRow.Index].Cells[1].Value;
