@@ -164,7 +164,25 @@ namespace Talrotro.OfficeTools.ChartWizard
                 // Line style because Bar and Candle are disabled for it.
                 if (((IField)Controller.FieldList.GetValue(0)).Mnemonic != "PX_LAST")
                 {
-                    _comboBoxPeriod.Items.Remove("Tick");
+                    // The combo is data bound, so Tick is taken out of a copy of its list, which
+                    // is then bound in place of the old one.
+                    var periods = new System.Collections.ArrayList((System.Collections.ICollection)_comboBoxPeriod.DataSource);
+                    for (int i = periods.Count - 1; i >= 0; i--)
+                    {
+                        if (((ComboItem<MultiSecurityNoSpreadRatioChartsModel.Period>)periods[i]).DataValue == MultiSecurityNoSpreadRatioChartsModel.Period.TICK)
+                            periods.RemoveAt(i);
+                    }
+                    if (periods.Count < ((System.Collections.ICollection)_comboBoxPeriod.DataSource).Count)
+                    {
+                        object selected = _comboBoxPeriod.SelectedItem;
+                        _comboBoxPeriod.SelectedValueChanged -= _comboBoxPeriod_SelectedValueChanged;
+                        _comboBoxPeriod.DataSource = periods;
+                        if (periods.Contains(selected))
+                            _comboBoxPeriod.SelectedItem = selected;
+                        _comboBoxPeriod.SelectedValueChanged += _comboBoxPeriod_SelectedValueChanged;
+                        if (!periods.Contains(selected))
+                            _comboBoxPeriod_SelectedValueChanged(this, EventArgs.Empty);
+                    }
                 }
                 else if (((ComboItem<MultiSecurityNoSpreadRatioChartsModel.Period>)_comboBoxPeriod.SelectedItem).DataValue == MultiSecurityNoSpreadRatioChartsModel.Period.TICK)
                 {
