@@ -385,10 +385,9 @@ namespace Talrotro.OfficeTools.ChartWizard
             string localPath = string.Empty;
             string localDoc = string.Empty;
 
-            // The lambda also assigns succeeded, but this assignment overwrites it with the return
-            // value of RentPowerPointApplicationSafe. That value is true whenever the action does
-            // not throw, even when ActivePresentation was null and nothing was read. In that case
-            // path and doc are set to empty strings and the method still returns true.
+            // The lambda also assigns succeeded, and this assignment combines it with the return
+            // value of RentPowerPointApplicationSafe. The method returns true only when the action
+            // did not throw and ActivePresentation was actually read.
             succeeded =
                 RentPowerPointApplicationSafe(
                 applicationMoniker,
@@ -404,7 +403,7 @@ namespace Talrotro.OfficeTools.ChartWizard
 
                             succeeded = true;
                         }
-                    }));
+                    })) && succeeded;
 
             if (succeeded)
             {
@@ -428,14 +427,20 @@ namespace Talrotro.OfficeTools.ChartWizard
             try
             {
                 // The cookie names a running-table entry. If that lookup throws a COMException,
-                // the code falls back to whatever PowerPoint instance is registered as active. The
-                // fallback itself is not guarded, so a failure there propagates to the caller
-                // instead of returning false.
+                // the code falls back to whatever PowerPoint instance is registered as active. If
+                // the fallback also fails, the method returns false.
                 app = (Microsoft.Office.Interop.PowerPoint.Application)Talrotro.Util.RunningTableUtil.GetObject(cookie);
             }
             catch (System.Runtime.InteropServices.COMException)
             {
-                app = (Microsoft.Office.Interop.PowerPoint.Application)System.Runtime.InteropServices.Marshal.GetActiveObject("PowerPoint.Application");
+                try
+                {
+                    app = (Microsoft.Office.Interop.PowerPoint.Application)System.Runtime.InteropServices.Marshal.GetActiveObject("PowerPoint.Application");
+                }
+                catch (System.Runtime.InteropServices.COMException)
+                {
+                    return false;
+                }
             }
 
             try
