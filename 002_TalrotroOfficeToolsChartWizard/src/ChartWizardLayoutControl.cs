@@ -909,21 +909,28 @@ namespace Talrotro.OfficeTools.ChartWizard
                 // The diagnostic block reads every property again so the values that caused the
                 // failure appear in the log.
                 LOGGER.Error("Received Exception: " + ex.ToString());
-                LOGGER.Error("Error Retrieving Graph Properties:");
-                LOGGER.Error("Securities:");
-                for (int i = 0; i < ((object[])this.axBlpCompCtrl1.GetProperty("securities")).Length; i++)
+                try
                 {
-                    LOGGER.Error(((object[])this.axBlpCompCtrl1.GetProperty("securities")).GetValue(i).ToString().TrimEnd('\0'));
+                    LOGGER.Error("Error Retrieving Graph Properties:");
+                    LOGGER.Error("Securities:");
+                    for (int i = 0; i < ((object[])this.axBlpCompCtrl1.GetProperty("securities")).Length; i++)
+                    {
+                        LOGGER.Error(((object[])this.axBlpCompCtrl1.GetProperty("securities")).GetValue(i).ToString().TrimEnd('\0'));
+                    }
+                    LOGGER.Error("Fields:");
+                    for (int i = 0; i < ((object[])this.axBlpCompCtrl1.GetProperty("security_fields")).Length; i++)
+                    {
+                        LOGGER.Error(((object[])this.axBlpCompCtrl1.GetProperty("security_fields")).GetValue(i).ToString().TrimEnd('\0'));
+                    }
+                    LOGGER.Error("periodicity: " + ((MultiSecurityNoSpreadRatioChartsModel.Period)this.axBlpCompCtrl1.GetProperty("periodicity")).ToString());
+                    LOGGER.Error("start_date: " + ((DateTime?)this.axBlpCompCtrl1.GetProperty("start_date")).ToString());
+                    LOGGER.Error("end_date: " + ((DateTime?)this.axBlpCompCtrl1.GetProperty("end_date")).ToString());
+                    LOGGER.Error("chart_title: " + ((string)this.axBlpCompCtrl1.GetProperty("chart_title")).TrimEnd('\0').ToString());
                 }
-                LOGGER.Error("Fields:");
-                for (int i = 0; i < ((object[])this.axBlpCompCtrl1.GetProperty("security_fields")).Length; i++)
+                catch (Exception logEx)
                 {
-                    LOGGER.Error(((object[])this.axBlpCompCtrl1.GetProperty("security_fields")).GetValue(i).ToString().TrimEnd('\0'));
+                    LOGGER.Error("Could not read graph properties for logging: " + logEx.ToString());
                 }
-                LOGGER.Error("periodicity: " + ((MultiSecurityNoSpreadRatioChartsModel.Period)this.axBlpCompCtrl1.GetProperty("periodicity")).ToString());
-                LOGGER.Error("start_date: " + ((DateTime?)this.axBlpCompCtrl1.GetProperty("start_date")).ToString());
-                LOGGER.Error("end_date: " + ((DateTime?)this.axBlpCompCtrl1.GetProperty("end_date")).ToString());
-                LOGGER.Error("chart_title: " + ((string)this.axBlpCompCtrl1.GetProperty("chart_title")).TrimEnd('\0').ToString());
 
             }
 
