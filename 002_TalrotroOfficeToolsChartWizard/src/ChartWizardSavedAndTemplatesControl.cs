@@ -485,9 +485,9 @@ namespace Talrotro.OfficeTools.ChartWizard
 
         }
         /// <summary>
-        /// Removes the selected chart from its tag's cached list and, if asked, from the table. It
-        /// returns the chart id, or -1 when nothing is selected. Column 0 holds the tag key, so
-        /// only the list of the folder being shown is updated.
+        /// Removes the selected chart from every tag's cached list and, if asked, from the table. It
+        /// returns the chart id, or -1 when nothing is selected. Column 0 holds the tag key of the
+        /// folder being shown.
         /// </summary>
         public int RemoveSelectedItem(bool bDeleteFromListView)
         {
@@ -504,6 +504,10 @@ namespace Talrotro.OfficeTools.ChartWizard
                 if (index.HasValue)
                 {
                     list.RemoveAt(index.Value);
+                }
+                foreach (List<ChartElement> folderList in _foldersCollection.Values)
+                {
+                    folderList.RemoveAll(p => p.ChartId == chartId);
                 }
                 // When the grid deletes the row itself (UserDeletingRow), the caller passes false
                 // so the row is not removed twice.
