@@ -127,7 +127,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             _startDateEditor.Value = WizardController.StartDateTime.Value;
             _startTimeEditor.Value = WizardController.StartDateTime.Value;
             DateTime endDateTime = WizardController.EndDateTime.Value;
-            _endDateEditor.Value = endDateTime;
+            _endDateEditor.Value = _currentCheckEditor.Checked ? DateTime.Now : endDateTime;
             _endTimeEditor.Value = endDateTime;
         }
 
