@@ -227,6 +227,8 @@ namespace Talrotro.OfficeTools.ChartWizard
                 RentExcelApp();
                 if (_excelApp != null)
                 {
+                    if (_excelApp.ActiveWorkbook == null)
+                        return String.Empty;
                     var strPath = ExcelUtilVba.Path(_excelApp);
 
                     // Same drive-root handling as TryGetPathAndDocument; for an unsaved workbook
