@@ -71,7 +71,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
 
                 bool exitLoop = false;
 
-                // Blocks on NextEvent until the first response event arrives or a timeout or
+                // Blocks on NextEvent until the final response event arrives or a timeout or
                 // failure message throws.
                 while (!exitLoop)
                 {
@@ -113,12 +113,13 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                         // The response to a request is delivered as one or more response
                         // events
                         case Talrotrolp.Blpapi.Event.EventType.PARTIAL_RESPONSE:
-                        // A partial response also ends the loop, so only the first response event
-                        // is ever parsed; later events of a multi-event reply are dropped with the
-                        // session.
+                            // A partial response is parsed and merged, and the loop waits for more.
+                            _result = MergeResponse(_result, ProcessResponse(eventObj));
+                            break;
+
                         case Talrotrolp.Blpapi.Event.EventType.RESPONSE:
                             // May return null when no message in the event has a recognised name.
-                            _result = ProcessResponse(eventObj);
+                            _result = MergeResponse(_result, ProcessResponse(eventObj));
                             exitLoop = true;
                             break;
 
@@ -247,6 +248,32 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Combines the parsed result of one response event with the results gathered so far.
+        /// </summary>
+        private static object MergeResponse(object current, object next)
+        {
+            var currentData = current as Dictionary<string, List<ChartElement>>;
+            var nextData = next as Dictionary<string, List<ChartElement>>;
+            if (currentData == null || nextData == null)
+            {
+                return next ?? current;
+            }
+            foreach (var pair in nextData)
+            {
+                List<ChartElement> list;
+                if (currentData.TryGetValue(pair.Key, out list))
+                {
+                    list.AddRange(pair.Value);
+                }
+                else
+                {
+                    currentData.Add(pair.Key, pair.Value);
+                }
+            }
+            return currentData;
         }
 
         /// <summary>
