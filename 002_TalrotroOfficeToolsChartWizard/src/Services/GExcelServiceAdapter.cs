@@ -104,7 +104,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
 
                 bool exitLoop = false;
 
-                // Blocks until the first response event, a timeout or a request failure.
+                // Blocks until the final response event, a timeout or a request failure.
                 while (!exitLoop)
                 {
                     Talrotrolp.Blpapi.Event eventObj = _session.NextEvent();
@@ -145,10 +145,11 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                         // The response to a request is delivered as one or more response
                         // events
                         case Talrotrolp.Blpapi.Event.EventType.PARTIAL_RESPONSE:
-                        // A partial response also ends the loop, so only the first response event
-                        // is parsed.
+                            // Partial responses are merged and the loop continues to the final one.
+                            _result = MergeResults(_result, ProcessResponse(eventObj));
+                            break;
                         case Talrotrolp.Blpapi.Event.EventType.RESPONSE:
-                            _result = ProcessResponse(eventObj);
+                            _result = MergeResults(_result, ProcessResponse(eventObj));
                             exitLoop = true;
                             break;
 
@@ -250,6 +251,49 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
             // its exception.
             return asyncDelegate.EndInvoke(iar);
         }
+        /// <summary>
+        /// Combines the result of a further response event with the results gathered so far.
+        /// </summary>
+        private static object MergeResults(object merged, object part)
+        {
+            if (merged == null) return part;
+            if (part == null) return merged;
+
+            var charts = merged as Dictionary<string, List<ChartElement>>;
+            var moreCharts = part as Dictionary<string, List<ChartElement>>;
+            if (charts != null && moreCharts != null)
+            {
+                foreach (var kv in moreCharts)
+                {
+                    if (charts.ContainsKey(kv.Key)) charts[kv.Key].AddRange(kv.Value);
+                    else charts[kv.Key] = kv.Value;
+                }
+                return charts;
+            }
+
+            var themes = merged as List<ThemeInfo>;
+            var moreThemes = part as List<ThemeInfo>;
+            if (themes != null && moreThemes != null)
+            {
+                // Each part ends with the default theme; keep only the last one.
+                themes.RemoveAt(themes.Count - 1);
+                themes.AddRange(moreThemes);
+                return themes;
+            }
+
+            var workspaces = merged as Dictionary<string, WorkspaceInfo>;
+            var moreWorkspaces = part as Dictionary<string, WorkspaceInfo>;
+            if (workspaces != null && moreWorkspaces != null)
+            {
+                foreach (var kv in moreWorkspaces)
+                {
+                    if (!workspaces.ContainsKey(kv.Key)) workspaces.Add(kv.Key, kv.Value);
+                }
+                return workspaces;
+            }
+            return part;
+        }
+
         /// <summary>
         /// Generate Response from EventObject
         /// </summary>
