@@ -339,11 +339,14 @@ namespace Talrotro.OfficeTools.ChartWizard
                 if (_wordApp != null)
                 {
                     string strPath = "";
-                    // With no active document the path stays empty, but the following line still
-                    // reads ActiveDocument.Name.
+                    // With no active document an empty string is returned.
                     if (_wordApp.ActiveDocument != null)
                     {
                         strPath = _wordApp.ActiveDocument.Path;
+                    }
+                    else
+                    {
+                        return String.Empty;
                     }
 
                     return Path.Combine(strPath, _wordApp.ActiveDocument.Name);
