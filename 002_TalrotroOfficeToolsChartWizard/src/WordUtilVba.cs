@@ -42,13 +42,13 @@ namespace Talrotro.OfficeTools.ChartWizard
 
         public static string FullName(ms.Application app)
         {
-            // Run is given an empty argument array because the macro takes no parameters.
-            return (string)app.Run("BBFullName", new object[0]);
+            // Run is given no arguments because the macro takes no parameters.
+            return (string)app.Run("BBFullName");
         }
 
         public static string Path(ms.Application app)
         {
-            return (string)app.Run("BBPath", new object[0]);
+            return (string)app.Run("BBPath");
         }
 
         public static void OpenPresentation(ms.Application app, string path)
