@@ -186,7 +186,7 @@ namespace Talrotro.ExpressData
         }
 
         /// <summary>
-        /// A rectangle is dropped only when its top-left lies inside an earlier one, and it may be
+        /// A rectangle is dropped only when it lies wholly inside the earlier ones, and it may be
         /// added once per earlier rectangle it misses. Duplicates do not change the union.
         /// </summary>
         private Rectangle Union(List<Rectangle> listRect)
@@ -202,7 +202,7 @@ namespace Talrotro.ExpressData
                 for (int j = 0; j < i; j++)
                 {
                     Rectangle t = listRect[j];
-                    if (!t.Contains(listRect[i].Location))
+                    if (!t.Contains(listRect[i]))
                     {
                         NoRepeats.Add(listRect[i]);
                     }
