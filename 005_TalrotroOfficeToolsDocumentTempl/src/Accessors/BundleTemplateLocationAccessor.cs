@@ -91,6 +91,10 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
                         LogManager.GetCurrentClassLogger().ErrorException($"Failed to download bundle from '{url}'", ex);
                         return null;
                     }
+                    finally
+                    {
+                        redirect.Close();
+                    }
                 }
             }
 
