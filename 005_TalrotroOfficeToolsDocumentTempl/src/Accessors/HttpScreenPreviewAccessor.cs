@@ -30,10 +30,9 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
 
                 // The buffer is fully loaded before decoding, so nothing here depends on the
                 // response stream.
-                using (Stream resultingStream = new MemoryStream(bytes, false))
-                {
-                    return Image.FromStream(resultingStream);
-                }
+                // The image keeps reading from this stream for its lifetime, so it is not disposed here.
+                Stream resultingStream = new MemoryStream(bytes, false);
+                return Image.FromStream(resultingStream);
             }
             catch (Exception exception)
             {
