@@ -36,10 +36,9 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
 
                 // Only the first preview is used; a missing file, an empty list or bad base64 all
                 // end up in the catch.
-                using (var memoryStream = new MemoryStream(Convert.FromBase64String(previews[0].Value), false))
-                {
-                    return Image.FromStream(memoryStream);
-                }
+                // The image keeps reading from this stream for its lifetime, so it is not disposed here.
+                var memoryStream = new MemoryStream(Convert.FromBase64String(previews[0].Value), false);
+                return Image.FromStream(memoryStream);
             }
             catch (Exception)
             {
@@ -72,6 +71,8 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             {
                 return null;
             }
+
+            Directory.CreateDirectory(destinationFolder);
 
             // Overwrites any earlier copy.
             File.Copy(originFilename, destinationFileName, true);
