@@ -76,10 +76,9 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
 			try
 			{
 				// Invalid base64 throws here and is caught below, giving the default preview.
-				using (var ist = new MemoryStream(Convert.FromBase64String(base64Image)))
-				{
-					return Image.FromStream(ist);
-				}
+				// The image keeps reading from its stream, so the stream stays open for the image's lifetime.
+				var ist = new MemoryStream(Convert.FromBase64String(base64Image));
+				return Image.FromStream(ist);
 			}
 			catch (Exception e)
 			{
