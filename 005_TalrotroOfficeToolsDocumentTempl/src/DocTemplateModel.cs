@@ -467,7 +467,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool
 						matchFilter = template.modelTypes.Any(modelType => _checkedModelTypes.ContainsKey(modelType.ToString()));
 					}
 					template.isIncluded = matchFilter;
-					// When a template fails the market or client checks, only an exact keyword
+					// When a template fails the market, client or model type checks, only an exact keyword
 					// match can bring it back. A template that passed still has to contain the
 					// search text in its name, title, description, author or a keyword. So the
 					// text search can let in, or drop, either kind of template.
