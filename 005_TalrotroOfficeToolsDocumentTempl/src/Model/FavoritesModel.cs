@@ -56,7 +56,6 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Model
                 catch (Exception)
                 {
                     _favorites = null;
-                    return;
                 }
             }
 
