@@ -447,7 +447,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                     Reset();
                 }
 
-                if (e.Key == Key.Enter || e.Key == Key.Tab)
+                if ((e.Key == Key.Enter || e.Key == Key.Tab) && _listViewTopics.SelectedItem != null)
                 {
                     var selectedTicker = _listViewTopics.SelectedItem as TopicItem;
                     _popupDropDown.IsOpen = false;
@@ -501,7 +501,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                         _listViewTopics.SelectedIndex = _listViewTopics.SelectedIndex - 1;
                     }
                 }
-                if (e.Key == Key.Enter || e.Key == Key.Tab)
+                if ((e.Key == Key.Enter || e.Key == Key.Tab) && _listViewTopics.SelectedItem != null)
                 {
                     var selectedTicker = _listViewTopics.SelectedItem as TopicItem;
                     _popupDropDown.IsOpen = false;
@@ -587,7 +587,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
         private void _listViewTopics_MouseMove(object sender, MouseEventArgs e)
         {
             // Drag logic
-            if (_isDragging && e.LeftButton == MouseButtonState.Pressed)
+            if (_isDragging && e.LeftButton == MouseButtonState.Pressed && _listViewTopics.SelectedItem != null)
             {
                 // Capture the mouse so we know when it is released
                 if (Mouse.Captured == null)
@@ -601,7 +601,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                 // Start the drag and drop operation
                 DragDrop.DoDragDrop(this, (_listViewTopics.SelectedItem as TopicItem).Key, DragDropEffects.Copy);
             }
-            else
+            else if (e.LeftButton != MouseButtonState.Pressed)
             {
                 // stop dragging
                 _isDragging = false;
