@@ -252,19 +252,22 @@ namespace Talrotro.OfficeTools.WPF.Controls
             // The root's Tag is 0, so clicking it empties the list in Resize, and the root is then
             // added again on its own.
             _root.Tag = 0;
-            _root.Name = bcItem.ItemName.Replace(" ", String.Empty);
+            try
+            {
+                _root.Name = bcItem.ItemName.Replace(" ", String.Empty);
+            }
+            catch (ArgumentException) { }
             _items.Add(_root);
             _wrapPanelBar.Children.Add(_root);
             _path = bcItem.ItemName;
         }
 
         /// <summary>
-        /// Root and path are static, so every BreadCrumbBar instance shares and overwrites them;
-        /// the last bar created or changed decides both.
+        /// Root and path belong to this BreadCrumbBar instance.
         /// </summary>
-        static BreadCrumbItem _root;
+        BreadCrumbItem _root;
 
-        static string _path;
+        string _path;
 
         const string PATH_SEPARATOR = "\\";
 
@@ -435,7 +438,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
             if (e.NewValue != null)
             {
-                _path = e.NewValue.ToString();
+                bar._path = e.NewValue.ToString();
                 // Empty segments are dropped, so leading, doubled or trailing separators do not
                 // make empty crumbs; an empty string clears the bar and leaves no root.
                 string[] items = e.NewValue.ToString().Split(new string[] { "\\" }, StringSplitOptions.RemoveEmptyEntries);
