@@ -39,9 +39,8 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
                 return "ConnectorItem";
             }
-            // The setter assigns the property to itself and recurses without end, so it must never
-            // be called.
-            set { ItemName = value; }
+            // The name is derived from the Tag, so an assigned value is ignored.
+            set { }
         }
 
         public Image Image { get { return _image; } }
