@@ -42,12 +42,12 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
         {
             if (value == null)
             {
-                return new int[] { };
+                return new string[] { };
             }
             string txt = value.ToString();
             if (String.IsNullOrEmpty(txt))
             {
-                return new int[] { };
+                return new string[] { };
             }
             else
             {
