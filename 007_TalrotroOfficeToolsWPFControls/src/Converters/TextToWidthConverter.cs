@@ -36,7 +36,7 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
                 foreach (var item in output)
                 {
                     object propValue = item.GetType().GetProperty(propName).GetValue(item, null);
-                    if (propValue.ToString().Length > iMinWidth)
+                    if (propValue != null && propValue.ToString().Length > iMinWidth)
                     {
                         iMinWidth = propValue.ToString().Length;
                     }
@@ -61,7 +61,7 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
             }
             catch
             {
-                // Any failure, such as a missing property or null value, falls back to the
+                // Any failure, such as a missing property, falls back to the
                 // narrowest width.
                 return 45;
             }
