@@ -74,7 +74,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return Math.Max(MinValue, Math.Min(MaxValue, ((double)value - Delta) * (Denominator / (Numerator * Multiplier))));
+            return Math.Max(MinValue, Math.Min(MaxValue, Numerator / (Multiplier * (double)value * Denominator) - Delta));
         }
 
         #endregion
