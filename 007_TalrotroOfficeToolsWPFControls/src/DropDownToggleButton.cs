@@ -70,8 +70,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
             // Handlers are removed before being added so applying the template again never
             // attaches them twice.
-            foreach (MenuItem item in DropDownContextMenu.Items)
+            foreach (object entry in DropDownContextMenu.Items)
             {
+                MenuItem item = entry as MenuItem;
+                if (item == null)
+                    continue;
                 item.Click -= new RoutedEventHandler(DropDownToggleButton_Click);
                 item.Click += new RoutedEventHandler(DropDownToggleButton_Click);
             }
