@@ -356,6 +356,15 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
                 if (cell != null)
                 {
+                    for (int i = 0; i < _selectedDataGridCells.Count; i++)
+                    {
+                        _selectedDataGridCells[i].SetValue(DataGridCellExtension.IsLeftBorderOnSelectionProperty, false);
+                        _selectedDataGridCells[i].SetValue(DataGridCellExtension.IsTopBorderOnSelectionProperty, false);
+                        _selectedDataGridCells[i].SetValue(DataGridCellExtension.IsRightBorderOnSelectionProperty, false);
+                        _selectedDataGridCells[i].SetValue(DataGridCellExtension.IsBottomBorderOnSelectionProperty, false);
+                    }
+
+                    _multipleSelectionData.Clear();
                     _selectedDataGridCells.Clear();
                     _selectedDataGridCells.Add(cell);
 
@@ -412,7 +421,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
                 // The text block's context menu is hidden for every cell in a multi-cell
                 // selection. ClearSelection makes it visible again.
-                TrimmedTextBlock trimmedTextBlock = cell.GetVisualChild<TrimmedTextBlock>();
+                TrimmedTextBlock trimmedTextBlock = cell == null ? null : cell.GetVisualChild<TrimmedTextBlock>();
                 if (trimmedTextBlock != null && trimmedTextBlock.ContextMenu != null)
                 {
                     trimmedTextBlock.ContextMenu.Visibility = Visibility.Hidden;
@@ -421,6 +430,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
                 if (i == 0)
                 {
                     currentRowIndex = rowDataValue.RowIndex;
+                }
+
+                if (cell == null)
+                {
+                    continue;
                 }
 
                 if (containerRow != null)
@@ -461,7 +475,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                     // GetCell may scroll the neighbour into view to realize it, so building the
                     // outline can move the viewport.
                     DataGridCell dgc = GetCell(rowDataValue.RowIndex, rowDataValue.ColumnIndex - 1, out row);
-                    if (dgc.IsSelected == false)
+                    if (dgc == null || dgc.IsSelected == false)
                     {
                         cell.SetValue(DataGridCellExtension.IsLeftBorderOnSelectionProperty, true);
                     }
@@ -471,7 +485,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                 {
                     DataGridRow row = null;
                     DataGridCell dgc = GetCell(rowDataValue.RowIndex - 1, rowDataValue.ColumnIndex, out row);
-                    if (dgc.IsSelected == false)
+                    if (dgc == null || dgc.IsSelected == false)
                     {
                         cell.SetValue(DataGridCellExtension.IsTopBorderOnSelectionProperty, true);
                     }
@@ -481,7 +495,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                 {
                     DataGridRow row = null;
                     DataGridCell dgc = GetCell(rowDataValue.RowIndex, rowDataValue.ColumnIndex + 1, out row);
-                    if (dgc.IsSelected == false)
+                    if (dgc == null || dgc.IsSelected == false)
                     {
                         cell.SetValue(DataGridCellExtension.IsRightBorderOnSelectionProperty, true);
                     }
@@ -491,7 +505,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                 {
                     DataGridRow row = null;
                     DataGridCell dgc = GetCell(rowDataValue.RowIndex + 1, rowDataValue.ColumnIndex, out row);
-                    if (dgc.IsSelected == false)
+                    if (dgc == null || dgc.IsSelected == false)
                     {
                         cell.SetValue(DataGridCellExtension.IsBottomBorderOnSelectionProperty, true);
                     }
@@ -680,6 +694,25 @@ namespace Talrotro.OfficeTools.WPF.Controls
         }
 
         /// <summary>
+        /// Gets the specified cell only if its row and cell containers are already realized.
+        /// </summary>
+        /// <param name="row">The row index.</param>
+        /// <param name="column">The column index.</param>
+        /// <param name="rowContainer">The row container of the data grid cell.</param>
+        /// <returns>The realized cell or null.</returns>
+        private DataGridCell GetRealizedCell(int row, int column, out DataGridRow rowContainer)
+        {
+            rowContainer = (DataGridRow)this.ItemContainerGenerator.ContainerFromIndex(row);
+            if (rowContainer == null)
+            {
+                return null;
+            }
+
+            DataGridCellsPresenter presenter = rowContainer.GetVisualChild<DataGridCellsPresenter>();
+            return presenter == null ? null : (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
+        }
+
+        /// <summary>
         /// Reselect the rows and cells after refresh.
         /// </summary>
         private void Reselect()
@@ -699,7 +732,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
             for (int i = 0; i < _multipleSelectionData.Count; i++)
             {
-                cell = this.GetCell(_multipleSelectionData[i].RowIndex, _multipleSelectionData[i].ColumnIndex, out rowContainer);
+                cell = this.GetRealizedCell(_multipleSelectionData[i].RowIndex, _multipleSelectionData[i].ColumnIndex, out rowContainer);
 
                 if (rowContainer != null)
                 {
