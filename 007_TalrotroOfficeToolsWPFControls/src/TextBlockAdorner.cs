@@ -34,6 +34,9 @@ namespace Talrotro.OfficeTools.WPF.Controls {
       Binding binding = new Binding("Text") { Source = adornedElement };
       _textBlockTop.SetBinding(TextBlock.TextProperty, binding);
 
+      _textBlockTop.MouseMove += _textBlockTop_MouseMove;
+      _textBlockTop.MouseDown += _textBlockTop_MouseDown;
+
       _collection.Add(_textBlockTop);
 
       // Font and colour are copied once here, so later changes on the adorned block do not reach
