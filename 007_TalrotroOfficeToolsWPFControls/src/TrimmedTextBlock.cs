@@ -1,7 +1,9 @@
+using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using System.Windows.Threading;
 
 namespace Talrotro.OfficeTools.WPF.Controls {
   /// <summary>
@@ -19,9 +21,15 @@ namespace Talrotro.OfficeTools.WPF.Controls {
     /// Initializes a new instance of the <see cref="TrimmedTextBlock"/> class.
     /// </summary>
     public TrimmedTextBlock() {
-      // The value is recomputed only on size changes. A text change that keeps the same size
-      // leaves it as it was.
+      // The value is recomputed on size changes and, once layout has run, on text changes.
       SizeChanged += TrimmedTextBlock_SizeChanged;
+    }
+
+    static TrimmedTextBlock() {
+      TextProperty.OverrideMetadata(typeof(TrimmedTextBlock), new FrameworkPropertyMetadata((d, e) => {
+        var block = (TrimmedTextBlock)d;
+        block.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => block.TrimmedTextBlock_SizeChanged(block, null)));
+      }));
     }
 
     /// <summary>
