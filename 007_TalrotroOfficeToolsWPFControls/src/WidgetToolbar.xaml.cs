@@ -16,7 +16,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
         /// Pack URI of a cursor embedded as a resource in this assembly.
         /// </summary>
         private const string CURSOR_PATH = "/Talrotro.OfficeTools.WPF.Controls;component/Images/excel_drag_cursor.cur";
-        private readonly Cursor _customCursor;
+        private Cursor _customCursor;
 
         /// <summary>
         /// Initializes a new instance of WidgetToolbar
@@ -24,9 +24,18 @@ namespace Talrotro.OfficeTools.WPF.Controls
         public WidgetToolbar()
         {
             InitializeComponent();
-            // The cursor is loaded once per toolbar instance and released in UserControl_Unloaded.
+            // The cursor is released in UserControl_Unloaded and created again on the next Loaded.
             _customCursor = GenerateCustomCursor();
             this._dragDropIcon.MouseLeftButtonDown += Image_Export_Clicked;
+            this.Loaded += UserControl_Loaded;
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (_customCursor == null)
+            {
+                _customCursor = GenerateCustomCursor();
+            }
         }
 
         private Cursor GenerateCustomCursor()
@@ -70,9 +79,13 @@ namespace Talrotro.OfficeTools.WPF.Controls
         /// <param name="e">Event argument</param>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Releases the cursor's native handle. The field is readonly, so the cursor is not
-            // recreated if the control is loaded again.
-            _customCursor.Dispose();
+            // Releases the cursor's native handle. The cursor is recreated if the control is
+            // loaded again.
+            if (_customCursor != null)
+            {
+                _customCursor.Dispose();
+                _customCursor = null;
+            }
         }
 
         /// <summary>
