@@ -14,9 +14,9 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
         private const string CURSOR_PATH = @"/Talrotro.OfficeTools.WPF.Controls;component/Images/excel_drag_cursor.cur";
         /// <summary>
-        /// Created once per instance in the constructor and disposed on Unloaded.
+        /// Created in the constructor, disposed on Unloaded and created again on the next Loaded.
         /// </summary>
-        private readonly Cursor _customCursor;
+        private Cursor _customCursor;
         #endregion
 
         #region Constructors
@@ -25,6 +25,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
         {
             InitializeComponent();
             _customCursor = GenerateCustomCursor();  //load the custom cursor
+            Loaded += (s, args) => { if (_customCursor == null) _customCursor = GenerateCustomCursor(); };
             //event handlers for export widget
             _dragDropIcon.MouseLeftButtonDown += Image_Export_Clicked;
         }
@@ -70,7 +71,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            _customCursor.Dispose(); //release the custom cursor resource if made
+            if (_customCursor != null)
+            {
+                _customCursor.Dispose(); //release the custom cursor resource if made
+                _customCursor = null;
+            }
         }
 
         /// <summary>
