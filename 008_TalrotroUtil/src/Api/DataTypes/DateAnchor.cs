@@ -12,7 +12,7 @@ namespace Talrotro.Util.Api.DataTypes
     /// </summary>
     public sealed class DateAnchor : ICloneable
     {
-        internal const string ValidationRegex = "^(?<A1>\\d{4}\\d{2}\\d{2})|(?<A2>\\d{2}/\\d{2}/\\d{4})|(?<A3>SD|ED)|(?<A4>(?<AT>[CF])(?:(?<AU>Q)(?<AC>[1234])|(?<AU>S)(?<AC>[12])|(?:(?<AU>Y)(?<AC>1)|(?<AU>Y)))(?<AY>\\d{4}))$";
+        internal const string ValidationRegex = "^(?:(?<A1>\\d{4}\\d{2}\\d{2})|(?<A2>\\d{2}/\\d{2}/\\d{4})|(?<A3>SD|ED|LRP)|(?<A4>(?<AT>[CF])(?:(?<AU>Q)(?<AC>[1234])|(?<AU>S)(?<AC>[12])|(?:(?<AU>Y)(?<AC>1)|(?<AU>Y)))(?<AY>\\d{4})))$";
         /// <summary>
         /// The markers are told apart by reference only, so ToString and the range checks compare
         /// against these exact instances. Copies made by Clone or the copy constructor are not
