@@ -323,19 +323,34 @@ namespace Talrotro.Util.Collections
         }
 
         /// <summary>
-        /// With a value type T the default value is never null, so this always returns true.
+        /// Returns true only when an entry was found and removed.
         /// </summary>
         public bool Remove(K uniqueId)
         {
-            return GetItem(uniqueId, true) != null;
+            if (uniqueId == null)
+            {
+                throw new ArgumentNullException("uniqueId", "Argument to RemoveItem must be non-null");
+            }
+            lock (_synchObj)
+            {
+                AsyncStateManagedItem<K, T> asmi = null;
+                if (_doShutdown || !_requestsInProcess.TryGetValue(uniqueId, out asmi) || asmi == null || asmi.RemoveItem)
+                {
+                    return false;
+                }
+                return _requestsInProcess.Remove(uniqueId);
+            }
         }
 
         /// <summary>
-        /// Reads the dictionary without taking the lock.
+        /// Reads the dictionary under the lock.
         /// </summary>
         public bool IsRequestOnTheFly(K requestId)
         {
-            return _requestsInProcess.ContainsKey(requestId);
+            lock (_synchObj)
+            {
+                return _requestsInProcess.ContainsKey(requestId);
+            }
         }
 
         /// <summary>
