@@ -35,12 +35,11 @@ namespace Talrotro.Util.Collections
         }
 
         /// <summary>
-        /// Hashes the key as it is, so keys differing only in case may hash differently despite
-        /// being equal.
+        /// Hashes the upper-cased key, so keys differing only in case hash alike, matching Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return Key.GetHashCode();
+            return Key.ToUpper().GetHashCode();
         }
 
         public override string ToString()
