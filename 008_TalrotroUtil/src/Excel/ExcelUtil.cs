@@ -231,9 +231,9 @@ namespace Talrotro.Util.Excel
             try
             {
                 excelRange = sheet.get_Range(range, Missing.Value);
-                // An empty cell has a null Value2, which throws NullReferenceException here; the
-                // range is still released in finally.
-                return excelRange.Value2.ToString();
+                // An empty cell has a null Value2 and yields null; the range is released in finally.
+                Object value = excelRange.Value2;
+                return value == null ? null : value.ToString();
             }
             finally
             {
