@@ -252,9 +252,9 @@ $",
 				sb.Append(ColumnNum + 1);
 				sb.Append(":");
 				sb.Append("R");
-				sb.Append(Row2Num + 1);
+				sb.Append((long)Row2Num + 1);
 				sb.Append("C");
-				sb.Append(Column2Num + 1); 
+				sb.Append((long)Column2Num + 1); 
 			}
 			return sb.ToString();
 		}
@@ -480,7 +480,7 @@ $",
 			// compared as strings, which is valid only because longer names are caught by the
 			// length check first.
 			if (int.Parse(rowStr.ToString()) > 1048576) return false;
-			if (colName.CompareTo("XFD") > 0) return false;
+			if (colName.Length > 3 || (colName.Length == 3 && colName.CompareTo("XFD") > 0)) return false;
 
 			columnName = (fixCol ? "$" : "") + colStr;
 			rowName = (fixRow ? "$" : "") + rowStr;
