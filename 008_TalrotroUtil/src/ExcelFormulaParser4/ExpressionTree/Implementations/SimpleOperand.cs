@@ -36,7 +36,7 @@ namespace Talrotro.Util.ExcelFormulaParser4.ExpressionTree.Implementations
                 IsArray = true;
                 // parse array text    
                 var matches = new Regex(
-                    @"\{?\s*(?<item>(?<quoted>"")?(?(quoted).*?""|\S+))\s*[,|\}|;]",
+                    @"\{?\s*(?<item>(?<quoted>"")?(?(quoted).*?""|[^\s,;\}]+))\s*[,|\}|;]",
                     RegexOptions.ExplicitCapture | RegexOptions.Compiled).Matches(trimmed);
 
                 Vector = matches.Cast<Match>().Select(m =>
