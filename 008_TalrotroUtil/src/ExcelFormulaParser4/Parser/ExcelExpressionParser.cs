@@ -7,7 +7,8 @@ namespace Talrotro.Util.ExcelFormulaParser4.Parser
 {
     public class ExcelExpressionParser
     {
-        private readonly ActionResolver _actionResolver;
+        private readonly IExpressionTreeFactory _expressionTreeFactory;
+        private ActionResolver _actionResolver;
 
         public ExcelExpressionParser()
             : this(new ExcelExpressionTreeFactory())
@@ -16,6 +17,7 @@ namespace Talrotro.Util.ExcelFormulaParser4.Parser
 
         public ExcelExpressionParser(IExpressionTreeFactory expressionTreeFactory)
         {
+            _expressionTreeFactory = expressionTreeFactory;
             _actionResolver = new ActionResolver(expressionTreeFactory);
         }
 
@@ -26,6 +28,7 @@ namespace Talrotro.Util.ExcelFormulaParser4.Parser
         public IExcelExpression ParseExpression(string input)
         {
             var markerFinder = new MarkerFinder();
+            _actionResolver = new ActionResolver(_expressionTreeFactory);
 
             // A leading brace means an array formula, so the outer braces are removed before
             // parsing. For example "{=SUM(A1)}" becomes "=SUM(A1)".
