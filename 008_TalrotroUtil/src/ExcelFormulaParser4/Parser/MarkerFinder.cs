@@ -8,7 +8,7 @@ namespace Talrotro.Util.ExcelFormulaParser4.Parser
     public class MarkerFinder
     {
         private const string RexBinaryOperators = @">=|<=|<>";
-        private const string RexUnaryOperators = @"[+\-*/&\^=]";
+        private const string RexUnaryOperators = @"[+\-*/&\^=<>]";
         private const string RexOperators = "(?'Op'" + RexBinaryOperators + "|" + RexUnaryOperators + ")";
         private const string RexDelimiters = "(?'Delimiter',)";
         private const string RexCloseParenthesis = @"(?'CloseP'\))";
