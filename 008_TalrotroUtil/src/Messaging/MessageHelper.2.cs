@@ -196,8 +196,8 @@ namespace Talrotro.Util.Messaging
             packetType = pType;
             contentType = cType;
             created = System.DateTime.Now.ToUniversalTime();
-            // System.Random is not thread-safe, and this shared instance is called without a lock.
-            rand = rGen.Next();
+            // System.Random is not thread-safe, so calls on this shared instance are locked.
+            lock (rGen) { rand = rGen.Next(); }
 
             correlator = INVALID_CORRELATOR_VALUE;
             MessageID = DeriveUniqueId(created, rand);
@@ -210,7 +210,7 @@ namespace Talrotro.Util.Messaging
             packetType = pType;
             contentType = cType;
             created = System.DateTime.Now.ToUniversalTime();
-            rand = rGen.Next();
+            lock (rGen) { rand = rGen.Next(); }
 
             correlator = corr;
             MessageID = DeriveUniqueId(created, rand);
