@@ -66,7 +66,7 @@ namespace Talrotro.Util.Messaging
                     break;
                 }
                 int length;
-                if (!int.TryParse(input.Substring(index, next - index), out length))
+                if (!int.TryParse(input.Substring(index, next - index), out length) || (length < 0))
                 {
                     bValid = false;
                     break;
@@ -89,7 +89,7 @@ namespace Talrotro.Util.Messaging
                     outputList.Add(string.Empty);
                 }
 
-                // A negative parsed length moves index backwards.
+                // The parsed length is never negative here, so index always moves forwards.
                 index = val + length;
             } while (bValid && (index < inputLength));
 
