@@ -29,7 +29,7 @@ namespace Talrotro.Util.RPlusBundle
                 var request = (HttpWebRequest)WebRequest.Create(
                     $"{bundleProxyUrl}/{bundleId}/version/{bundleMajorVersion}/{bundleItemName}");
                 request.AllowAutoRedirect = true;
-                request.GetResponse();
+                request.GetResponse().Dispose();
             }
             catch (WebException e)
             {
@@ -38,6 +38,7 @@ namespace Talrotro.Util.RPlusBundle
                     // The Location header is appended to the proxy base, so it must be a path
                     // relative to the proxy.
                     var location = e.Response.Headers["location"];
+                    e.Response.Close();
                     using (var response = WebRequest.Create(bundleProxyUrl + location).GetResponse())
                         using (var stream = response.GetResponseStream())
                         {
@@ -46,6 +47,7 @@ namespace Talrotro.Util.RPlusBundle
                 }
                 else
                 {
+                    e.Response?.Close();
                     LogManager.GetCurrentClassLogger().Error("TryGetRplusBundleItem: unexpected response from bundle service.");
                 }
             }
