@@ -91,14 +91,16 @@ namespace Talrotro.Util
 						}
 					}
 				}
-				catch (COMException)
+				catch (COMException ex)
 				{
+					if (IsExcelBusy(ex))
+						throw;
 				}
 				finally
 				{
 					ExcelUtil.Release(ref sheets);
 				}
-			}).ExecuteCommandRepeat(tryLimit, retryInterval); // 不会抛出异常，只会返回空 excel error has highest priority    
+			}).ExecuteCommandRepeat(tryLimit, retryInterval, false); // 不会抛出异常，只会返回空 excel error has highest priority    
 
 			if (retStr == null) 
 			{
@@ -122,10 +124,17 @@ namespace Talrotro.Util
 					// request. The result is always fully fixed.
 					results = new ExcelAddress(address.Book, address.Sheet, a.Column, a.Row, a.Column2, a.Row2);
 				}
-				catch (COMException) { } //是selection，错误范围。不会抛出异常，只会返回空 excel error has highest priority
-			}).ExecuteCommandRepeat(tryLimit, retryInterval);
+				catch (COMException ex) { if (IsExcelBusy(ex)) throw; } //是selection，错误范围。不会抛出异常，只会返回空 excel error has highest priority
+			}).ExecuteCommandRepeat(tryLimit, retryInterval, false);
 			// If every attempt fails, the input address is returned unchanged.
 			return results;
+		}
+
+		private static bool IsExcelBusy(COMException ex)
+		{
+			return ex.ErrorCode == ExcelUtil.EXCEL_INTERRUPTED
+				|| ex.ErrorCode == ExcelUtil.EXCEL_MSG_RETRY
+				|| ex.ErrorCode == ExcelUtil.EXCEL_IN_EDITTING_MODE;
 		}
 
 	}
