@@ -11,6 +11,7 @@ using WizardControls;
 using Talrotro.Util;
 using Talrotro.OfficeTools.TSFieldsSearchTool.Properties;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Talrotro.OfficeTools.TSFieldsSearchTool
 {
@@ -515,7 +516,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 // OverflowException.
                 _excelVersion = 11;    // Setting default in case of error
                 decimal t_version;
-                if (decimal.TryParse(value, out t_version))  // Invariant check and Number check
+                if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out t_version))  // Invariant check and Number check
                 {
                     _excelVersion = Convert.ToInt32(t_version);   // Setting to value if possible.
                 }
