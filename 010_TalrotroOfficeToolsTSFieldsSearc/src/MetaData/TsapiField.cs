@@ -66,8 +66,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool.MetaData
 
         public static bool operator ==(TsapiField f1, TsapiField f2)
         {
-            // A null left operand yields false, including when both sides are null.
-            return (object)f1 == null ? false : f1.Equals(f2);
+            // A null left operand equals only a null right operand.
+            return (object)f1 == null ? (object)f2 == null : f1.Equals(f2);
         }
 
         public static bool operator !=(TsapiField f1, TsapiField f2)
