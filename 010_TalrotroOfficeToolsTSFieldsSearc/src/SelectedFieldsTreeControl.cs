@@ -188,7 +188,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 				{
 					if (imageTypeCounter < numberReqTypesShown)
 					{
-						if (imageTypeCounter == 0)
+						if (!field.IsRealTime)
 						{
 							item.ImageKey = "Historical";
 						}
