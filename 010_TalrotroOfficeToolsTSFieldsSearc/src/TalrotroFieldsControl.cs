@@ -979,6 +979,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 if (pm == null)
                 {
                     LOGGER.Warn("CategorySearch Warining : Null Response Received");
+                    SetLoadingFields(false);
                     return;
                 }
 
@@ -1061,6 +1062,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 if (pm == null)
                 {
                     LOGGER.Warn("FieldSearchCallback Warining : Null Response Received");
+                    SetLoadingFields(false);
+                    _dataPullInitiated = false;
                     return;
                 }
 
@@ -1068,6 +1071,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 // here.
                 if (pm.Status.IsError)
                 {
+                    SetLoadingFields(false);
+                    _dataPullInitiated = false;
                     if (pm.Status.Severity == ErrorSeverity.Fatal)
                     {
                         LOGGER.Error("FieldSearchCallback Fatal Error:{0}", pm.Status.Description);
