@@ -16,11 +16,12 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                 dialog.Show();
                 DataGridView charts = (DataGridView)dialog.Controls.Find("_dataGridViewChartNames", true)[0];
                 Assert.True(Wizard.Pump(() => charts.Rows.Count == 5));
-                foreach (int row in new[] { 0, 2, 0 })
+                // Ticks, unticks and ticks again; the last click is on a chart's name, which leaves its tick alone.
+                foreach (int[] cell in new[] { new[] { 3, 0 }, new[] { 3, 2 }, new[] { 3, 0 }, new[] { 2, 1 } })
                 {
-                    charts.CurrentCell = charts.Rows[row].Cells[3];
+                    charts.CurrentCell = charts.Rows[cell[1]].Cells[cell[0]];
                     typeof(DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Invoke(charts, new object[] { new DataGridViewCellEventArgs(3, row) });
+                        .Invoke(charts, new object[] { new DataGridViewCellEventArgs(cell[0], cell[1]) });
                 }
                 Assert.Equal((string)charts.Rows[2].Cells[2].Value, dialog.Controls.Find("_tbbxSubject", true)[0].Text);
                 dialog.Controls.Find("_tbxTo", true)[0].Text = "ann, bob";

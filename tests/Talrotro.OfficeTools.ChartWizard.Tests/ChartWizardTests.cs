@@ -102,6 +102,11 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                         .Invoke(charts, new object[] { new DataGridViewRowCancelEventArgs(charts.Rows[0]) });
                     Assert.True(Wizard.Pump(() => !System.IO.File.ReadAllText(wizard.Store).Contains("id=\"101\"")));
                 }
+                // The deleted chart is gone from its own tag too.
+                DataGridView tags = wizard.Find<DataGridView>("_dataGridViewFolderNames");
+                tags.CurrentCell = tags.Rows.Cast<DataGridViewRow>().Single(r => "Equities".Equals(r.Cells[0].Value)).Cells[0];
+                Assert.True(Wizard.Pump(() => charts.Rows.Count > 0));
+                Assert.DoesNotContain(charts.Rows.Cast<DataGridViewRow>(), r => r.Cells.Cast<DataGridViewCell>().Any(c => "101".Equals(c.Value?.ToString())));
             }
         }
 
