@@ -115,6 +115,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Tests
             list.UpdateAllToNewestCommand.Execute(null);
             Assert.Equal(new[] { "doSetLockShapeUpdates|s2|true", "doUpdateShape|s1|/data/b.xlsx" }, _sent);
             Assert.Equal(ShapeUpdateStatus.Updating, _data.getShapeUpdate("s1").CurrentShapeUpdateStatus);
+            // A locked row that the host set updating waits for action again once it is unlocked.
+            Send("setShapeUpdateStatus|s2|Updating");
+            list.AllShapes[1].ToggleLockUpdateCommand.Execute(null);
+            Assert.Equal(ShapeUpdateStatus.ClickForAction, _data.getShapeUpdate("s2").CurrentShapeUpdateStatus);
         }
 
         [Fact]
