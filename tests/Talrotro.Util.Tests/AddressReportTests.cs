@@ -45,6 +45,8 @@ namespace Talrotro.Util.Tests
             Assert.Throws<ArgumentException>(() => new ExcelAddress("B2").Resize(0, 1));
             Assert.True(ExcelAddress.IsAddressFormatValid("'My Sheet'!$XFD$1048576"));
             Assert.False(ExcelAddress.IsAddressFormatValid("XFE1"));
+            Assert.True(ExcelAddress.IsAddressFormatValid("Z9"));
+            Assert.False(ExcelAddress.IsAddressFormatValid("AAAA1"));
         }
 
         private class OffsetResolver : IReferenceResolver

@@ -52,11 +52,18 @@ namespace Talrotro.Util.Tests
         [Fact]
         public void ExcelExpressionParser_BuildsFunctionTree()
         {
-            var tree = new ExcelExpressionParser().ParseExpression("=SUM(A1,B2)");
+            var parser = new ExcelExpressionParser();
+            var tree = parser.ParseExpression("=SUM(A1,B2)");
             var sum = Assert.IsType<Function>(Assert.Single(tree.OpMembers));
             Assert.Equal("SUM", sum.Name);
             Assert.Equal(new[] { "A1", ",", "B2", ")" }, sum.OpMembers.Select(m => m.Text));
             Assert.IsType<Delimiter>(sum.OpMembers[1]);
+            // The same parser reads the next formula on its own: a comparison, then an array constant.
+            var compare = parser.ParseExpression("=A1<B1");
+            Assert.Equal(new[] { "A1", "<", "B1" }, compare.OpMembers.Select(m => m.Text));
+            Assert.IsType<Operator>(compare.OpMembers[1]);
+            var array = Assert.IsType<SimpleOperand>(Assert.IsType<Function>(parser.ParseExpression("=SUM({1,2,3})").OpMembers[0]).OpMembers[0]);
+            Assert.Equal(new[] { "1", "2", "3" }, array.Vector.Select(v => v.ToString()));
         }
 
         [Fact]

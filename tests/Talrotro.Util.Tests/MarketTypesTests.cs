@@ -59,6 +59,8 @@ namespace Talrotro.Util.Tests
             Assert.Throws<FormatException>(() => ExtendedDate.Parse("+99999AD"));
             Assert.Throws<ArgumentException>(() => ExtendedDate.Parse("CQ21850"));
             Assert.Throws<ArgumentException>(() => new DateAnchor(CalendarType.Actual, PeriodUnit.Quarter, 1, 2020));
+            Assert.Same(DateAnchor.LRP, DateAnchor.Parse(DateAnchor.LRP.ToString()));
+            Assert.Throws<FormatException>(() => DateAnchor.Parse("SD1"));
             Assert.Throws<ArgumentException>(() => new DateOffset(OffsetDirection.Positive, 1, CalendarType.Fiscal, PeriodUnit.Week));
         }
 
