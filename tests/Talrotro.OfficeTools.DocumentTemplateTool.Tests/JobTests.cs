@@ -168,6 +168,12 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
             var third = new FavoritesModel("JobSixFavorites");
             third.Load();
             Assert.Empty(third.Favorites.Folder.Folder.Single().Template ?? new T_Template[0]);
+
+            // Favorites that cannot be read start as an empty tree.
+            Talrotro.TemplateServices.FavoritesStore.Put("JobSixUnreadable", "not favorites");
+            var unreadable = new FavoritesModel("JobSixUnreadable");
+            unreadable.Load();
+            Assert.NotNull(unreadable.Favorites.Folder);
         }
 
         [Fact]
