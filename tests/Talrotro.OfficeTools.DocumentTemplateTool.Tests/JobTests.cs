@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
 {
-    /// <summary>One test per job of issue 6, through the part's own code.</summary>
+    /// <summary>One test per job of the template library, through the part's own code.</summary>
     public class JobTests
     {
         /// <summary>Services' settings (user registry, favourites folder...) before a test reaches them.</summary>
@@ -37,7 +37,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job1_OpenLibrary_FillsCategoryListAndFavoritesTrees()
+        public void OpenLibrary_FillsCategoryListAndFavoritesTrees()
         {
             var before = Services.Server.Requests.Count;
             Services.OnUiThread(() =>
@@ -54,7 +54,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job2_OpenDerivativesLibrary_ShowsDerivativeTemplatesOnly()
+        public void OpenDerivativesLibrary_ShowsDerivativeTemplatesOnly()
         {
             Services.OnUiThread(() =>
             {
@@ -70,7 +70,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job3_FilterAndSearch_TextDateCategoriesAndReset()
+        public void FilterAndSearch_TextDateCategoriesAndReset()
         {
             var model = Services.LoadedModel();
             model.SearchText = "   ";   // an empty search filters nothing
@@ -90,7 +90,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job4_InspectTemplate_PreviewOrBuiltInFallback()
+        public void InspectTemplate_PreviewOrBuiltInFallback()
         {
             var model = Services.LoadedModel();
             var preview = TemplateLibraryAccessorFacade.GetScreenPreview(model.FindTemplateByName("EquityScreen.xls"));
@@ -112,7 +112,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job5_OpenTemplate_FromTheTreeStartsExcelAndCloses()
+        public void OpenTemplate_FromTheTreeStartsExcelAndCloses()
         {
             var host = new SmartClientHost(new Dictionary<string, string>());
             Services.OnUiThread(() =>
@@ -132,7 +132,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job5_EachWayOfFetchingTheFile()
+        public void EachWayOfFetchingTheFile()
         {
             var model = Services.LoadedModel();
             var template = model.FindTemplateByName(" fxcarry.XLSX");
@@ -146,7 +146,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job6_Favorites_AddFolderAddTemplateDelete_KeptBetweenRuns()
+        public void Favorites_AddFolderAddTemplateDelete_KeptBetweenRuns()
         {
             var favorites = new FavoritesModel("JobSixFavorites");
             favorites.Load();
@@ -177,7 +177,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job7_HostDeactivateSavesLastTemplateAndTab_HelpReachesTerminal()
+        public void HostDeactivateSavesLastTemplateAndTab_HelpReachesTerminal()
         {
             var host = new SmartClientHost(new Dictionary<string, string>());
             RegistrySettings.LastDocTemplate.Value = "";
@@ -199,7 +199,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Tests
         }
 
         [Fact]
-        public void Job8_SearchWithSecurity_RestrictsToItsMarket()
+        public void SearchWithSecurity_RestrictsToItsMarket()
         {
             var model = Services.LoadedModel();
             Assert.Equal(new[] { "DividendMonitor.xlsx" }, model.Search(new List<string> { "monitor" }, "IBM US Equity").Select(t => t.name));

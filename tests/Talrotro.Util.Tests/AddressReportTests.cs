@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 2 jobs 2-4: address maths, composing report data and layouts, rendering into a table and a preview grid.
+    // Address maths, composing report data and layouts, rendering into a table and a preview grid.
     public class AddressReportTests
     {
         [Fact]

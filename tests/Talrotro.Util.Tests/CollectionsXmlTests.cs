@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 2 job 5: key/value and string-list readers, XPath and XmlUtility.
+    // Key/value and string-list readers, XPath and XmlUtility.
     public class CollectionsXmlTests
     {
         private static List<string> ReadAll(IKeyValueReader reader)

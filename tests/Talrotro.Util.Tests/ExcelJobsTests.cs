@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 3 jobs 1 and 2: render into an Excel range and read Excel back, against the in-memory Excel stand-in.
+    // Render into an Excel range and read Excel back, against the in-memory Excel stand-in.
     public class ExcelJobsTests
     {
         private static ApplicationClass NewExcel()

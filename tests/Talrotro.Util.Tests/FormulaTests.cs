@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 2 job 1: parse and rewrite an Excel formula.
+    // Parse and rewrite an Excel formula.
     public class FormulaTests
     {
         [Fact]

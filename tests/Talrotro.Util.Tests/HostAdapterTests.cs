@@ -10,7 +10,7 @@ using K = Talrotro.Util.ServiceAdapters.UserInterfaceHostMessages;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 5: the SmartClient host adapter, against the host stand-in.
+    // The SmartClient host adapter, against the host stand-in.
     public class HostAdapterTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 2 job 8 and issue 3 job 4: market value types, calendars, currencies, fields and their formatters.
+    // Market value types, calendars, currencies, fields and their formatters.
     public class MarketTypesTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 3 jobs 3 and 5: typed settings over the registry, the terminal's values and its store; Win32 plumbing.
+    // Typed settings over the registry, the terminal's values and its store; Win32 plumbing.
     public class SettingsTests
     {
         private static readonly string Key = @"Software\Talrotro\Office Tools\Settings";

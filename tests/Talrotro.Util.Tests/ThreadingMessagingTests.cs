@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Talrotro.Util.Tests
 {
-    // Issue 2 jobs 6 and 7: command queues and retries; host messages, their serializers and MessageHelper.
+    // Command queues and retries; host messages, their serializers and MessageHelper.
     public class ThreadingMessagingTests
     {
         private class Step : ICommand
