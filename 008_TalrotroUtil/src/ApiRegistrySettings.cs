@@ -67,12 +67,10 @@ namespace Talrotro.Util
         static readonly ISetting<bool> _isEnabledForBeqsAsOfDate = new LazyInitializer<bool>(() => BoolSetting("BEQS", "IsEnabledForAsOfDate", defaultValue: false));
         public static ISetting<bool> IsEnabledForBeqsAsOfDate => _isEnabledForBeqsAsOfDate;
 
-        // [2015-01] DRQS 64187357
         // Show the Economic Indicator Nav Pane.
         static readonly ISetting<bool> _isEnabledForEconomicIndicatorNavPane = new LazyInitializer<bool>(() => BoolSetting("NavigationTaskpane", "IsEnabledForEconomicIndicator", defaultValue: false));
         public static ISetting<bool> IsEnabledForEconomicIndicatorNavPane => _isEnabledForEconomicIndicatorNavPane;
 
-        // [2015-02] DRQS 65698728
         static readonly ISetting<bool> _isDisabledForDoubleClickInTempLib = new LazyInitializer<bool>(() => BoolSetting("ExcelTemplateLibrary", "IsDisabledForDoubleClick", defaultValue: false));
         public static ISetting<bool> IsDisabledForDoubleClickInTempLib => _isDisabledForDoubleClickInTempLib;
         static readonly ISetting<bool> _isUsingTheOldTransparencyService = new LazyInitializer<bool>(() => BoolSetting("DATA_TRANSPARENCY", "USEOLDSERVICE", defaultValue: false));
@@ -178,7 +176,7 @@ namespace Talrotro.Util
         static readonly ISetting<bool> _isEnabledSGCharts = new LazyInitializer<bool>(() => BoolSetting("CHARTS", "IS_ENABLED_SGCHARTS", false));
         public static ISetting<bool> IsEnabledSGCharts => _isEnabledSGCharts;
 
-        // [2012-07] Charts Wallet Display: DRQS 34809643
+        // [2012-07] Charts Wallet Display
         static readonly ISetting<int> _chartWidth = new LazyInitializer<int>(() => IntSetting("CHARTS", "CHARTWIDTH", defaultValue: 516));
         public static int ChartWidth => _chartWidth.Value;
 
@@ -267,7 +265,6 @@ namespace Talrotro.Util
         public static int DiagRunInterval => _diagRunInterval.Value;
 
 
-        // DRQS 19382130
         static readonly ISetting<bool> _isEnabledForTechnicalAnalysisNavPane = new LazyInitializer<bool>(() => BoolSetting("NavigationTaskpane", "ISENABLEDFORTECHNICALANALYSIS", false));
         public static bool IsEnabledForTechnicalAnalysisNavPane => _isEnabledForTechnicalAnalysisNavPane.Value;
 
@@ -430,11 +427,11 @@ namespace Talrotro.Util
         static readonly ISetting<bool> _isEnabledForDlib = new LazyInitializer<bool>(() => BoolSetting("BBRTD", "ISENABLEDFORBSWPM", defaultValue: false));
         public static ISetting<bool> IsEnabledForDlib => _isEnabledForDlib;
 
-        // DRQS 17731211 Remove static png charts.
+        // Remove static png charts.
         static readonly ISetting<bool> _disableGExcelSvCharts = new LazyInitializer<bool>(() => BoolSetting("Charts", "DisableGExcelSvCharts", defaultValue: false));
         public static ISetting<bool> DisableGExcelSvCharts => _disableGExcelSvCharts;
 
-        // DRQS 39220719 Enable Excel2013 Task Pane
+        // Enable Excel2013 Task Pane
         static readonly ISetting<bool> _isDisabledForExcel2013TaskPane = new LazyInitializer<bool>(() => BoolSetting("NavigationTaskpane", "DRQS39220719_DISABLE", defaultValue: false));
         /// <summary>
         /// The store key is a disable switch, and the property inverts it: with the key missing the
@@ -453,7 +450,6 @@ namespace Talrotro.Util
         public static bool IsDisabledForPreviewOptimization => _isDisabledForPreviewOptimization.Value;
 
 
-        // DRQS 19841944
         // [2013.06] Hide server selection tab in Data Pull Request
         static readonly ISetting<bool> _isHideServerTab = new LazyInitializer<bool>(() => BoolSetting("Wizard", "HIDESERVERTAB", defaultValue: false));
         public static bool IsServerTabHidden => _isHideServerTab.Value;
@@ -468,7 +464,6 @@ namespace Talrotro.Util
         /// </summary>
         public static bool IsEnabledForDefaultRefreshWorksheet => !_isDisabledForDefaultRefreshWorksheet.Value;
 
-        // DRQS: 38617510
         // Disable new Zorder for SDI2013 since it conflicts with the new taskpane
         static readonly ISetting<bool> _isDisabledForSDI2013ZOrder = new LazyInitializer<bool>(() => BoolSetting("ExcelTemplateLibrary", "DRQS38617510_JUN2014_DISABLE", defaultValue: false));
         /// <summary>
@@ -477,7 +472,6 @@ namespace Talrotro.Util
         /// </summary>
         public static bool IsEnabledForSDI2013ZOrder => !_isDisabledForSDI2013ZOrder.Value;
 
-        // DRQS 19841944_Z
         // Old Zorder workaround for sddl
         static readonly ISetting<bool> _isEnabledForOldZOrderWorkAround = new LazyInitializer<bool>(() => BoolSetting("NavigationTaskpane", "DRQS19841944_ENABLE", defaultValue: false));
         public static bool IsEnabledForOldZOrderWorkAround => _isEnabledForOldZOrderWorkAround.Value;
@@ -486,11 +480,11 @@ namespace Talrotro.Util
         static readonly ISetting<bool> _isEnabledForBMatrix = new LazyInitializer<bool>(() => BoolSetting("BBRTD", "ISENABLEDFORBMATRIXV2", false));
         public static bool IsEnabledForBMatrix => _isEnabledForBMatrix.Value;
 
-        // ST ticket #28692581: 2.53.13. Overly long data is not working with deeplinks, test case 1673202
+        // Overly long data is not working with deeplinks
         static readonly ISetting<bool> _isDisabledForXlfpsvcStripChunkFromResponse = new LazyInitializer<bool>(() => BoolSetting("Wizard", "ISDISABLEDFORXLFPSVCSTRIPCHUNKFROMRESPONSE", defaultValue: false));
         public static bool IsDisabledForXlfpsvcStripChunkFromResponse => _isDisabledForXlfpsvcStripChunkFromResponse.Value;
 
-        // ST ticket #28692581: 2.53.13. Overly long data is not working with deeplinks, test case 1673202
+        // Overly long data is not working with deeplinks
         static readonly ISetting<bool> _isDisabledForXlfpsvcExtendedDescription = new LazyInitializer<bool>(() => BoolSetting("Wizard", "ISDISABLEDFORXLFPSVCEXTENDEDDESCRIPTION", defaultValue: false));
         public static bool IsDisabledForXlfpsvcExtendedDescription => _isDisabledForXlfpsvcExtendedDescription.Value;
 

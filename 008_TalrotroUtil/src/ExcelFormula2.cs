@@ -128,8 +128,7 @@ namespace Talrotro.Util
             tree.Nodes.AddRange(DeepClone(_parseTree).Nodes);
             // With quoting, value abc becomes "abc"; quotes inside value are not escaped.
             BuildParams(tree)[index].Token.Text = addQuote ? ExcelFormula2.GetQuotedString(value) : value;
-            var cloned = new ExcelFormula2(tree);
-            return cloned;
+            return new ExcelFormula2(tree);
         }
         #endregion
 

@@ -108,8 +108,7 @@ namespace Talrotro.Util
             var tree = DeepCloneBySerialization(_expressionTree);
             // With quoting, value abc becomes "abc"; embedded quotes are not escaped.
             BuildParams(tree)[index].Text = addQuote ? ExcelFormula4.GetQuotedString(value) : value;
-            var cloned = new ExcelFormula4(tree);
-            return cloned;
+            return new ExcelFormula4(tree);
         }
         #endregion
 

@@ -198,7 +198,7 @@ namespace Talrotro.Util
             {
                 Hashtable found = Find(null);
                 if (!found.ContainsKey("!" + monikerKey))
-                    throw new COMException("Operation unavailable", unchecked((int)0x800401E3));
+                    throw new COMException("Operation unavailable", Excel.ExcelUtil.EXCEL_MK_E_UNAVAILABLE);
                 return found["!" + monikerKey];
             }
 

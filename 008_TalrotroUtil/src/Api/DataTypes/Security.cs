@@ -57,31 +57,31 @@ namespace Talrotro.Util.Api.DataTypes
       // Validation ends here for error placeholders and single-word names, before any enum lookup.
       if (strArray.Length < 2 || strArray[0].StartsWith("#N/A"))
         return false;
-      string str1 = "";
-      bool flag1 = false;
-      bool flag2 = false;
-      string[] names1 = Enum.GetNames(typeof (QUALIFIER));
-      for (int index = 0; index < names1.Length; ++index)
-        names1[index] = names1[index].ToUpper(CultureInfo.InvariantCulture).Trim();
-      string[] names2 = Enum.GetNames(typeof (MARKETSECTOR));
-      for (int index = 0; index < names2.Length; ++index)
+      string tickerText = "";
+      bool sectorFound = false;
+      bool qualifierFound = false;
+      string[] qualifierNames = Enum.GetNames(typeof (QUALIFIER));
+      for (int index = 0; index < qualifierNames.Length; ++index)
+        qualifierNames[index] = qualifierNames[index].ToUpper(CultureInfo.InvariantCulture).Trim();
+      string[] sectorNames = Enum.GetNames(typeof (MARKETSECTOR));
+      for (int index = 0; index < sectorNames.Length; ++index)
       {
         // The enum member cannot hold a hyphen, so the sector is matched against the text form
         // "M-Mkt".
-        if (names2[index] == "M_Mkt")
-          names2[index] = "M-Mkt";
-        names2[index] = names2[index].ToUpper(CultureInfo.InvariantCulture).Trim();
+        if (sectorNames[index] == "M_Mkt")
+          sectorNames[index] = "M-Mkt";
+        sectorNames[index] = sectorNames[index].ToUpper(CultureInfo.InvariantCulture).Trim();
       }
-      int num = 0;
+      int blankCount = 0;
       ArrayList arrayList = new ArrayList((ICollection) strArray);
       foreach (string strA in arrayList)
       {
         if (strA.Trim() == "")
-          ++num;
+          ++blankCount;
       }
       // ArrayList.Remove drops the first exact "" each call; a blank entry that is only whitespace
       // is counted but never removed and later joins the ticker.
-      for (int index = 0; index < num; ++index)
+      for (int index = 0; index < blankCount; ++index)
         arrayList.Remove((object) "");
       strArray = (string[]) arrayList.ToArray(typeof (string));
       for (int index = 0; index < strArray.Length; ++index)
@@ -89,31 +89,31 @@ namespace Talrotro.Util.Api.DataTypes
         string upper = strArray[index].ToUpper(CultureInfo.InvariantCulture).Trim();
         // A sector word counts only as the last token, or as the one before a final qualifier;
         // "IBM EQUITY X" keeps EQUITY in the ticker if X is no qualifier.
-        if (Array.IndexOf<string>(names2, upper) != -1 && (index == strArray.Length - 1 || Array.IndexOf<string>(names1, strArray[strArray.Length - 1].ToUpper(CultureInfo.InvariantCulture).Trim()) != -1 && index == strArray.Length - 2))
+        if (Array.IndexOf<string>(sectorNames, upper) != -1 && (index == strArray.Length - 1 || Array.IndexOf<string>(qualifierNames, strArray[strArray.Length - 1].ToUpper(CultureInfo.InvariantCulture).Trim()) != -1 && index == strArray.Length - 2))
         {
           if (upper == "M-MKT")
             upper = "M_MKT";
           marketsector = (MARKETSECTOR) Enum.Parse(typeof (MARKETSECTOR), upper, true);
-          flag1 = true;
+          sectorFound = true;
         }
-        else if (Array.IndexOf<string>(names1, upper) != -1 && index == strArray.Length - 1)
+        else if (Array.IndexOf<string>(qualifierNames, upper) != -1 && index == strArray.Length - 1)
         {
           QUALIFIER qualifier = (QUALIFIER) Enum.Parse(typeof (QUALIFIER), upper, true);
-          flag2 = true;
+          qualifierFound = true;
         }
         else
         {
-          str1 += strArray[index];
-          str1 += " ";
+          tickerText += strArray[index];
+          tickerText += " ";
         }
       }
       // A name needs ticker text plus a sector or a qualifier; "IBM" with neither is rejected.
-      if (str1 == string.Empty || !flag1 && !flag2)
+      if (tickerText == string.Empty || !sectorFound && !qualifierFound)
         return false;
-      string str2 = marketsector != MARKETSECTOR.M_Mkt ? marketsector.ToString() : "M-Mkt";
-      // Same 65-character cap UpdateSecurityName enforces; str1 still carries its trailing space,
+      string sectorText = marketsector != MARKETSECTOR.M_Mkt ? marketsector.ToString() : "M-Mkt";
+      // Same 65-character cap UpdateSecurityName enforces; tickerText still carries its trailing space,
       // so this check is one stricter than the constructor's.
-      return str1.Length + str2.Length + 1 <= 65;
+      return tickerText.Length + sectorText.Length + 1 <= 65;
     }
 
     /// <summary>
@@ -128,63 +128,61 @@ namespace Talrotro.Util.Api.DataTypes
       string[] strArray = securityName.Split(' ');
       if (strArray.Length < 2)
         throw new ArgumentException("Invalid security name", this._securityName);
-      string str = "";
-      bool flag1 = false;
-      bool flag2 = false;
-      string[] names1 = Enum.GetNames(typeof (QUALIFIER));
-      for (int index = 0; index < names1.Length; ++index)
-        names1[index] = names1[index].ToUpper(CultureInfo.InvariantCulture).Trim();
-      string[] names2 = Enum.GetNames(typeof (MARKETSECTOR));
-      for (int index = 0; index < names2.Length; ++index)
+      string tickerText = "";
+      bool sectorFound = false;
+      bool qualifierFound = false;
+      string[] qualifierNames = Enum.GetNames(typeof (QUALIFIER));
+      for (int index = 0; index < qualifierNames.Length; ++index)
+        qualifierNames[index] = qualifierNames[index].ToUpper(CultureInfo.InvariantCulture).Trim();
+      string[] sectorNames = Enum.GetNames(typeof (MARKETSECTOR));
+      for (int index = 0; index < sectorNames.Length; ++index)
       {
-        if (names2[index] == "M_Mkt")
-          names2[index] = "M-Mkt";
-        names2[index] = names2[index].ToUpper(CultureInfo.InvariantCulture).Trim();
+        if (sectorNames[index] == "M_Mkt")
+          sectorNames[index] = "M-Mkt";
+        sectorNames[index] = sectorNames[index].ToUpper(CultureInfo.InvariantCulture).Trim();
       }
       // Built first so the sector string exists even when the name gives no sector.
       this.InternalSetMarketSectorString();
-      int num = 0;
+      int blankCount = 0;
       ArrayList arrayList = new ArrayList((ICollection) strArray);
       foreach (string strA in arrayList)
       {
         if (strA.Trim() == "")
-          ++num;
+          ++blankCount;
       }
-      for (int index = 0; index < num; ++index)
+      for (int index = 0; index < blankCount; ++index)
         arrayList.Remove((object) "");
       strArray = (string[]) arrayList.ToArray(typeof (string));
       for (int index = 0; index < strArray.Length; ++index)
       {
         string upper = strArray[index].ToUpper(CultureInfo.InvariantCulture).Trim();
-        if (Array.IndexOf<string>(names2, upper) != -1 && (index == strArray.Length - 1 || Array.IndexOf<string>(names1, strArray[strArray.Length - 1].ToUpper(CultureInfo.InvariantCulture).Trim()) != -1 && index == strArray.Length - 2))
+        if (Array.IndexOf<string>(sectorNames, upper) != -1 && (index == strArray.Length - 1 || Array.IndexOf<string>(qualifierNames, strArray[strArray.Length - 1].ToUpper(CultureInfo.InvariantCulture).Trim()) != -1 && index == strArray.Length - 2))
         {
           if (upper == "M-MKT")
             upper = "M_MKT";
-          object obj = Enum.Parse(typeof (MARKETSECTOR), upper, true);
-          this._marketSector = (MARKETSECTOR) obj;
+          this._marketSector = (MARKETSECTOR) Enum.Parse(typeof (MARKETSECTOR), upper, true);
           // The cached sector string must be rebuilt whenever the sector changes, or display and
           // serialization would use the old one.
           this.InternalSetMarketSectorString();
-          flag1 = true;
+          sectorFound = true;
         }
-        else if (Array.IndexOf<string>(names1, upper) != -1 && index == strArray.Length - 1)
+        else if (Array.IndexOf<string>(qualifierNames, upper) != -1 && index == strArray.Length - 1)
         {
-          object obj = Enum.Parse(typeof (QUALIFIER), upper, true);
-          this._qualifier = (QUALIFIER) obj;
-          flag2 = true;
+          this._qualifier = (QUALIFIER) Enum.Parse(typeof (QUALIFIER), upper, true);
+          qualifierFound = true;
         }
         else
         {
-          str += strArray[index];
-          str += " ";
+          tickerText += strArray[index];
+          tickerText += " ";
         }
       }
-      if (str == string.Empty)
+      if (tickerText == string.Empty)
         throw new ArgumentException("Invalid security name", this._securityName);
-      if (!flag1 && !flag2)
+      if (!sectorFound && !qualifierFound)
         throw new ArgumentException("Invalid security name", this._securityName);
       // The ticker is the leftover tokens joined by single spaces, so "ibm   us" becomes "IBM US".
-      this._ticker = str.Trim().ToUpper(CultureInfo.InvariantCulture);
+      this._ticker = tickerText.Trim().ToUpper(CultureInfo.InvariantCulture);
       this.UpdateSecurityName();
     }
 

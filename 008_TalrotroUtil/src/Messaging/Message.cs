@@ -62,7 +62,7 @@ namespace Talrotro.Util.Messaging
                 return false;
 
             // Because this is a reference type, need to make sure it's not a reference to this.
-            if ((object)obj == (object)this)
+            if (obj == (object)this)
             {
                 return true;
             }
@@ -152,7 +152,7 @@ namespace Talrotro.Util.Messaging
         /// Millisecond precision with trailing zeros dropped. This string also forms part of
         /// MessageID.
         /// </summary>
-        private const string bde8601DateFormatString = "yyyy-MM-ddTHH:mm:ss.FFF";
+        private const string Iso8601DateFormatString = "yyyy-MM-ddTHH:mm:ss.FFF";
         private static readonly int DefaultVersion = 1;
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Talrotro.Util.Messaging
                 return false;
 
             // Because this is a reference type, need to make sure it's not a reference to this.
-            if ((object)obj == (object)this)
+            if (obj == (object)this)
             {
                 return true;
             }
@@ -323,7 +323,7 @@ namespace Talrotro.Util.Messaging
         {
             return
                 string.Format(
-                    "{0}?{1}", rnd, dt.ToString(bde8601DateFormatString));
+                    "{0}?{1}", rnd, dt.ToString(Iso8601DateFormatString));
         }
 
         [OnSerializing]
@@ -331,7 +331,7 @@ namespace Talrotro.Util.Messaging
         {
             // Creates the serialized copies just before writing; the private fields hold stale
             // values until then.
-            createdForSerialization = created.ToString(bde8601DateFormatString);
+            createdForSerialization = created.ToString(Iso8601DateFormatString);
             domainForSerialization = (short)domain;
             contentTypeForSerialization = (short)contentType;
             packetTypeForSerialization = (short)packetType;
