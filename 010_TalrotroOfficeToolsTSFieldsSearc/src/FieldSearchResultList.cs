@@ -159,8 +159,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                             realtime = true;
                         }
 
-                        TsapiField tsapiFld = new TsapiField(mnemonic, fieldname, realtime);
-                        fieldlist.Add(tsapiFld);
+                        fieldlist.Add(new TsapiField(mnemonic, fieldname, realtime));
 
                         // Reset per row so the real-time flag of one field is never carried over
                         // to the next.
@@ -195,8 +194,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                             realtime = true;
                         }
 
-                        TsapiField tsapiFld = new TsapiField(mnemonic, fieldname, realtime);
-                        fieldlist.Add(tsapiFld);
+                        fieldlist.Add(new TsapiField(mnemonic, fieldname, realtime));
 
                         realtime = false;
 

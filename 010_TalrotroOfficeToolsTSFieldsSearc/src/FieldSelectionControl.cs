@@ -139,16 +139,16 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 		/// </summary>
 		public void SetDefaultSelectedFieldsController()
 	    {
-            SelectedFieldsTreeControl selectedFieldsTreeControl1= new SelectedFieldsTreeControl();
+            SelectedFieldsTreeControl newTreeControl= new SelectedFieldsTreeControl();
             if (_fieldsSearchToolMode)
             {
-                selectedFieldsTreeControl1.Initialize(_fieldsSearchFieldTypesImageList, this);
+                newTreeControl.Initialize(_fieldsSearchFieldTypesImageList, this);
             }
             else
             {
-                selectedFieldsTreeControl1.Initialize(_fieldsTypesImageList, this);
+                newTreeControl.Initialize(_fieldsTypesImageList, this);
             }
-            SetSelectedFieldsController(selectedFieldsTreeControl1);
+            SetSelectedFieldsController(newTreeControl);
 	    }
 
         #endregion Constructors
@@ -170,12 +170,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 	    {
 	        if (selectedFieldsController != null)
 	        {
-	            Control dropTarget = selectedFieldsController.DropTarget;
-
 	            selectedFieldsPanel.Controls.Remove(selectedFieldsController.Control);
 	        }
-
-            Control target = controller.DropTarget;
 
 	        Control panel = controller.Control;
 	        if (!selectedFieldsPanel.Controls.Contains(panel))
@@ -401,8 +397,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             }
             if ((fieldList != null) && (fieldList.Length > 0))
             {
-                IField[] nFields = fieldList;
-                newFields = getCommaSeperatedFieldString(nFields);
+                newFields = getCommaSeperatedFieldString(fieldList);
 
             }
 

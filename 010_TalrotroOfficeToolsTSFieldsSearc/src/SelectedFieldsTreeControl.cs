@@ -22,7 +22,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 	    private System.Windows.Forms.Label selectedFieldsLabel;
 	    private System.Windows.Forms.ColumnHeader columnHeader1;
 
-	    private FieldSelectionControl tempView;
+	    private FieldSelectionControl ownerView;
 	    private DragDropManager _dragDropManager;
 	    private ISelectedFieldsModel model;
 
@@ -31,14 +31,14 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 	    /// </summary>
 	    private System.ComponentModel.Container components = null;
         private System.Windows.Forms.ListViewItem currentHoverItem;
-        private System.Windows.Forms.ItemBoundsPortion currentCoverPortion;
+        private System.Windows.Forms.ItemBoundsPortion currentHoverPortion;
         #endregion Private components
 
         #region Constructors
 
         /// <summary>
         /// Builds only the designer layout; Initialize must run before any field is added, because
-        /// AddItem reads tempView and the drag-drop manager.
+        /// AddItem reads ownerView and the drag-drop manager.
         /// </summary>
         public SelectedFieldsTreeControl()
 		{
@@ -54,15 +54,15 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 	    /// The drag-drop tracker reads the model through a delegate, so it always sees whichever
 	    /// model was assigned last, not the one present now.
 	    /// </summary>
-	    public void Initialize(ImageList typesImageList, FieldSelectionControl tempView)
+	    public void Initialize(ImageList typesImageList, FieldSelectionControl ownerView)
 	    {
             this.typesImageList = typesImageList;
-            this.tempView = tempView;
+            this.ownerView = ownerView;
 	        treeControl.SmallImageList = this.typesImageList;
 
             ReorderTracker.GetModelDelegate modelDelegate = delegate { return model; };
             _dragDropManager = new DragDropManager(
-                new PrivateReorderTracker(new ListViewDropTarget(treeControl), modelDelegate, tempView));
+                new PrivateReorderTracker(new ListViewDropTarget(treeControl), modelDelegate, ownerView));
         }
 
         public System.Windows.Forms.Label Label
@@ -148,8 +148,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             item.Text = field.Description;
 			
 			item.Name = field.Mnemonic;
-			int numberReqTypesShown = this.tempView.NumberOfFieldTypesShown;
-			bool tsToolMode = this.tempView.FieldsSearchToolMode;
+			int numberReqTypesShown = this.ownerView.NumberOfFieldTypesShown;
+			bool tsToolMode = this.ownerView.FieldsSearchToolMode;
 
             // Hide any images in the node
 			if (numberReqTypesShown == 0)
@@ -276,7 +276,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             if (item.GetBounds(ItemBoundsPortion.Label).Contains(point))
             {
                 tooltipText = item.Text + " [" + item.Name + "]";
-                currentCoverPortion = ItemBoundsPortion.Label;
+                currentHoverPortion = ItemBoundsPortion.Label;
             }
             else if (item.GetBounds(ItemBoundsPortion.Icon).Contains(point))
             {
@@ -298,11 +298,11 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 {
                     tooltipText += "[Static]";
                 }
-                currentCoverPortion = ItemBoundsPortion.Icon;
+                currentHoverPortion = ItemBoundsPortion.Icon;
             }
             else
             {
-                currentCoverPortion = ItemBoundsPortion.Entire;
+                currentHoverPortion = ItemBoundsPortion.Entire;
             }
 
             item.ToolTipText = tooltipText;
@@ -383,8 +383,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
                 // The tooltip is rebuilt only when the item changes or the pointer enters a part
                 // other than the one last recorded, which avoids resetting it on every mouse move.
                 if (item != currentHoverItem || 
-                    (item.GetBounds(ItemBoundsPortion.Label).Contains(point) && currentCoverPortion != ItemBoundsPortion.Label) ||
-                    (item.GetBounds(ItemBoundsPortion.Icon).Contains(point) && currentCoverPortion != ItemBoundsPortion.Icon))
+                    (item.GetBounds(ItemBoundsPortion.Label).Contains(point) && currentHoverPortion != ItemBoundsPortion.Label) ||
+                    (item.GetBounds(ItemBoundsPortion.Icon).Contains(point) && currentHoverPortion != ItemBoundsPortion.Icon))
             SetToolTip(item, point);
 
             }
@@ -399,12 +399,12 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         /// </summary>
         private class PrivateReorderTracker : ReorderTracker
 		{
-			private readonly FieldSelectionControl tempView;
+			private readonly FieldSelectionControl ownerView;
 
-			public PrivateReorderTracker(IReorderDropTarget underlying, ReorderTracker.GetModelDelegate getModel, FieldSelectionControl tempView)
+			public PrivateReorderTracker(IReorderDropTarget underlying, ReorderTracker.GetModelDelegate getModel, FieldSelectionControl ownerView)
 				: base(underlying, getModel)
 			{
-				this.tempView = tempView;
+				this.ownerView = ownerView;
 			}
 
 			/// <summary>
@@ -414,7 +414,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 			public override void MoveItem(int sourceIndex, int targetIndex)
 			{
 				base.MoveItem(sourceIndex, targetIndex);
-				tempView.UpdateState();
+				ownerView.UpdateState();
 			}
 		}
 	}

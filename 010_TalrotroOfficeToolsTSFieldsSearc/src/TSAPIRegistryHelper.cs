@@ -25,12 +25,12 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 
 		public static string DeriveTseapiProductFilter()
 		{
-			var tsp14Flags = RegistrySettings.TSFirmFlag.Value;
+			var firmFlags = RegistrySettings.TSFirmFlag.Value;
 
 			// The AIM bit selects the "tseapiaim" filter; otherwise the filter is "tseapitoms".
 			const int TSP_F_AIM = 0x0000002000;
 
-			return ((tsp14Flags & TSP_F_AIM) != 0) ? "tseapiaim" : "tseapitoms";
+			return ((firmFlags & TSP_F_AIM) != 0) ? "tseapiaim" : "tseapitoms";
 		}
 
 		public static int DeriveTsapiVersion()

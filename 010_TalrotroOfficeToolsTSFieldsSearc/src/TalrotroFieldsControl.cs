@@ -332,14 +332,12 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 
             try
             {
-                var r = new AsyncCallback(CategorySearchCallback);
-                var o = new Object();
                 // The inputs are disabled before the asynchronous call. They are re-enabled by
                 // SetLoadingFields(false) in the callback, or left disabled if the call throws
                 // here.
                 SetLoadingFields(true);
 
-                _desktopProxy.BeginCategorySearch(categorySearchSpecification, r, o);
+                _desktopProxy.BeginCategorySearch(categorySearchSpecification, new AsyncCallback(CategorySearchCallback), new Object());
             }
             catch (Exception e)
             {
@@ -853,10 +851,8 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 
             try
             {
-                var r = new AsyncCallback(FieldSearchCallback);
-                var o = new Object();
                 SetLoadingFields(true);
-                _desktopProxy.BeginFieldsSearch(fieldsSearchSpecification, r, o);
+                _desktopProxy.BeginFieldsSearch(fieldsSearchSpecification, new AsyncCallback(FieldSearchCallback), new Object());
                 // This is set only once BeginFieldsSearch has returned without throwing.
                 _dataPullInitiated = true;
             }
@@ -888,10 +884,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             flrs.LookupIds = fArray;
             try
             {
-                var r = new AsyncCallback(FieldLookUpCallback);
-                var o = new Object();
-
-                _desktopProxy.BeginFieldsLookup(flrs, r, o);
+                _desktopProxy.BeginFieldsLookup(flrs, new AsyncCallback(FieldLookUpCallback), new Object());
             }
             catch (Exception e)
             {
@@ -1136,8 +1129,7 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
 
             // Load the Dummy to show controlling Node
             TreeNode sNode = new TreeNode();
-            string s = "DummyExpansionNode";
-            sNode.Tag = s;
+            sNode.Tag = "DummyExpansionNode";
             newNode.Nodes.Add(sNode);
 
             TreeNodeCollection nodeCollection;
@@ -1260,14 +1252,14 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
         /// </summary>
         private bool AddCategorizedListItemToSelected(TreeNode oNode)
         {
-            var anyRealtime = false;
+            var isRealtime = false;
 
             if (oNode != null && oNode.Tag is FieldIdentity)
             {
-                anyRealtime = TsapiFieldProperties.IsRealTimeField((FieldIdentity)oNode.Tag);
+                isRealtime = TsapiFieldProperties.IsRealTimeField((FieldIdentity)oNode.Tag);
                 var field = new TsapiField(((FieldIdentity)oNode.Tag).Mnemonic,
                                            ((FieldIdentity)oNode.Tag).Definition,
-                                           anyRealtime);
+                                           isRealtime);
                 return NotifyAddFields(new[] { field });
             }
 
@@ -1333,18 +1325,11 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool
             Rectangle rcLocation = _marketDropDownButton.ClientRectangle;
             rcLocation.Width = iColumnWidth;
 
-            StringBuilder sb = new StringBuilder();
-
-            Graphics g = e.Graphics;
-
             // Drawing filter types on the left side
             rcLocation.X += spacing;
             rcLocation.Width = iColumnWidth - 10;
 
-            sb.Length = 0;
-            sb.Append(_rFieldType);
-
-            TextRenderer.DrawText(g, sb.ToString(), _marketDropDownButton.Font, rcLocation, _marketDropDownButton.ForeColor, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(e.Graphics, _rFieldType, _marketDropDownButton.Font, rcLocation, _marketDropDownButton.ForeColor, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter);
         }
 
         private void _multiYellowKeyPicker_MarketSectorsUpdated(object sender, EventArgs e)

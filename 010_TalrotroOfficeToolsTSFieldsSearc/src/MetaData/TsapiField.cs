@@ -27,13 +27,13 @@ namespace Talrotro.OfficeTools.TSFieldsSearchTool.MetaData
 		/// </summary>
 		/// <param name="mnemonic"></param>
 		/// <param name="desc"></param>
-		/// <param name="type"></param>
-		public TsapiField(string mnemonic, string desc, bool type)
+		/// <param name="isRealTime"></param>
+		public TsapiField(string mnemonic, string desc, bool isRealTime)
 		{
 			this.mnemonic = mnemonic;
 			this.description = desc;
             // The bool argument is the real-time flag; IsStatic is always its inverse.
-            this.isRealTime = type;
+            this.isRealTime = isRealTime;
 		}
 		#endregion
 
