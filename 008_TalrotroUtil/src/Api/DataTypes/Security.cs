@@ -73,7 +73,7 @@ namespace Talrotro.Util.Api.DataTypes
         sectorNames[index] = sectorNames[index].ToUpper(CultureInfo.InvariantCulture).Trim();
       }
       int blankCount = 0;
-      ArrayList arrayList = new ArrayList((ICollection) strArray);
+      ArrayList arrayList = new ArrayList(strArray);
       foreach (string strA in arrayList)
       {
         if (strA.Trim() == "")
@@ -82,7 +82,7 @@ namespace Talrotro.Util.Api.DataTypes
       // ArrayList.Remove drops the first exact "" each call; a blank entry that is only whitespace
       // is counted but never removed and later joins the ticker.
       for (int index = 0; index < blankCount; ++index)
-        arrayList.Remove((object) "");
+        arrayList.Remove("");
       strArray = (string[]) arrayList.ToArray(typeof (string));
       for (int index = 0; index < strArray.Length; ++index)
       {
@@ -144,14 +144,14 @@ namespace Talrotro.Util.Api.DataTypes
       // Built first so the sector string exists even when the name gives no sector.
       this.InternalSetMarketSectorString();
       int blankCount = 0;
-      ArrayList arrayList = new ArrayList((ICollection) strArray);
+      ArrayList arrayList = new ArrayList(strArray);
       foreach (string strA in arrayList)
       {
         if (strA.Trim() == "")
           ++blankCount;
       }
       for (int index = 0; index < blankCount; ++index)
-        arrayList.Remove((object) "");
+        arrayList.Remove("");
       strArray = (string[]) arrayList.ToArray(typeof (string));
       for (int index = 0; index < strArray.Length; ++index)
       {
@@ -202,10 +202,10 @@ namespace Talrotro.Util.Api.DataTypes
     public bool Equals(Security security)
     {
       // The == operator defers to object.Equals, so this null test does not recurse.
-      return !(security == (Security) null) && this._resolvedSecurityFullName.Length == security._resolvedSecurityFullName.Length && this._resolvedSecurityFullName.Equals(security._resolvedSecurityFullName);
+      return !(security == null) && this._resolvedSecurityFullName.Length == security._resolvedSecurityFullName.Length && this._resolvedSecurityFullName.Equals(security._resolvedSecurityFullName);
     }
 
-    public static bool operator ==(Security a1, Security a2) => object.Equals((object) a1, (object) a2);
+    public static bool operator ==(Security a1, Security a2) => object.Equals(a1, a2);
 
     public static bool operator !=(Security a1, Security a2) => !(a1 == a2);
 
@@ -271,7 +271,7 @@ namespace Talrotro.Util.Api.DataTypes
     private void UpdateSecurityName()
     {
       // Using the builder rather than the enum keeps the M-Mkt spelling.
-      this._securityFullName = string.Format("{0} {1} {2}", (object) this.Ticker, (object) this._marketSectorStrBuilder, (object) this.Qualifier).Trim().ToUpper(CultureInfo.InvariantCulture);
+      this._securityFullName = string.Format("{0} {1} {2}", this.Ticker, this._marketSectorStrBuilder, this.Qualifier).Trim().ToUpper(CultureInfo.InvariantCulture);
       this._resolvedSecurityFullName = this._securityFullName + this._overrides.Trim().ToUpper(CultureInfo.InvariantCulture);
       // Both fields are set before this check, so a throw leaves them updated.
       if (this.Ticker.Length + this._marketSectorStrBuilder.Length + 1 > 65)
@@ -295,8 +295,8 @@ namespace Talrotro.Util.Api.DataTypes
       get
       {
         if (this.Ticker == null)
-          return (string) null;
-        return this._marketSectorStrBuilder.Length != 0 ? string.Format("{0} {1}", (object) this.Ticker, (object) this._marketSectorStrBuilder) : this.Ticker;
+          return null;
+        return this._marketSectorStrBuilder.Length != 0 ? string.Format("{0} {1}", this.Ticker, this._marketSectorStrBuilder) : this.Ticker;
       }
     }
   }
