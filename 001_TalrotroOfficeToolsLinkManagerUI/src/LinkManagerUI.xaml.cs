@@ -224,7 +224,6 @@ namespace Talrotro.OfficeTools.LinkManagerUI {
                 return true;
             }
             else {
-                int IDOK = Win32Imports.IDOK;
                 uint flags = Win32Imports.MB_OKCANCEL | Win32Imports.MB_ICONWARNING | Win32Imports.MB_SYSTEMMODAL;
                 string body = "Some updates are still unresolved or in-progress.\nDo you really want to quit?";
                 string title = "Confirmation";

@@ -363,9 +363,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Models
         {
             ShapeAndSourceFile ret = null;
 
-            string key = ShapeID;
-
-            ObservableCollection<ShapeAndSourceFile> rows = getSourceFileListForShapeID(key);
+            ObservableCollection<ShapeAndSourceFile> rows = getSourceFileListForShapeID(ShapeID);
 
             if (rows != null)
             {

@@ -12,7 +12,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Utils {
         /// A cached PNG is valid when it is over maxKb but its longest side is within maxSize, or
         /// when it is newer than its source. A missing source is never valid.
         /// </summary>
-        public static bool CachedFileIsValid(string srcFilename, string dstFilename = "", int maxSize = 1000, int maxKb = 100) {
+        public static bool CachedFileIsValid(string srcFilename, string dstFilename = "", int maxSize = maxAllowedImageDim, int maxKb = maxAllowedFileSizeKb) {
             bool isCachedFileValid = false;
 
             if (!System.IO.File.Exists(srcFilename))
@@ -62,7 +62,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Utils {
         /// Renders the source image to a PNG scaled so its longest side is at most maxSize, keeping
         /// the aspect ratio, and returns false on any failure.
         /// </summary>
-        public static bool ConvertImage(string srcFilename, string dstFilename = "", int maxSize = 1000) {
+        public static bool ConvertImage(string srcFilename, string dstFilename = "", int maxSize = maxAllowedImageDim) {
 
             bool success = false;
             if (!System.IO.File.Exists(srcFilename))

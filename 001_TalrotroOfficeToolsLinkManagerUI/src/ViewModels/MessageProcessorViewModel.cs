@@ -15,7 +15,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
     using System.Windows.Forms;
     using System.Runtime.InteropServices;
     using Excel = Microsoft.Office.Interop.Excel;
-    using core = System.Drawing;
+    using Drawing = System.Drawing;
     using Models;
     using System.Collections.Concurrent;
     using System.Threading;
@@ -278,9 +278,9 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 				_myDispatcher.BeginInvoke(new System.Action(() =>
 				{
 
-					int start_position = 0;
-					int.TryParse(tokens[3], out start_position);
-					_dataMonitor.addShape(Shape.Create(tokens[1], tokens[2], start_position, tokens[4]));
+					int slideNumber = 0;
+					int.TryParse(tokens[3], out slideNumber);
+					_dataMonitor.addShape(Shape.Create(tokens[1], tokens[2], slideNumber, tokens[4]));
 					if (tokens[4].ToLower().LastIndexOf(".emf") == (tokens[4].Length - 4))
 					{
 
@@ -300,12 +300,12 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 					try
 					{
 
-						bool EXTERNAL = false;
+						bool inMemory = false;
 						if (tokens.Length > 4)
 						{
-							bool.TryParse(tokens[4], out EXTERNAL);
+							bool.TryParse(tokens[4], out inMemory);
 						}
-						_dataMonitor.addSourceFile(SourceFile.Create(tokens[1], tokens[2], DateTime.Parse(tokens[3]), EXTERNAL));
+						_dataMonitor.addSourceFile(SourceFile.Create(tokens[1], tokens[2], DateTime.Parse(tokens[3]), inMemory));
 
 					}
 					catch (Exception e)
@@ -376,23 +376,23 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 						ObservableCollection<ShapeAndSourceFile> fileCollection = _dataMonitor.getSourceFileListForShapeID(shape.ShapeID);
 						LinkState state = LinkStateToStringConverter.Parse(tokens[4]);
 						ShapeUpdateStatus status = ShapeUpdateStatusToStringConverter.Parse(tokens[5]);
-						string summaryData = "";
-						string rawData = "";
-						bool windOnlyData = false;
+						string searchPath = "";
+						string searchMask = "";
+						bool isLockedForUpdates = false;
 						if (tokens.Length > 6)
 						{
-							summaryData = tokens[6];
+							searchPath = tokens[6];
 						}
 						if (tokens.Length > 7)
 						{
-							rawData = tokens[7];
+							searchMask = tokens[7];
 						}
 						if (tokens.Length > 8)
 						{
-							bool.TryParse(tokens[8], out windOnlyData);
+							bool.TryParse(tokens[8], out isLockedForUpdates);
 						}
 
-						_dataMonitor.addShapeUpdate(new ShapeUpdate(shape, oldFile, newFile, fileCollection, state, status, summaryData, rawData, windOnlyData));
+						_dataMonitor.addShapeUpdate(new ShapeUpdate(shape, oldFile, newFile, fileCollection, state, status, searchPath, searchMask, isLockedForUpdates));
 
 						addCmdLogEntry("\r\n");
 					}
@@ -768,12 +768,12 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 					try
 					{
 						Guid IID_IDispatch = new Guid("{00020400-0000-0000-C000-000000000046}");
-						int ret = int.Parse(tokens[1]);
+						int excelHwnd = int.Parse(tokens[1]);
 						int hwnd = 0;
 						string workbookName = tokens[2];
 						string macroName = tokens[3];
 
-						int resCode = AccessibleObjectFromWindow(ret, 0xFFFFFFF0, IID_IDispatch.ToByteArray(), ref ptr);
+						int resCode = AccessibleObjectFromWindow(excelHwnd, 0xFFFFFFF0, IID_IDispatch.ToByteArray(), ref ptr);
 
 						if (resCode < 0)
 						{
@@ -781,7 +781,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 							// Because of this AccessibleObjectFromWindow always fails so we have to find the first window inside hwnd ...
 							resCode = -1;
 							EnumChildCallback ecb = new EnumChildCallback(EnumChildProc);
-							EnumChildWindows(ret, ecb, ref hwnd);
+							EnumChildWindows(excelHwnd, ecb, ref hwnd);
 							ecb = null;
 							resCode = AccessibleObjectFromWindow(hwnd, 0xFFFFFFF0, IID_IDispatch.ToByteArray(), ref ptr);
 						}
@@ -839,10 +839,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 					{
 
 						Guid IID_IDispatch = new Guid("{00020400-0000-0000-C000-000000000046}");
-						int ret = int.Parse(tokens[1]);
+						int excelHwnd = int.Parse(tokens[1]);
 						int hwnd = 0;
 						string FullName = tokens[2];
-						int resCode = AccessibleObjectFromWindow(ret, 0xFFFFFFF0, IID_IDispatch.ToByteArray(), ref ptr);
+						int resCode = AccessibleObjectFromWindow(excelHwnd, 0xFFFFFFF0, IID_IDispatch.ToByteArray(), ref ptr);
 
 						if (resCode < 0)
 						{
@@ -850,7 +850,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 							// Because of this AccessibleObjectFromWindow always fails so we have to find the first window inside hwnd ...
 							resCode = -1;
 							EnumChildCallback ecb = new EnumChildCallback(EnumChildProc);
-							EnumChildWindows(ret, ecb, ref hwnd);
+							EnumChildWindows(excelHwnd, ecb, ref hwnd);
 							ecb = null;
 							resCode = AccessibleObjectFromWindow(hwnd, 0xFFFFFFF0, IID_IDispatch.ToByteArray(), ref ptr);
 						}
@@ -1215,28 +1215,28 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 						return;
 					}
 
-					core.Bitmap thumbnailBitmap = null;
+					Drawing.Bitmap thumbnailBitmap = null;
 
 					bool goodImageLoaded = false;
 					try
 					{
 
-						core.Image image = core.Image.FromFile(ThumbnailPath);
-						int idealMaxHeight = 1000;
+						Drawing.Image image = Drawing.Image.FromFile(ThumbnailPath);
+						int maxSize = 1000;
 						float ratio = 1;
-						float height = (float)Math.Max(image.Width, image.Height);
-						if (idealMaxHeight < height)
+						float longestSide = (float)Math.Max(image.Width, image.Height);
+						if (maxSize < longestSide)
 						{
-							ratio = (float)idealMaxHeight / height;
+							ratio = (float)maxSize / longestSide;
 
 						}
 						// Scale the image down to at most 1000 px
-						thumbnailBitmap = new core.Bitmap(image, (int)(ratio * image.Width), (int)(ratio * image.Height));
+						thumbnailBitmap = new Drawing.Bitmap(image, (int)(ratio * image.Width), (int)(ratio * image.Height));
 
-						core.Graphics vsGraphics = core.Graphics.FromImage(thumbnailBitmap);
-						vsGraphics.Clear(core.Color.White);
-						vsGraphics.DrawImage(image, 0, 0, ratio * image.Width, ratio * image.Height);
-						vsGraphics.Dispose();
+						Drawing.Graphics graphics = Drawing.Graphics.FromImage(thumbnailBitmap);
+						graphics.Clear(Drawing.Color.White);
+						graphics.DrawImage(image, 0, 0, ratio * image.Width, ratio * image.Height);
+						graphics.Dispose();
 						image.Dispose();
 						goodImageLoaded = true;
 					}
@@ -1246,7 +1246,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 					}
 
 					MemoryStream ms = new MemoryStream();
-					thumbnailBitmap.Save(ms, core.Imaging.ImageFormat.Png);
+					thumbnailBitmap.Save(ms, Drawing.Imaging.ImageFormat.Png);
 					thumbnailBitmap.Dispose();
 
 

@@ -196,7 +196,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                                 ms.Seek(0, System.IO.SeekOrigin.Begin);
                                 imageSource.DecodePixelHeight = 100;
                                 ms.Close();
-                                _thumbnailImage = (BitmapImage)imageSource;
+                                _thumbnailImage = imageSource;
                                 if(goodImageLoaded)
                                     RuntimeResourceCache.SetResource(ThumbnailPath, _thumbnailImage);
                                 OnPropertyChanged("ThumbnailImage");

@@ -111,8 +111,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                 {
                     if ((this.SourceFileList.Count > 0))
                     {
-                        ShapeAndSourceFileViewModel save_CurrentFile = System.Linq.Enumerable.ToList(this.SourceFileList).Find(item => ((item.FullPath == _shapeUpdate.CurrentFile.SourceFile.FullPath)));
-                        _currentFile = save_CurrentFile;
+                        _currentFile = System.Linq.Enumerable.ToList(this.SourceFileList).Find(item => ((item.FullPath == _shapeUpdate.CurrentFile.SourceFile.FullPath)));
                     }
 
                     if ((_currentFile == null))
@@ -136,8 +135,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                 {
                     if ((this.SourceFileList.Count > 0))
                     {
-                        ShapeAndSourceFileViewModel save_NewFile = System.Linq.Enumerable.ToList(this.SourceFileList).Find(item =>((item.FullPath == _shapeUpdate.NewFile.SourceFile.FullPath)));
-                        _newFile = save_NewFile;
+                        _newFile = System.Linq.Enumerable.ToList(this.SourceFileList).Find(item =>((item.FullPath == _shapeUpdate.NewFile.SourceFile.FullPath)));
                     }
 
                     if ((_newFile == null))
@@ -159,8 +157,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                 {
                     if ((this.SourceFileList.Count > 0))
                     {
-                        ShapeAndSourceFileViewModel save_PreviousNewFile = System.Linq.Enumerable.ToList(this.SourceFileList).Find(item => ((item.FullPath == previousNewFile.FullPath)));
-                        previousNewFile = save_PreviousNewFile;
+                        previousNewFile = System.Linq.Enumerable.ToList(this.SourceFileList).Find(item => ((item.FullPath == previousNewFile.FullPath)));
                     }
 
                     if ((previousNewFile != null))
@@ -865,7 +862,6 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
 
             public int Compare(ShapeAndSourceFileViewModel x, ShapeAndSourceFileViewModel y)
             {
-                int score = -1;
                 if ((x.ValidationStatus != ShapeAndSourceFileValidationStatus.Invalid && y.ValidationStatus != ShapeAndSourceFileValidationStatus.Invalid))
                 {
                     if ((x._shapeAndSourceFile.SourceFile.LastEdit > y._shapeAndSourceFile.SourceFile.LastEdit))
@@ -894,7 +890,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                 {
                     return -1;
                 }
-                return score = 1;
+                return 1;
             }
 
             #endregion
@@ -925,10 +921,10 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
         {
             // Sorted in a copy and re-added because ObservableCollection has no in-place sort;
             // Clear and Add raise collection events the view follows.
-            List<ShapeAndSourceFileViewModel> tmpSortScore = System.Linq.Enumerable.ToList(_shapeAndSourceFileListVM);
-            tmpSortScore.Sort(new ListItemComparer());
+            List<ShapeAndSourceFileViewModel> sortedItems = System.Linq.Enumerable.ToList(_shapeAndSourceFileListVM);
+            sortedItems.Sort(new ListItemComparer());
             this._shapeAndSourceFileListVM.Clear();
-            tmpSortScore.ForEach(item =>
+            sortedItems.ForEach(item =>
             {
                 this._shapeAndSourceFileListVM.Add(item);
             });

@@ -19,8 +19,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
             {
                 var codeBase =
                     new System.Diagnostics.StackTrace(new System.Diagnostics.StackFrame(true)).GetFrame(0).GetFileName();
-                var res = System.IO.Path.GetDirectoryName(codeBase);
-                return res;
+                return System.IO.Path.GetDirectoryName(codeBase);
             }
         }
 

@@ -51,8 +51,8 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
         {
             add
             {
-                bool toAdd = false;
-                // toAdd becomes true when the handler is already present, so it then blocks the
+                bool alreadySubscribed = false;
+                // alreadySubscribed becomes true when the handler is already present, so it then blocks the
                 // add.
                 if (_propertyChanged != null)
                 {
@@ -60,13 +60,13 @@ namespace Talrotro.OfficeTools.LinkManagerUI.ViewModels
                     {
                         if (handler == value)
                         {
-                            toAdd = true;
+                            alreadySubscribed = true;
                             break;
                         }
                     }
                 }
 
-                if (!toAdd) _propertyChanged += value;
+                if (!alreadySubscribed) _propertyChanged += value;
             }
             remove
             {

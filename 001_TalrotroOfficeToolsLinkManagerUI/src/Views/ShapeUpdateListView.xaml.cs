@@ -400,7 +400,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
             {
                 _lastMove = oldValue;
             }
-            int idxEnd = 0;
+            int rowsToMove = 0;
             if (newValue > oldValue)
             {
                 // First tick of an exit animation. Rows above the visible window around the
@@ -424,13 +424,13 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                 {
                     // Several rows can be processed in one tick when frames are far apart. For
                     // example, 27 units at a step of 9 processes 3 rows.
-                    idxEnd = (int) ((newValue - _lastMove)/wrapperControl._animationStep);
-                    _lastMove += idxEnd*wrapperControl._animationStep;
+                    rowsToMove = (int) ((newValue - _lastMove)/wrapperControl._animationStep);
+                    _lastMove += rowsToMove*wrapperControl._animationStep;
                     if (_lastIndex <= wrapperControl.myDataGrid.Grid.SelectedIndex)
                     {
                         int oldIndex = _lastIndex;
-                        int newIndex = _lastIndex + idxEnd;
-                        wrapperControl.HideItemsAsPartOfAnimation(_lastIndex, _lastIndex + idxEnd);
+                        int newIndex = _lastIndex + rowsToMove;
+                        wrapperControl.HideItemsAsPartOfAnimation(_lastIndex, _lastIndex + rowsToMove);
                         _lastIndex = newIndex;
                         // The sweep has passed the selected row. The tail beyond the window is
                         // hidden in bulk, and the sweep continues just below the selection.
@@ -450,7 +450,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                             Math.Abs(_lastIndex - wrapperControl.myDataGrid.Grid.SelectedIndex) <= _itemsRange)
                         {
                             int oldIndex = _lastIndex;
-                            int newIndex = _lastIndex + idxEnd;
+                            int newIndex = _lastIndex + rowsToMove;
                             int minIndex = wrapperControl.myDataGrid.Grid.SelectedIndex + 1;
                             int maxIndex = Math.Min(wrapperControl.myDataGrid.Grid.Items.Count - 1, minIndex + _itemsRange);
                             wrapperControl.HideItemsAsPartOfAnimation(oldIndex, newIndex);
@@ -488,13 +488,13 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
 
                 if (_lastMove - newValue > wrapperControl._animationStep)
                 {
-                    idxEnd = (int)((_lastMove - newValue) / wrapperControl._animationStep);
-                    _lastMove -= idxEnd * wrapperControl._animationStep;
+                    rowsToMove = (int)((_lastMove - newValue) / wrapperControl._animationStep);
+                    _lastMove -= rowsToMove * wrapperControl._animationStep;
                     if (_lastIndex <= wrapperControl.myDataGrid.Grid.SelectedIndex &&
                         Math.Abs(_lastIndex - wrapperControl.myDataGrid.Grid.SelectedIndex) <= _itemsRange)
                     {
                         int oldIndex = _lastIndex;
-                        int newIndex = _lastIndex - idxEnd;
+                        int newIndex = _lastIndex - rowsToMove;
                         int minIndex = wrapperControl.myDataGrid.Grid.SelectedIndex;
                         int maxIndex = wrapperControl.myDataGrid.Grid.Items.Count;
                         wrapperControl.UnhideItemsAsPartOfAnimation(oldIndex, newIndex);
@@ -515,7 +515,7 @@ namespace Talrotro.OfficeTools.LinkManagerUI.Views
                             Math.Abs(_lastIndex - wrapperControl.myDataGrid.Grid.SelectedIndex) <= _itemsRange)
                         {
                             int oldIndex = _lastIndex;
-                            int newIndex = _lastIndex - idxEnd;
+                            int newIndex = _lastIndex - rowsToMove;
                             wrapperControl.UnhideItemsAsPartOfAnimation(oldIndex, newIndex);
                             _lastIndex = newIndex;
                             if (_lastIndex <= wrapperControl.myDataGrid.Grid.SelectedIndex)
