@@ -45,7 +45,7 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
         private Point _originalLocation;
         private string _initialExcelAddress;
         private string _cookie;
-        private TaskpaneWindowLocator _taskpaneWinLoation;
+        private TaskpaneWindowLocator _taskpaneWindowLocator;
         private IScrollable _scrollbarNavigator;
         private NavigationContainerController _containerController;
         private NavigationTaskpane _navigationTaskpaneHost;
@@ -83,7 +83,7 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
             // the designer default.
             _originalLocation = Location;
 
-            _navigationTaskpaneHost.NavPaneController.TilingDirection = _taskpaneWinLoation.TilingDirection;
+            _navigationTaskpaneHost.NavPaneController.TilingDirection = _taskpaneWindowLocator.TilingDirection;
         }
 
         private void _navigationTaskpaneHost_OnDataTransparencyCall(object sender, DataTransparencyCallEventArgs e)
@@ -129,14 +129,14 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
 
             DoTilingValidation();
 
-            _navigationTaskpaneHost.NavPaneController.TilingDirection = _taskpaneWinLoation.TilingDirection;
+            _navigationTaskpaneHost.NavPaneController.TilingDirection = _taskpaneWindowLocator.TilingDirection;
         }
 
         /// <summary>
         /// Applies the size and position chosen by the locator. Only then is LocationChanged
         /// subscribed, so these assignments do not trigger the move handling.
         /// </summary>
-        private void _taskpaneWinLoation_OnWinAttachmentReady(object sender, AttachmentEventArgs e)
+        private void _taskpaneWindowLocator_OnWinAttachmentReady(object sender, AttachmentEventArgs e)
         {
             Size = e.Size;
             Location = e.Location;
@@ -147,8 +147,8 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
             if (Win32ApiImports.GetSystemMetrics(SM_CYVIRTUALSCREEN) - Location.Y < Size.Height)
                 _locationLocker = false;
 
-            _scrollbarNavigator = new ScrollbarNavigator(_taskpaneWinLoation.ScrollbarParent,
-                                                         _taskpaneWinLoation.HscrollbarHandle);
+            _scrollbarNavigator = new ScrollbarNavigator(_taskpaneWindowLocator.ScrollbarParent,
+                                                         _taskpaneWindowLocator.HscrollbarHandle);
             LocationChanged += NavigationContainer_LocationChanged;
         }
 
@@ -217,7 +217,7 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
 
         private void DoTilingValidation()
         {
-            if (!_taskpaneWinLoation.DoTilingValidation())
+            if (!_taskpaneWindowLocator.DoTilingValidation())
             {
                 _navigationTaskpaneHost.DisableTiling();
                 return;
@@ -231,17 +231,17 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
         /// </summary>
         private void DoTaskPaneAttachment()
         {
-            _taskpaneWinLoation = new TaskpaneWindowLocator(_excelVersion, _excelHandle, Handle, Size, Height, Width);
+            _taskpaneWindowLocator = new TaskpaneWindowLocator(_excelVersion, _excelHandle, Handle, Size, Height, Width);
 
-            _taskpaneWinLoation.OnWinAttachmentReady += _taskpaneWinLoation_OnWinAttachmentReady;
-            _taskpaneWinLoation.DoTaskPaneAttachment();
+            _taskpaneWindowLocator.OnWinAttachmentReady += _taskpaneWindowLocator_OnWinAttachmentReady;
+            _taskpaneWindowLocator.DoTaskPaneAttachment();
         
             Controls.Add(_navigationTaskpaneHost);
             InitController();
         }
         private void InitController()
         {
-            _containerController = new NavigationContainerController(_cookie, Location, Size, _taskpaneWinLoation.ScrollbarNavigator);
+            _containerController = new NavigationContainerController(_cookie, Location, Size, _taskpaneWindowLocator.ScrollbarNavigator);
 
             _containerController.OnExcelAddressChanged += this._containerController_OnExcelAddressChanged;
             _containerController.OnScrollingRequired += this._containerController_OnScrollingRequired;
@@ -278,14 +278,14 @@ namespace Talrotro.OfficeTools.NavigationTaskpane.WinForm
             _isInTilingMode = true;
             _isTilingSender = true;
             _locationLocker = false;
-            _taskpaneWinLoation.DoTiling();
+            _taskpaneWindowLocator.DoTiling();
             EventsUnregistration();
         }
 
         public void UnTiling()
         {
             _isInTilingMode = false;
-            _taskpaneWinLoation.DoUnTiling();
+            _taskpaneWindowLocator.DoUnTiling();
         }
         #endregion
 
