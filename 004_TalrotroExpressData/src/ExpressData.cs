@@ -69,14 +69,14 @@ namespace Talrotro.ExpressData
             int defaultDragAndDropRows = 0;
             try
             {
-                var atr = TopNavigator.SelectSingleNode("/*/Layout");
-                if (null != atr)
+                var layoutNode = TopNavigator.SelectSingleNode("/*/Layout");
+                if (null != layoutNode)
                 {
-                    var stmaxDragFormulaRows = atr.GetAttribute("MaxDragFormulaRows", "");
-                    if (!string.IsNullOrEmpty(stmaxDragFormulaRows))
+                    var maxDragFormulaRowsText = layoutNode.GetAttribute("MaxDragFormulaRows", "");
+                    if (!string.IsNullOrEmpty(maxDragFormulaRowsText))
                     {
                         // A missing or unparsable value leaves 0, meaning no row cap.
-                        if (!int.TryParse(stmaxDragFormulaRows, out defaultDragAndDropRows))
+                        if (!int.TryParse(maxDragFormulaRowsText, out defaultDragAndDropRows))
                         {
                             defaultDragAndDropRows = 0;
                         }
@@ -94,14 +94,14 @@ namespace Talrotro.ExpressData
             //The view navigator is the topmost navigator - we step just past it into its first child
             tableViewNav.MoveToFirstChild();
             {
-                IReportData inner = UtilReportData<ReportDataTransposableExpressData>.Xml2IReportData(layoutPanelsNav.Clone(), tableViewNav.Clone(), defaultDragAndDropRows);
+                IReportData formulaReport = UtilReportData<ReportDataTransposableExpressData>.Xml2IReportData(layoutPanelsNav.Clone(), tableViewNav.Clone(), defaultDragAndDropRows);
                 // The navigator is moved back to the first child because the first build may have
                 // moved it.
                 tableViewNav.MoveToRoot();
                 tableViewNav.MoveToFirstChild(); //Actually this is the node type I always thought of as the root
-                IReportData fomOut = UtilReportData<ReportDataExpressDataStyle>.Xml2IReportData(layoutPanelsNav, tableViewNav, defaultDragAndDropRows);
-                IReportData structOut = new ReportDataExpressDataStyleGate(fomOut);
-                formula = inner; style = structOut;
+                IReportData styleReport = UtilReportData<ReportDataExpressDataStyle>.Xml2IReportData(layoutPanelsNav, tableViewNav, defaultDragAndDropRows);
+                IReportData gatedStyle = new ReportDataExpressDataStyleGate(styleReport);
+                formula = formulaReport; style = gatedStyle;
             }
         }
 

@@ -105,14 +105,14 @@ namespace Talrotro.ExpressData
                 int style = 0;
                 if (nav.MoveToAttribute("emphasis", ""))
                 {
-                    style |= nav.ValueAsBoolean ? 1 : 0;
+                    style |= nav.ValueAsBoolean ? (int)ReportExcelStyle.Bold : 0;
                     // Moves back so the next attribute is looked up on the same element.
                     nav.MoveToParent();
                 }
  
                 if (nav.MoveToAttribute("alternatingRows", ""))
                 {
-                    style |= nav.ValueAsBoolean ? 8 : 0;
+                    style |= nav.ValueAsBoolean ? (int)ReportExcelStyle.AlternatingRows : 0;
                 }
                 return style;
         }

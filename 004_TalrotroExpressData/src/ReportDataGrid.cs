@@ -98,26 +98,26 @@ namespace Talrotro.ExpressData
         {
             gridRow = 0;
             gridCol = 0;
-            for (int sentinal = 0; sentinal < _localRows.Length; ++sentinal)
+            for (int index = 0; index < _localRows.Length; ++index)
             {
-                int sentinelRow = _localRows[sentinal];
-                if (row < sentinelRow)
+                int rowHeight = _localRows[index];
+                if (row < rowHeight)
                 {
-                    gridRow = sentinal;
+                    gridRow = index;
                     break;
                 }
-                row -= sentinelRow;
+                row -= rowHeight;
             }
 
-            for (int sentinal = 0; sentinal < _localColumns.Length; ++sentinal)
+            for (int index = 0; index < _localColumns.Length; ++index)
             {
-                int sentinalColumn = _localColumns[sentinal];
-                if (column < sentinalColumn)
+                int columnWidth = _localColumns[index];
+                if (column < columnWidth)
                 {
-                    gridCol = sentinal;
+                    gridCol = index;
                     return;
                 }
-                column -= sentinalColumn;
+                column -= columnWidth;
             }
         }
 

@@ -62,8 +62,7 @@ namespace Talrotro.ExpressData
             }
             // 0 based into 1 based
             string path = $"*[{row + 1}]/*[{column + 1}]";
-            XPathNavigator cellNavigator = _nav.SelectSingleNode(path);
-            return cellNavigator;
+            return _nav.SelectSingleNode(path);
         }
 
         public int Columns
@@ -106,12 +105,12 @@ namespace Talrotro.ExpressData
                 }
                 // 0 based into 1 based
                 string path = $"*[{row + 1}]/*[{column + 1}]";
-                XPathNavigator st = _nav.SelectSingleNode(path);
-                if (null == st)
+                XPathNavigator cellNavigator = _nav.SelectSingleNode(path);
+                if (null == cellNavigator)
                 {
                     return string.Empty;
                 }
-                string value = st.Value;
+                string value = cellNavigator.Value;
                 if (string.IsNullOrEmpty(value))
                 {
                     return value;
@@ -165,23 +164,22 @@ namespace Talrotro.ExpressData
                         }
                     }
                 }
-                int countChildNodors = rowNav.SelectChildren(XPathNodeType.Element).Count;
+                int childCount = rowNav.SelectChildren(XPathNodeType.Element).Count;
                 // Only the keys are used; the largest key is the widest row.
-                if (!maxChildrenPerRow.ContainsKey(countChildNodors))
+                if (!maxChildrenPerRow.ContainsKey(childCount))
                 {
-                    maxChildrenPerRow.Add(countChildNodors, 0);
+                    maxChildrenPerRow.Add(childCount, 0);
                 }
             }
             Rectangle detected = Union(list);
             int crossDimensionCount = 0;
             if (0 != maxChildrenPerRow.Count)
             {
-                var col = maxChildrenPerRow.Keys[maxChildrenPerRow.Count - 1];
-                crossDimensionCount = col;
+                crossDimensionCount = maxChildrenPerRow.Keys[maxChildrenPerRow.Count - 1];
             }
-            int _expressDataRows = _nav.SelectChildren(XPathNodeType.Element).Count;
-            int c1 = (_isTransposed) ? _expressDataRows : crossDimensionCount;
-            int r1 = (_isTransposed) ? crossDimensionCount : _expressDataRows;
+            int rowCount = _nav.SelectChildren(XPathNodeType.Element).Count;
+            int c1 = (_isTransposed) ? rowCount : crossDimensionCount;
+            int r1 = (_isTransposed) ? crossDimensionCount : rowCount;
             return Rectangle.Union(detected, new Rectangle(0, 0, c1, r1));
         }
 
@@ -224,8 +222,7 @@ namespace Talrotro.ExpressData
             {
                 return null;
             }
-            var display = cellNavigator.GetAttribute("useOverriddenRef", "");
-            return display;
+            return cellNavigator.GetAttribute("useOverriddenRef", "");
         }
 
     }
