@@ -142,14 +142,14 @@ namespace Talrotro.OfficeTools.ChartWizard
                     _panelLoading.Visible = false;
                 }
                 // The previous cursor is saved and restored once the row is added.
-                Cursor handle = Cursor.Current;
+                Cursor previousCursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
                 // The row gets its cells before it is added: Mono's grid selects a new row (raising
                 // SelectionChanged) before it fills in the values given to Rows.Add.
                 DataGridViewRow row = new DataGridViewRow();
                 row.CreateCells(dataGridView, cells);
                 dataGridView.Rows.Add(row);
-                Cursor.Current = handle;
+                Cursor.Current = previousCursor;
 
             }
             SetBusinessModel();
@@ -319,8 +319,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             {
                 return;
             }
-            var checkCell = new DataGridViewCheckBoxCell();
-            checkCell = (DataGridViewCheckBoxCell)_dataGridViewChartNames.Rows[_dataGridViewChartNames.CurrentRow.Index].Cells[3];
+            var checkCell = (DataGridViewCheckBoxCell)_dataGridViewChartNames.Rows[_dataGridViewChartNames.CurrentRow.Index].Cells[3];
             int chartIdValue = (int)_dataGridViewChartNames.Rows[_dataGridViewChartNames.CurrentRow.Index].Cells[1].Value;
             string chartNameValue = (string)_dataGridViewChartNames.Rows[_dataGridViewChartNames.CurrentRow.Index].Cells[2].Value;
 

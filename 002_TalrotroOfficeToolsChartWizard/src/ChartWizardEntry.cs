@@ -38,7 +38,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             // The Windows Forms container for the navigator's current task is hosted inside this
             // WPF control. The launcher must therefore be constructed before this line so that
             // Navigator and CurrentState exist.
-            windowsFormsHost.Child = ((Navigator)chartWizard.Navigator).ViewManager.GetContainer(((Navigator)chartWizard.Navigator).CurrentState.TaskId);
+            windowsFormsHost.Child = chartWizard.Navigator.ViewManager.GetContainer(chartWizard.Navigator.CurrentState.TaskId);
             // Prevent initial ribbon display flick.
             this.Visibility = System.Windows.Visibility.Visible;
         }

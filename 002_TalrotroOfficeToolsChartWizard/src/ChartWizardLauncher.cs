@@ -53,7 +53,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             var chartNumber = (chartOperationType == "DragDropChart") ? this.GetParameter(4) : this.GetParameter(3);
             int intChartNumber = -1;
             // Slot 1 is the ROT cookie that GetChartParameter places second.
-            string registrySuite = this.GetParameter(1);
+            string rotCookie = this.GetParameter(1);
             try
             {
                 // Convert.ToInt32 returns 0 for a null string and throws for text or out-of-range
@@ -78,7 +78,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             {
                 controller.AppType = ApplicationType.PowerPoint;
 
-                _officeComponent = new PowerPointComponent(registrySuite);
+                _officeComponent = new PowerPointComponent(rotCookie);
                 if (chartOperationType == "ImportChart")
                 {
                     controller.NavigateNextAlongNewPath(ChartWizardPath.TemplatesChartPath);
@@ -115,14 +115,13 @@ namespace Talrotro.OfficeTools.ChartWizard
                         controller.SavedChartsModel.SelectedSavedChart.ThemeOverrideThemeID = this.GetParameter(14);
                         controller.ThemeOverrideThemeID = this.GetParameter(14);
                     }
-                    var wizardPath = ChartWizardPath.EditChartPath;
-                    controller.NavigateNextAlongNewPath(wizardPath);
+                    controller.NavigateNextAlongNewPath(ChartWizardPath.EditChartPath);
                 }
             }
             else if (originAddress == "WORD")
             {
                 controller.AppType = ApplicationType.Word;
-                _officeComponent = new WordComponent(registrySuite);
+                _officeComponent = new WordComponent(rotCookie);
                 if (ApiRegistrySettings.IsChartBookmarksInWordEnabled)
                 {
                     // The old list is emptied first so that bookmarks from an earlier document are
@@ -183,15 +182,14 @@ namespace Talrotro.OfficeTools.ChartWizard
                         controller.SavedChartsModel.SelectedSavedChart.ThemeOverrideThemeID = this.GetParameter(14);
                         controller.ThemeOverrideThemeID = this.GetParameter(14);
                     }
-                    var wizardPath = ChartWizardPath.EditChartPath;
-                    controller.NavigateNextAlongNewPath(wizardPath);
+                    controller.NavigateNextAlongNewPath(ChartWizardPath.EditChartPath);
                 }
             }
             else
             {
                 controller.AppType = ApplicationType.Excel;
 
-                this._officeComponent = new ExcelComponent(registrySuite);
+                this._officeComponent = new ExcelComponent(rotCookie);
                 // The raw address string is also kept, because OriginAddress is parsed into an
                 // ExcelAddress.
                 controller.OriginAddress = new ExcelAddress(originAddress, false);
@@ -1028,8 +1026,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                 if (columns > maxWidth) maxWidth = columns;
             }
             // The direction parameter is not used, so the shift is always horizontal.
-            address = address.OffsetBy(maxWidth, 0);
-            return address;
+            return address.OffsetBy(maxWidth, 0);
         }
 
         /// <summary>

@@ -135,12 +135,10 @@ namespace Talrotro.OfficeTools.ChartWizard
                         if (returnValue != null && returnValue.Length > 0)
                         {
 
-                            var themeID = Convert.ToInt32(returnValue[0].ToString());
-                            _currentThemeInfo.ThemeId = themeID;
+                            _currentThemeInfo.ThemeId = Convert.ToInt32(returnValue[0].ToString());
 
 
-                            var uuid = Convert.ToInt32(returnValue[1].ToString());
-                            _currentThemeInfo.UUID = uuid;
+                            _currentThemeInfo.UUID = Convert.ToInt32(returnValue[1].ToString());
 
                         }
                         else
@@ -925,7 +923,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                     LOGGER.Error("periodicity: " + ((MultiSecurityNoSpreadRatioChartsModel.Period)this.axBlpCompCtrl1.GetProperty("periodicity")).ToString());
                     LOGGER.Error("start_date: " + ((DateTime?)this.axBlpCompCtrl1.GetProperty("start_date")).ToString());
                     LOGGER.Error("end_date: " + ((DateTime?)this.axBlpCompCtrl1.GetProperty("end_date")).ToString());
-                    LOGGER.Error("chart_title: " + ((string)this.axBlpCompCtrl1.GetProperty("chart_title")).TrimEnd('\0').ToString());
+                    LOGGER.Error("chart_title: " + ((string)this.axBlpCompCtrl1.GetProperty("chart_title")).TrimEnd('\0'));
                 }
                 catch (Exception logEx)
                 {
@@ -1231,8 +1229,8 @@ namespace Talrotro.OfficeTools.ChartWizard
                     return;
                 }
 
-                string[] argo = new string[0];
-                this.axBlpCompCtrl1.InvokeMethod("GetChartTitle", argo);
+                string[] noArgs = new string[0];
+                this.axBlpCompCtrl1.InvokeMethod("GetChartTitle", noArgs);
 
                 // Waits at most GetChartTitleMaxWait (25 s) for the title reply before falling
                 // back to a heading without the chart name.
@@ -1266,12 +1264,12 @@ namespace Talrotro.OfficeTools.ChartWizard
                 // The event is reset before the request is sent, so a Set left over from an
                 // earlier reply cannot satisfy this wait.
                 this._getCurrentThemeRecievedEvent.Reset();
-                int[] argo = new int[0];
+                int[] noArgs = new int[0];
 
                 // The reply arrives through axBlpCompCtrl1_MethodInvoked, which fills
                 // _currentThemeInfo and sets the event. This method runs on a worker thread so the
                 // wait below does not block the UI thread.
-                this.axBlpCompCtrl1.InvokeMethod("GetCurrentTheme", argo);
+                this.axBlpCompCtrl1.InvokeMethod("GetCurrentTheme", noArgs);
 
                 // The wait lasts at most GetCurrentThemeMaxWait (30 s). On timeout the combo
                 // selection is left unchanged and only a warning is logged.
@@ -1329,11 +1327,11 @@ namespace Talrotro.OfficeTools.ChartWizard
                 }
                 string chartLinkPrefix = "";
 
-                string[] argoo = new string[0];
+                string[] noTitleArgs = new string[0];
                 // The method name here is in lower camel case, and axBlpCompCtrl1_MethodInvoked
                 // matches the reply on exactly "getChartTitle". GetChartTitleImpl sends
                 // "GetChartTitle", which that handler does not match.
-                this.axBlpCompCtrl1.InvokeMethod("getChartTitle", argoo);
+                this.axBlpCompCtrl1.InvokeMethod("getChartTitle", noTitleArgs);
 
                 // The section heading starts with "Edit: " only on the edit path and "Preview: "
                 // otherwise. The same rule is used in GetCurrentChartThemeImplTC.
@@ -1482,14 +1480,12 @@ namespace Talrotro.OfficeTools.ChartWizard
                     // the theme id.
                     if(currentThemeReturnValue.ContainsKey("theme_id"))
                     {
-                        var themeID = Convert.ToInt32((currentThemeReturnValue["theme_id"].ToString()));
-                        _currentThemeInfo.ThemeId = themeID;
+                        _currentThemeInfo.ThemeId = Convert.ToInt32((currentThemeReturnValue["theme_id"].ToString()));
                     }
                         
                     if (currentThemeReturnValue.ContainsKey("owner_id"))
                     {
-                        var uuid = Convert.ToInt32((currentThemeReturnValue["owner_id"].ToString()));
-                        _currentThemeInfo.UUID = uuid;
+                        _currentThemeInfo.UUID = Convert.ToInt32((currentThemeReturnValue["owner_id"].ToString()));
                     }
                 }
                 else
@@ -1627,7 +1623,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             this.rangePickerFormulaRange.Listen = false;
         }
 
-        private void rangePickerFormulaRange_Load(object sender, EventArgs e)
+        private void rangePickerFormulaRange_Enter(object sender, EventArgs e)
         {
             this.rangePickerChartLocation.Listen = false;
             this.rangePickerFormulaRange.Listen = true;
@@ -1688,14 +1684,12 @@ namespace Talrotro.OfficeTools.ChartWizard
                                 // still taken by position from returnedArr.
                                 if (returnDictionary.Exists(ref key))
                                 {
-                                    var themeID = Convert.ToInt32(returnedArr[0].ToString());
-                                    _currentThemeInfo.ThemeId = themeID;
+                                    _currentThemeInfo.ThemeId = Convert.ToInt32(returnedArr[0].ToString());
                                 }
 
                                 if (returnDictionary.Exists(ref key2))
                                 {
-                                    var uuid = Convert.ToInt32(returnedArr[1].ToString());
-                                    _currentThemeInfo.UUID = uuid;
+                                    _currentThemeInfo.UUID = Convert.ToInt32(returnedArr[1].ToString());
                                 }
                             }
                             else
@@ -1818,14 +1812,13 @@ namespace Talrotro.OfficeTools.ChartWizard
                     {
                         this._cbxTheme.Items.Clear();
 
-                        var temp = new List<ThemeInfo>();
-                        temp = themeList.FindAll(p => p.IsGDefault != true);
+                        var serviceThemes = themeList.FindAll(p => p.IsGDefault != true);
 
                         this.ThemeList.Clear();
                         // A "<Custom>" entry with UUID 0 and theme id 0 is always placed first,
                         // ahead of the service themes.
                         this.ThemeList.Add(new ThemeInfo(0, 0, "<Custom>", "custom", false));
-                        this.ThemeList.AddRange(temp);
+                        this.ThemeList.AddRange(serviceThemes);
                         
                         
                         this._gDefaultTheme = themeList.Find(p => p.IsGDefault == true);
@@ -2443,7 +2436,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             this.rangePickerFormulaRange.Range = "";
             this.rangePickerFormulaRange.Size = new System.Drawing.Size(260, 21);
             this.rangePickerFormulaRange.TabIndex = 5;
-            this.rangePickerFormulaRange.Enter += new System.EventHandler(this.rangePickerFormulaRange_Load);
+            this.rangePickerFormulaRange.Enter += new System.EventHandler(this.rangePickerFormulaRange_Enter);
             // 
             // checkBoxFormulaLinking
             // 

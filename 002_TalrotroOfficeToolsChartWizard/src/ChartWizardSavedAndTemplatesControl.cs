@@ -222,7 +222,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                 }
 
                 // The wait cursor is shown while a row is added, then the previous cursor is restored.
-                Cursor pWait = Cursor.Current;
+                Cursor previousCursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
                 // A grid with no columns would throw on Rows.Add, so such a row is dropped.
                 if (dataGridView.ColumnCount != 0)
@@ -234,7 +234,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                     dataGridView.Rows.Add(row);
                 }
 
-                Cursor.Current = pWait;
+                Cursor.Current = previousCursor;
             }
 
             // Runs on every call, and after Invoke also on the calling thread. The model is
@@ -271,7 +271,7 @@ namespace Talrotro.OfficeTools.ChartWizard
             }
             else
             {
-                _errorProvider.SetError((Control)_dataGridViewChartNames, errorMessage);
+                _errorProvider.SetError(_dataGridViewChartNames, errorMessage);
                 LOGGER.Warn("Error in GGateway Request/Response: " + errorMessage);
             }
             // The model is refreshed after an error too, so the remove button and the selection
@@ -317,8 +317,8 @@ namespace Talrotro.OfficeTools.ChartWizard
             if (this.InvokeRequired)
             {
                 ChartServiceCallbackDelegate d = new ChartServiceCallbackDelegate(GetChartsListAsyncCallback);
-                object[] ioa = new object[] { result };
-                this.Invoke(d, ioa);
+                object[] args = new object[] { result };
+                this.Invoke(d, args);
             }
             else
             {
@@ -381,8 +381,8 @@ namespace Talrotro.OfficeTools.ChartWizard
             if (this.InvokeRequired)
             {
                 ChartServiceCallbackDelegate d = new ChartServiceCallbackDelegate(GetChartWorkspacesListAsyncCallback);
-                object[] ioa = new object[] { result };
-                this.Invoke(d, ioa);
+                object[] args = new object[] { result };
+                this.Invoke(d, args);
             }
             else
             {

@@ -17,9 +17,9 @@ namespace Talrotro.OfficeTools.ChartWizard
         /// <summary>
         /// Stores the moniker used to find the Word instance.
         /// </summary>
-        public WordComponent(string powerPointCookie)
+        public WordComponent(string wordCookie)
         {
-            _wordCookie = powerPointCookie;
+            _wordCookie = wordCookie;
         }
 
         #region IOfficeComponent Members
@@ -123,8 +123,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                 RentWordApp();
                 if (_wordApp == null) return null;
 
-                var bookmarks = WordUtilVba.GetTalrotroBookmarks(_wordApp);
-                return bookmarks;
+                return WordUtilVba.GetTalrotroBookmarks(_wordApp);
             }
             catch (Exception ex)
             {

@@ -49,8 +49,8 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
 
             try
             {
-                Talrotrolp.Blpapi.Service gexcelservice = GetService(ref _session);
-                Talrotrolp.Blpapi.Request chartrequest = gexcelservice.CreateRequest(GetRequestNameString(requesttype));
+                Talrotrolp.Blpapi.Service ggatewayService = GetService(ref _session);
+                Talrotrolp.Blpapi.Request chartrequest = ggatewayService.CreateRequest(GetRequestNameString(requesttype));
 
                 switch(requesttype)
                 {
@@ -390,13 +390,13 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                 }
             }
 
-            Talrotrolp.Blpapi.Service gexcelservice = _session.GetService("//blp/ggateway");
-            if (gexcelservice == null)
+            Talrotrolp.Blpapi.Service ggatewayService = _session.GetService("//blp/ggateway");
+            if (ggatewayService == null)
             {
                 LOGGER.Error("Unable to get service: //blp/ggateway");
                 throw new ApplicationException("Unable to get service: //blp/ggateway");
             }
-            return gexcelservice;
+            return ggatewayService;
         }
         private static string GetRequestNameString(RequestType request)
         {

@@ -372,8 +372,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
         private static object ProcessDeleteChartResponse(Talrotrolp.Blpapi.Message msg)
         {
             // The reply body is not read; every successful delete yields -1.
-            int _chartId = -1;
-            return _chartId;
+            return -1;
         }
 
         /// <summary>
@@ -394,7 +393,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
         private static object ProcessChartListResponse(Talrotrolp.Blpapi.Message msg)
         {
             Dictionary<int, TagInfo> _tags = new Dictionary<int, TagInfo>();
-            Talrotrolp.Blpapi.Element _tagArray, _chartArray, _chart, _tagSet, _folder;           
+            Talrotrolp.Blpapi.Element _tagArray, _chartArray, _chart, _tagSet, _tag;           
 
             string _all = "All Charts";
             int _id = -1;
@@ -406,13 +405,13 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
 
             for (int i = 0; i < _tagArray.NumValues; ++i)
             {
-                _folder = (Talrotrolp.Blpapi.Element)_tagArray.GetValue(i);
-                _tagName = _folder.GetElement("name").GetValue().ToString();
+                _tag = (Talrotrolp.Blpapi.Element)_tagArray.GetValue(i);
+                _tagName = _tag.GetElement("name").GetValue().ToString();
                 // Duplicate tag ids in the response throw here, failing the whole request.
-                _tags.Add((int)_folder.GetElement("id").GetValue(), new TagInfo(
-                    (int)_folder.GetElement("id").GetValue(),
+                _tags.Add((int)_tag.GetElement("id").GetValue(), new TagInfo(
+                    (int)_tag.GetElement("id").GetValue(),
                     _tagName,
-                    (bool)_folder.GetElement("visible").GetValue()));
+                    (bool)_tag.GetElement("visible").GetValue()));
                 // Tags sharing a name share one list, since the dictionary is keyed by name; a tag
                 // named "All Charts" takes that key and the combined list is then not added.
                 _data[_tagName] = new List<ChartElement>();
