@@ -457,7 +457,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool
 						foreach (string player in template.players)
 						{
 							// A template is kept if at least one of its clients is checked.
-							matchFilter = _checkedPlayers.ContainsKey(player.ToString());
+							matchFilter = _checkedPlayers.ContainsKey(player);
 							if (matchFilter) break;
 						}
 					}

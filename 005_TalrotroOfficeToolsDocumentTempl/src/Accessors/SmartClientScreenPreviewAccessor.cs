@@ -77,8 +77,8 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
 			{
 				// Invalid base64 throws here and is caught below, giving the default preview.
 				// The image keeps reading from its stream, so the stream stays open for the image's lifetime.
-				var ist = new MemoryStream(Convert.FromBase64String(base64Image));
-				return Image.FromStream(ist);
+				var imageStream = new MemoryStream(Convert.FromBase64String(base64Image));
+				return Image.FromStream(imageStream);
 			}
 			catch (Exception e)
 			{

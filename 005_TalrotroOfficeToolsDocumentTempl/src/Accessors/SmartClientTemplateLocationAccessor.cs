@@ -57,12 +57,12 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             var methodBase = System.Reflection.MethodBase.GetCurrentMethod();
             var fileName = methodBase.Module.FullyQualifiedName;
 
-            var url = Path.Combine(Path.GetDirectoryName(fileName), "devurl.txt");
-            if (File.Exists(url))
+            var devUrlFile = Path.Combine(Path.GetDirectoryName(fileName), "devurl.txt");
+            if (File.Exists(devUrlFile))
             {
                 LogManager.GetCurrentClassLogger().Warn("Using development server for inventory data access.");
 
-                using (var reader = new StreamReader(url))
+                using (var reader = new StreamReader(devUrlFile))
                 {
                     _localFilePath = reader.ReadToEnd().Trim();
                 }
@@ -71,9 +71,9 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
 
         public static DbgTemplateHeirarchy GetTemplateHierarchy(System.Globalization.CultureInfo culture)
         {
-            ITemplateInventoryAccessor streamReader = new BasvTemplateInventoryAccessor(isDerivTemplates: false);
+            ITemplateInventoryAccessor accessor = new BasvTemplateInventoryAccessor(isDerivTemplates: false);
             
-            return streamReader.GetTemplateHierarchy(culture);
+            return accessor.GetTemplateHierarchy(culture);
         }
 
         public static DbgTemplateHeirarchy GetDerivativeTemplateHierarchy(System.Globalization.CultureInfo culture)

@@ -17,10 +17,10 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
             var bytesToRead = response.ContentLength > 0 ? (int)response.ContentLength : 4096;
             var bytes = new byte[bytesToRead];
             var totalBytesRead = 0;
-            using (var working = response.GetResponseStream())
+            using (var responseStream = response.GetResponseStream())
             {
                 int bytesRead = 0;
-                while ((bytesRead = working.Read(bytes, totalBytesRead, (bytes.Length - totalBytesRead))) > 0)
+                while ((bytesRead = responseStream.Read(bytes, totalBytesRead, (bytes.Length - totalBytesRead))) > 0)
                 {
                     totalBytesRead += bytesRead;
 
@@ -28,7 +28,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Accessors
                     // probed before the buffer is grown.
                     if (totalBytesRead == bytes.Length)
                     {
-                        var otherByte = working.ReadByte();
+                        var otherByte = responseStream.ReadByte();
                         if (otherByte == -1)
                         {
                             break;

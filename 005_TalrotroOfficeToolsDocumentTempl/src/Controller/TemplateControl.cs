@@ -222,8 +222,7 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
             // indexes are about to be discarded.
             this._model.SelectedTemplateIndex = -1;
 
-            Dictionary<string, DbgTemplateCategory> categories = _model.TemplateHeirarchy.Categories;
-            UpdateTemplateTree(_marketTree.Nodes, categories, true);
+            UpdateTemplateTree(_marketTree.Nodes, _model.TemplateHeirarchy.Categories, true);
 
             FolderTreeHelper.Model2View(this._model.PlayerFolder,
                 this._model.SelectedPlayers, this._playerTree, OptShowFile.ShowFile, OptIdentify.ByIndex);
@@ -416,10 +415,9 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Controller
         /// </summary>
         private bool HasDoubleByteChar(string title)
         {
-            string str = title;
-            for (int i = 0; i < str.Length; i++)
+            for (int i = 0; i < title.Length; i++)
             {
-                int char_to_int = Convert.ToInt32(str[i]);
+                int char_to_int = Convert.ToInt32(title[i]);
                 if (char_to_int > 255)
                 {
                     return true;

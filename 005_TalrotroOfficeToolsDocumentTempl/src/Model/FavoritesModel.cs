@@ -183,18 +183,18 @@ namespace Talrotro.OfficeTools.DocumentTemplateTool.Model
         /// </summary>
         private T_Folder FindFolder(TreeNode selectedNode)
         {
-            T_Folder folderToDelete;
-            T_Template templateToDeleted;
-            var parent = FindFolder(selectedNode, out folderToDelete, out templateToDeleted);
-            if (templateToDeleted != null)
+            T_Folder targetFolder;
+            T_Template matchedTemplate;
+            var parent = FindFolder(selectedNode, out targetFolder, out matchedTemplate);
+            if (matchedTemplate != null)
             {
-                folderToDelete = parent;
+                targetFolder = parent;
             }
-            if (folderToDelete == null)
+            if (targetFolder == null)
             {
-                folderToDelete = _favorites.Folder;
+                targetFolder = _favorites.Folder;
             }
-            return folderToDelete;
+            return targetFolder;
         }
 
         /// <summary>
