@@ -310,7 +310,7 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
         /// Whether Apply is enabled; the view sets it false while any of its boxes fails
         /// validation.
         /// </summary>
-        public bool TestApplyButtonEnabled
+        public bool IsApplyButtonEnabled
         {
             get { return _isApplyButtonEnabled; }
             set 
@@ -320,7 +320,7 @@ namespace Talrotro.OfficeTools.IntelliClone.ViewModels
                     return;
                 }
                 _isApplyButtonEnabled = value;
-                OnPropertyChanged(nameof(TestApplyButtonEnabled));
+                OnPropertyChanged(nameof(IsApplyButtonEnabled));
             }
         }
 

@@ -73,7 +73,7 @@ namespace Talrotro.OfficeTools.IntelliClone.Views
 
         private void UpdateApplyButton()
         {
-            ViewModel.TestApplyButtonEnabled = !(Validation.GetHasError(textBoxMaxBlanks)
+            ViewModel.IsApplyButtonEnabled = !(Validation.GetHasError(textBoxMaxBlanks)
                 || Validation.GetHasError(textBoxCloneDownShiftRows) || Validation.GetHasError(textBoxCloneDownShiftColumns)
                 || Validation.GetHasError(textBoxCloneRightShiftRows) || Validation.GetHasError(textBoxCloneRightShiftColumns));
         }
