@@ -78,7 +78,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
         #region constructors
 
         public BreadCrumbBar()
-            : this(new BreadCrumbItem("Home", null, 11) as IBreadCrumb)
+            : this(new BreadCrumbItem("Home", null, 11))
         {
 
         }

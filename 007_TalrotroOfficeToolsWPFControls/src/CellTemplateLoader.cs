@@ -185,20 +185,20 @@ namespace Talrotro.OfficeTools.WPF.Controls
             Binding positiveValueBinding = new Binding(string.Format("[{0}]", count));
             Binding negativeValueBinding = new Binding(string.Format("[{0}]", count));
 
-            Setter greenForegroundSetter = new Setter(TextBlock.ForegroundProperty, Brushes.Red);
-            Setter redForegroundSetter = new Setter(TextBlock.ForegroundProperty, Brushes.Green);
+            Setter redForegroundSetter = new Setter(TextBlock.ForegroundProperty, Brushes.Red);
+            Setter greenForegroundSetter = new Setter(TextBlock.ForegroundProperty, Brushes.Green);
 
             positiveValueBinding.Converter = new PositiveNegativeValueToBrushConverter();
             positiveValueTrigger.Binding = positiveValueBinding;
             // The converter's result is compared with 1 and -1. Any other result, such as zero or
             // text, leaves the default foreground.
             positiveValueTrigger.Value = 1;
-            positiveValueTrigger.Setters.Add(redForegroundSetter);
+            positiveValueTrigger.Setters.Add(greenForegroundSetter);
 
             negativeValueBinding.Converter = new PositiveNegativeValueToBrushConverter();
             negativeValueTrigger.Binding = negativeValueBinding;
             negativeValueTrigger.Value = -1;
-            negativeValueTrigger.Setters.Add(greenForegroundSetter);
+            negativeValueTrigger.Setters.Add(redForegroundSetter);
 
             dataTemplate.Triggers.Add(positiveValueTrigger);
             dataTemplate.Triggers.Add(negativeValueTrigger);

@@ -13,8 +13,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
         {
             // Rows is copied at the start of each enumeration. It must be non-null when
             // enumeration begins.
-            var tmpArr = Rows.ToArray();
-            return new GenericEnumerator(tmpArr);
+            return new GenericEnumerator(Rows.ToArray());
         }
     }
 }

@@ -61,8 +61,8 @@ namespace Talrotro.OfficeTools.WPF.Controls
         /// <summary>Inits the event.</summary>
         private void InitEvent()
         {
-            Collapsed += NavigationExpander_Collapsed;
-            Expanded += NavigationExpander_Expanded;
+            Collapsed += DualHeaderExpander_Collapsed;
+            Expanded += DualHeaderExpander_Expanded;
         }
 
         /// <summary>Handles the Loaded event of the DualHeaderExpander control.</summary>
@@ -76,8 +76,8 @@ namespace Talrotro.OfficeTools.WPF.Controls
             }
         }
 
-        /// <summary>Handles the Expanded event of the NavigationExpander control.</summary>
-        private void NavigationExpander_Expanded(object sender, RoutedEventArgs e)
+        /// <summary>Handles the Expanded event of the DualHeaderExpander control.</summary>
+        private void DualHeaderExpander_Expanded(object sender, RoutedEventArgs e)
         {
             if (SecondaryHeader != null)
             {
@@ -89,8 +89,8 @@ namespace Talrotro.OfficeTools.WPF.Controls
             }
         }
 
-        /// <summary>Handles the Collapsed event of the NavigationExpander control.</summary>
-        private void NavigationExpander_Collapsed(object sender, RoutedEventArgs e)
+        /// <summary>Handles the Collapsed event of the DualHeaderExpander control.</summary>
+        private void DualHeaderExpander_Collapsed(object sender, RoutedEventArgs e)
         {
             // Collapse does the same swap as expand, so one expand followed by one collapse puts
             // both headers back where they started.

@@ -63,11 +63,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
             {
                 // The purpose of this adorner is to render a copy of the text using an exclusive
                 // layer that sits above the normal layer visual elements are drawn.
-                var adorner = AdornerLayer.GetAdornerLayer(trimmedTextBlock);
+                var adornerLayer = AdornerLayer.GetAdornerLayer(trimmedTextBlock);
 
                 // GetAdornerLayer returns null when no ancestor supplies an adorner layer; the
                 // change is then ignored.
-                if (adorner == null)
+                if (adornerLayer == null)
                 {
                     // LayeredTrimmedTextBlock is expected to be used in a parent that has an
                     // AdornerLayer applied (that's what this is all about.)
@@ -91,14 +91,14 @@ namespace Talrotro.OfficeTools.WPF.Controls
                     }
 
                     // Add the text goodness to the adorner layer and let it handle the rendering.
-                    adorner.Add(trimmedTextBlock._adorner);
+                    adornerLayer.Add(trimmedTextBlock._adorner);
                 }
                 else
                 {
                     // GetAdorners returns null when the element has no adorners. Its result is an
                     // array, so removing from the layer inside the loop does not disturb the
                     // iteration.
-                    var adorners = adorner.GetAdorners(trimmedTextBlock);
+                    var adorners = adornerLayer.GetAdorners(trimmedTextBlock);
 
                     if (adorners != null)
                     {
@@ -109,7 +109,7 @@ namespace Talrotro.OfficeTools.WPF.Controls
                             if (item is TextBlockAdorner)
                             {
                                 // Remove the text goodness so the normal text is unveiled.
-                                adorner.Remove(item);
+                                adornerLayer.Remove(item);
                             }
                         }
                     }

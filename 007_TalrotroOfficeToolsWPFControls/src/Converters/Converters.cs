@@ -53,9 +53,7 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
             {
                 // Both ',' and ';' count as separators and empty pieces are dropped. For example,
                 // "a;;b,c" gives {"a","b","c"}. Spaces around pieces are kept.
-                string[] strs = txt.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
-
-                return strs;
+                return txt.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
             }
         }
     }
@@ -103,12 +101,10 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
                 // Each piece is parsed with the current culture, and surrounding spaces are
                 // allowed. For example, "1; 2,3" gives {1,2,3}. A non-numeric piece throws
                 // FormatException, and a value outside the int range throws OverflowException.
-                int[] ints = Array.ConvertAll<string, int>(
+                return Array.ConvertAll<string, int>(
                     txt.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries),
                     delegate(string src) { return System.Convert.ToInt32(src); }
                 );
-
-                return ints;
             }
         }
     }
@@ -129,18 +125,18 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             ContextMenu menu = new ContextMenu();
-            MenuItem menuItemReset = null;
+            MenuItem menuItemTransparency = null;
             object[] val = parameter as object[];
 
             RowDataValue data = value as RowDataValue;
             if (data != null && (data.HasFundamentalFormula && ApiRegistrySettings.IsEnabledForLegacyDataTransparency))
             {
-                menuItemReset = new MenuItem();
-                menuItemReset.Header = "Show Talrotro Transparency";
-                menuItemReset.Foreground = (Brush)val[0];
-                menuItemReset.Command = (ICommand)val[1];
+                menuItemTransparency = new MenuItem();
+                menuItemTransparency.Header = "Show Talrotro Transparency";
+                menuItemTransparency.Foreground = (Brush)val[0];
+                menuItemTransparency.Command = (ICommand)val[1];
 
-                menu.Items.Add(menuItemReset);
+                menu.Items.Add(menuItemTransparency);
             }
 
             return menu;

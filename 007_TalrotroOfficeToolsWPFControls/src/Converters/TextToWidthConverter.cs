@@ -16,7 +16,7 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
         {
             try
             {
-                int iMinWidth = 0;
+                int maxTextLength = 0;
                 // Value must be the bound element itself, so the binding passes the element rather
                 // than a property of it.
                 ItemsControl itemsControl = VisualTreeHelperMethods.GetVisualParent<ItemsControl>((System.Windows.FrameworkElement)value);
@@ -24,8 +24,8 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
                 {
                     return 45;
                 }
-                var output = itemsControl.Items;
-                if (output == null)
+                var items = itemsControl.Items;
+                if (items == null)
                 {
                     return 45;
                 }
@@ -33,18 +33,18 @@ namespace Talrotro.OfficeTools.WPF.Controls.Converters
                 // own type.
                 string propName = (string)parameter;
 
-                foreach (var item in output)
+                foreach (var item in items)
                 {
                     object propValue = item.GetType().GetProperty(propName).GetValue(item, null);
-                    if (propValue != null && propValue.ToString().Length > iMinWidth)
+                    if (propValue != null && propValue.ToString().Length > maxTextLength)
                     {
-                        iMinWidth = propValue.ToString().Length;
+                        maxTextLength = propValue.ToString().Length;
                     }
                 }
 
                 // Longest length maps to a width, e.g. 7 or 8 characters give 60; 9 or more give
                 // 65; 0 falls to the default 65.
-                switch (iMinWidth)
+                switch (maxTextLength)
                 {
                     case 1:
                     case 2:
