@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds every part and runs all tests: the net48 ones under Mono (WinForms ones need a display: Xvfb),
-# the modern .NET ones (part 009) with dotnet test. The last line is "N passed, N failed".
+# the modern .NET ones (Talrotro.Terminal.SSOGraphQLService) with dotnet test. The last line is "N passed, N failed".
 set -u
 cd "$(dirname "$0")"
 export MONO_IOMAP=all

@@ -37,7 +37,7 @@ namespace ApiV3DataAdaptor.Metering
 namespace Talrotro.OfficeTools.Tool
 {
     /// <summary>
-    /// The name part 005 meters through (Tool.ToolMetering); the same client as above.
+    /// The name Talrotro.OfficeTools.DocumentTemplateTool meters through (Tool.ToolMetering); the same client as above.
     /// </summary>
     public class ToolMetering : ApiV3DataAdaptor.Metering.ToolMetering
     {

@@ -1,4 +1,4 @@
-// Stands in for the product's Office add-in macros that part 002 (the chart wizard) runs in Excel, Word and
+// Stands in for the product's Office add-in macros that Talrotro.OfficeTools.ChartWizard (the chart wizard) runs in Excel, Word and
 // PowerPoint: charts inserted or updated, custom properties, the document's unique id, its path, opening files,
 // Talrotro bookmarks (Word), sheet and range protection (Excel). Each document keeps this state in memory.
 using System;

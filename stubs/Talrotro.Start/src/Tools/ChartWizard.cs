@@ -1,4 +1,4 @@
-// Starts part 002's chart wizard (the WinForms wizard that ChartWizardMainWindow wraps) in the SmartClient window,
+// Starts Talrotro.OfficeTools.ChartWizard's chart wizard (the WinForms wizard that ChartWizardMainWindow wraps) in the SmartClient window,
 // with an in-memory Office application registered in the running object table as the host it works in.
 //   office=Excel|Word|PowerPoint (default Excel)   mode=ImportChart|CreateChart|EditChart|DragDropChart
 //   cell=Sheet1!B2 (Excel)   bookmarks="id;title;value|..." (Word)   other key=value pairs (ChartNumber, ChartType,

@@ -1,4 +1,4 @@
-// Does the Excel add-in's part for ExpressData (part 004): a file dropped on a sheet is turned into a formula
+// Does the Excel add-in's part for ExpressData (Talrotro.ExpressData): a file dropped on a sheet is turned into a formula
 // block and a style block, which the add-in's renderers write from the drop cell into a workbook of the Excel
 // stand-in. The cells are then printed: address, what the cell holds, and its style flags (1 emphasis,
 // 8 alternating rows).

@@ -1,4 +1,4 @@
-// Does the Excel-side CLR host's part for the fields search tool (part 010): creates the tool, hands it
+// Does the Excel-side CLR host's part for the fields search tool (Talrotro.OfficeTools.TSFieldsSearchTool): creates the tool, hands it
 // its parameters, owner window and client, shows it, and lays out on a text sheet what the tool sends
 // on Apply (printed on stdout), answering with the range it filled.
 using System;

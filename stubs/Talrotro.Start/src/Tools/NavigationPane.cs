@@ -1,4 +1,4 @@
-// Does the Excel-side CLR host's part for the navigation task pane (part 003): shows a stand-in Excel
+// Does the Excel-side CLR host's part for the navigation task pane (Talrotro.OfficeTools.NavigationTaskpane): shows a stand-in Excel
 // window (a sheet with Excel's window classes XLDESK > EXCEL7 > ScrollBar as control names), creates the
 // pane with the parameters Excel would give (address, cookie, version) and the Excel window as owner,
 // and sends it Excel's events: a click or arrow key on the sheet (selection changed), the toolbar's

@@ -1,4 +1,4 @@
-// Does the Office add-in options dialog's part for the Smart Tag page (part 011): a window with OK and Cancel
+// Does the Office add-in options dialog's part for the Smart Tag page (Talrotro.OfficeTools.SmartTagDialog): a window with OK and Cancel
 // hosting the page, which gets the model through SetModel; OK closes only when the page allows it
 // (CanSwitchOrClose); Enter stays with the page (the function box adds on Enter). When the window closes, the
 // model's settings are printed.

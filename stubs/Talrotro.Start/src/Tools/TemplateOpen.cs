@@ -1,4 +1,4 @@
-// Starts part 005's template library (TemplateOpen) and derivatives library (DerivativeTemplateOpen) as the
+// Starts Talrotro.OfficeTools.DocumentTemplateTool's template library (TemplateOpen) and derivatives library (DerivativeTemplateOpen) as the
 // SmartClient does through TemplateOpenMainWindow/DerivativeTemplateOpenMainWindow.CreateRootElement(cookie):
 // the same WinForms control, font-adjusted, without the WPF shell (WPF does not run under Mono).
 // The services it reaches are set by TALROTRO_HFN_PROXY, TALROTRO_TERMINAL_INI, TALROTRO_SMARTCLIENT_APPS
