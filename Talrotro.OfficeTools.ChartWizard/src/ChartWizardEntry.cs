@@ -653,8 +653,8 @@ namespace Talrotro.OfficeTools.ChartWizard
                 RentPowerPointApp();
                 if (_powerPointApp != null)
                 {
-                    // Unlike ActiveComponentName, this property does not check ActivePresentation
-                    // for null before reading Name.
+                    if (_powerPointApp.ActivePresentation == null)
+                        return string.Empty;
                     return System.IO.Path.Combine(PowerPointUtilVba.Path(_powerPointApp), _powerPointApp.ActivePresentation.Name);
                 }
                 else
