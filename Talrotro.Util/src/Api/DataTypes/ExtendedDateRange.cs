@@ -41,9 +41,7 @@ namespace Talrotro.Util.Api.DataTypes
             }
 
             // invalid cases
-            if (startDate.Anchor == DateAnchor.Start ||
-                endDate.Anchor == DateAnchor.End ||
-                ((startDate.Anchor == DateAnchor.End) && (endDate.Anchor == DateAnchor.Start || endDate.Anchor == DateAnchor.End)) ||
+            if (((startDate.Anchor == DateAnchor.End) && (endDate.Anchor == DateAnchor.Start || endDate.Anchor == DateAnchor.End)) ||
                 ((endDate.Anchor == DateAnchor.Start) && (startDate.Anchor == DateAnchor.Start || startDate.Anchor == DateAnchor.End)))
             {
                 throw new ArgumentException("Invalid Date Range");
