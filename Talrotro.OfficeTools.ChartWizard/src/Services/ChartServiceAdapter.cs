@@ -114,12 +114,12 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                         // events
                         case Talrotrolp.Blpapi.Event.EventType.PARTIAL_RESPONSE:
                             // A partial response is parsed and merged, and the loop waits for more.
-                            _result = MergeResponse(_result, ProcessResponse(eventObj));
+                            _result = GExcelServiceAdapter.MergeResults(_result, ProcessResponse(eventObj));
                             break;
 
                         case Talrotrolp.Blpapi.Event.EventType.RESPONSE:
                             // May return null when no message in the event has a recognised name.
-                            _result = MergeResponse(_result, ProcessResponse(eventObj));
+                            _result = GExcelServiceAdapter.MergeResults(_result, ProcessResponse(eventObj));
                             exitLoop = true;
                             break;
 
@@ -248,32 +248,6 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
                 }
             }
             return null;
-        }
-
-        /// <summary>
-        /// Combines the parsed result of one response event with the results gathered so far.
-        /// </summary>
-        private static object MergeResponse(object current, object next)
-        {
-            var currentData = current as Dictionary<string, List<ChartElement>>;
-            var nextData = next as Dictionary<string, List<ChartElement>>;
-            if (currentData == null || nextData == null)
-            {
-                return next ?? current;
-            }
-            foreach (var pair in nextData)
-            {
-                List<ChartElement> list;
-                if (currentData.TryGetValue(pair.Key, out list))
-                {
-                    list.AddRange(pair.Value);
-                }
-                else
-                {
-                    currentData.Add(pair.Key, pair.Value);
-                }
-            }
-            return currentData;
         }
 
         /// <summary>

@@ -254,7 +254,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Services
         /// <summary>
         /// Combines the result of a further response event with the results gathered so far.
         /// </summary>
-        private static object MergeResults(object merged, object part)
+        internal static object MergeResults(object merged, object part)
         {
             if (merged == null) return part;
             if (part == null) return merged;
