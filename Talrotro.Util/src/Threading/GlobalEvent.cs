@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Security.AccessControl;
 
 namespace Talrotro.Util.Threading
 {
@@ -73,9 +74,17 @@ namespace Talrotro.Util.Threading
             InitializeSecurityDescriptor(out sd,
             1); // revision of security descriptor
 
+            // Everyone may wait on, set and reset the event (SYNCHRONIZE | EVENT_MODIFY_STATE), so the
+            // processes of all users can share it; only the system and administrators get full access.
+            RawAcl dacl = new RawSecurityDescriptor("D:(A;;0x1F0003;;;SY)(A;;0x1F0003;;;BA)(A;;0x100002;;;WD)").DiscretionaryAcl;
+            byte[] daclBytes = new byte[dacl.BinaryLength];
+            dacl.GetBinaryForm(daclBytes, 0);
+            IntPtr pDacl = Marshal.AllocCoTaskMem(daclBytes.Length);
+            Marshal.Copy(daclBytes, 0, pDacl, daclBytes.Length);
+
             SetSecurityDescriptorDacl(ref sd,
                 true,        // daclPresent flag
-                IntPtr.Zero, // NULL dacl
+                pDacl,       // the dacl above
                 false);
 
             // initialize the security descriptor
