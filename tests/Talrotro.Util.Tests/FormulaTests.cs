@@ -54,6 +54,7 @@ namespace Talrotro.Util.Tests
         {
             var parser = new ExcelExpressionParser();
             var tree = parser.ParseExpression("=SUM(A1,B2)");
+            Assert.True(tree.WellFormed);
             var sum = Assert.IsType<Function>(Assert.Single(tree.OpMembers));
             Assert.Equal("SUM", sum.Name);
             Assert.Equal(new[] { "A1", ",", "B2", ")" }, sum.OpMembers.Select(m => m.Text));

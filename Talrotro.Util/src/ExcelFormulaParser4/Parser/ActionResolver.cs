@@ -155,14 +155,14 @@ namespace Talrotro.Util.ExcelFormulaParser4.Parser
         }
 
         /// <summary>
-        /// Any call marks the whole expression as not well formed, even when the text is blank and
-        /// no node is added.
+        /// Text that is not blank becomes an unknown node and marks the whole expression as not
+        /// well formed; blank text adds nothing.
         /// </summary>
         public void AddUnknown(string betweenMarker)
         {
-            _target.WellFormed = false;
             if (! string.IsNullOrEmpty(betweenMarker.Trim()))
             {
+                _target.WellFormed = false;
                 var unknown = _expressionTreeFactory.Create<IUnknown>();
                 unknown.Text = betweenMarker;
                 unknown.Parent = _currentContainer;
