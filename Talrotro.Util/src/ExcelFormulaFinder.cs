@@ -744,6 +744,7 @@ namespace Talrotro.Util
                     this.formula = cell.Formula.ToString();
                     this.cellText = cell.Text.ToString();
                     this.isArrayFormula = (bool)cell.HasArray;
+                    this.hasFormula = (bool)cell.HasFormula;
                 }
                 finally
                 {
@@ -772,6 +773,11 @@ namespace Talrotro.Util
             private readonly bool isArrayFormula;
 
             /// <summary>
+            /// flag to indicate whether the cell holds a formula, not a constant
+            /// </summary>
+            private readonly bool hasFormula;
+
+            /// <summary>
             /// Regex used to find search value in formula
             /// </summary>
             private readonly Regex valueFindRegex;
@@ -798,9 +804,9 @@ namespace Talrotro.Util
                 else
                 {
                     this.initialized = true;
-                    // A cell holding no formula still has formula text, so this matches against
-                    // constants too; unlike the range reader, HasFormula is not checked.
-                    return this.formula != null && this.valueFindRegex.IsMatch(this.formula);
+                    // A cell holding no formula still has formula text, so, as in the range reader,
+                    // only a cell with a formula is a match.
+                    return this.hasFormula && this.formula != null && this.valueFindRegex.IsMatch(this.formula);
                 }
             }
 

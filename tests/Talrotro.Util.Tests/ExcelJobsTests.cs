@@ -159,6 +159,9 @@ namespace Talrotro.Util.Tests
                     found.Add(reader.Address.ToString() + reader.IsArrayFormula);
 
             Assert.Equal(new[] { "[Book1]Sheet1!$A$1False", "[Book1]Sheet1!$A$3False" }, found);
+            // A single cell is searched as the range is: a constant that holds the text is no formula.
+            using (var reader = new ExcelFormulaFinder(app).Execute(new ExcelAddress("Sheet1!B1"), "BDP"))
+                Assert.False(reader.MoveNext());
         }
 
         [Fact]
