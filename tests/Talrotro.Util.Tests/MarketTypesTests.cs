@@ -60,6 +60,9 @@ namespace Talrotro.Util.Tests
             Assert.Throws<ArgumentException>(() => ExtendedDate.Parse("CQ21850"));
             Assert.Throws<ArgumentException>(() => new DateAnchor(CalendarType.Actual, PeriodUnit.Quarter, 1, 2020));
             Assert.Same(DateAnchor.LRP, DateAnchor.Parse(DateAnchor.LRP.ToString()));
+            // A copy of a marker, made from its text or by Clone, reads and compares as that marker.
+            Assert.Equal("SD", new DateAnchor("SD").ToString());
+            Assert.Equal(DateAnchor.End, DateAnchor.End.Clone());
             Assert.Throws<FormatException>(() => DateAnchor.Parse("SD1"));
             Assert.Throws<ArgumentException>(() => new DateOffset(OffsetDirection.Positive, 1, CalendarType.Fiscal, PeriodUnit.Week));
         }

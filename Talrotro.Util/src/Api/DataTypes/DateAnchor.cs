@@ -14,14 +14,14 @@ namespace Talrotro.Util.Api.DataTypes
     {
         internal const string ValidationRegex = "^(?:(?<A1>\\d{4}\\d{2}\\d{2})|(?<A2>\\d{2}/\\d{2}/\\d{4})|(?<A3>SD|ED|LRP)|(?<A4>(?<AT>[CF])(?:(?<AU>Q)(?<AC>[1234])|(?<AU>S)(?<AC>[12])|(?:(?<AU>Y)(?<AC>1)|(?<AU>Y)))(?<AY>\\d{4})))$";
         /// <summary>
-        /// The markers are told apart by reference only, so ToString and the range checks compare
-        /// against these exact instances. Copies made by Clone or the copy constructor are not
-        /// equal to them by reference.
+        /// ToString tells the markers apart by their marker text, which copies made by Clone or the
+        /// copy constructor carry too; the range checks compare against these exact instances.
         /// </summary>
-        public static readonly DateAnchor Start = new DateAnchor();
-        public static readonly DateAnchor End = new DateAnchor();
-        public static readonly DateAnchor LRP = new DateAnchor();
+        public static readonly DateAnchor Start = new DateAnchor { _marker = "SD" };
+        public static readonly DateAnchor End = new DateAnchor { _marker = "ED" };
+        public static readonly DateAnchor LRP = new DateAnchor { _marker = "LRP" };
 
+        string _marker;
         DateTime _date;
         CalendarType _type;
         PeriodUnit _unit;
@@ -69,11 +69,12 @@ namespace Talrotro.Util.Api.DataTypes
             _count = other._count;
             _year = other._year;
             _date = other._date;
+            _marker = other._marker;
         }
 
         /// <summary>
         /// Chains to the copy constructor. For "SD" or "ED" the result is a new instance, not Start
-        /// or End, so it is not recognised as a marker by reference.
+        /// or End, that reads and compares as that marker.
         /// </summary>
         public DateAnchor(String val) : this(Parse(val))
         {
@@ -140,15 +141,15 @@ namespace Talrotro.Util.Api.DataTypes
         {
             // The marker checks come first because the markers have a zero date and default type,
             // and would otherwise fall through to the period branch.
-            if (this == Start)
+            if (_marker == Start._marker)
             {
                 return "SD";
             }
-            else if (this == End)
+            else if (_marker == End._marker)
             {
                 return "ED";
             }
-            else if (this == LRP)
+            else if (_marker == LRP._marker)
             {
                 return "LRP";
             }
