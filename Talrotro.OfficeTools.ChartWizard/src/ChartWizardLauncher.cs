@@ -437,7 +437,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                         xmlProperties = xmlProperties + "<GrpLineId>" + securityCounter.ToString() + "</GrpLineId>";
                         xmlProperties = xmlProperties + "<Lineids1>";
                         xmlProperties = xmlProperties + "<LineType>0</LineType>";
-                        xmlProperties = xmlProperties + "<security>" + securityName + "</security>";
+                        xmlProperties = xmlProperties + "<security>" + XmlUtility.FixIllegalCharacters(securityName) + "</security>";
                         xmlProperties = xmlProperties + "<datafield>" + field.Mnemonic + "</datafield>";
                         xmlProperties = xmlProperties + "<PanelId>0</PanelId>";
                         xmlProperties = xmlProperties + "<IsModified>false</IsModified>";
@@ -561,7 +561,7 @@ namespace Talrotro.OfficeTools.ChartWizard
                     {
                         // The tags repeat flat, in groups of four per line. Their order is the
                         // only thing that links a security to its field.
-                        xmlProperties = xmlProperties + "<security>" + securityName + "</security>";
+                        xmlProperties = xmlProperties + "<security>" + XmlUtility.FixIllegalCharacters(securityName) + "</security>";
                         xmlProperties = xmlProperties + "<field>" + field.Mnemonic + "</field>";
                         xmlProperties = xmlProperties + "<lineStyle>0</lineStyle>";
                         xmlProperties = xmlProperties + "<panel>1</panel>";

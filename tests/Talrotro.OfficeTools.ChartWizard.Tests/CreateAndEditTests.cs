@@ -33,6 +33,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
             {
                 AddSecurity(wizard, "IBM US Equity");
                 AddSecurity(wizard, "MSFT US Equity");
+                AddSecurity(wizard, "AT&T US Equity");
                 wizard.Container.NextButton.PerformClick();
                 Assert.Equal("ChartWizardFieldPicker", wizard.View);
                 AddField(wizard, "PX_LAST");
@@ -50,6 +51,7 @@ namespace Talrotro.OfficeTools.ChartWizard.Tests
                 string xml = (string)DocumentState.Of(excel.ActiveWorkbook).Charts.Single().Args[3];
                 Assert.Contains("<security>IBM US Equity</security><field>PX_LAST</field>", xml);
                 Assert.Contains("<security>MSFT US Equity</security><field>PX_LAST</field>", xml);
+                Assert.Contains("<security>AT&amp;T US Equity</security><field>PX_LAST</field>", xml);
                 Assert.Contains("<chartTitle>Tech closes</chartTitle>", xml);
                 Assert.StartsWith("=BChart(", (string)excel.get_Range("Sheet1!F1").Formula);
             }
