@@ -45,27 +45,27 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
 		public String Header
 		{
-			get { return _header; }
+			get { return (String)GetValue(HeaderProperty); }
 			set
 			{
-				_header = value;
+				SetValue(HeaderProperty, value);
 			}
 		}
         public int HeaderFontSize
         {
-            get { return _headerFontSize; }
+            get { return (int)GetValue(HeaderFontSizeProperty); }
             set
             {
-                _headerFontSize = value;
+                SetValue(HeaderFontSizeProperty, value);
             }
         }
 
         public UIElement Content
 		{
-			get { return _content; }
+			get { return (UIElement)GetValue(ContentProperty); }
 			set
 			{
-				_content = value;
+				SetValue(ContentProperty, value);
 			}
 		}
 

@@ -77,10 +77,13 @@ namespace Talrotro.OfficeTools.WPF.Controls.Tests
         }
 
         [Fact]
-        public void SectionPanelIsCreatedWithAnIntHeaderFontSize()
+        public void SectionPanelIsCreatedWithAnIntHeaderFontSizeAndKeepsItsValuesWhereTheTemplateBinds()
         {
             // WPF refuses to register an int property whose default is no int, so the type could not be created.
             Assert.IsType<int>(new SectionPanel().GetValue(SectionPanel.HeaderFontSizeProperty));
+            var panel = new SectionPanel { Header = "Dates", HeaderFontSize = 14 };
+            Assert.Equal("Dates", panel.GetValue(SectionPanel.HeaderProperty));
+            Assert.Equal(14, panel.GetValue(SectionPanel.HeaderFontSizeProperty));
         }
     }
 }
