@@ -76,19 +76,19 @@ namespace Talrotro.OfficeTools.WPF.Controls
 
                 if (trimmedTextBlock.IsOverlapping)
                 {
-                    // The adorner and saved brush are created only on the first switch to true;
-                    // later switches reuse that same adorner instance.
+                    // The adorner is created only on the first switch to true; later switches reuse
+                    // that same adorner instance.
                     if (trimmedTextBlock._adorner == null)
                     {
                         trimmedTextBlock._adorner = new TextBlockAdorner(trimmedTextBlock);
-                        
-                        // Save the original brush for use later when setting is removed.
-                        trimmedTextBlock._originalBrush = trimmedTextBlock.Foreground;
-
-                        // Shroud the text block with a transparent brush so that when it's time to draw, there is
-                        // nothing visible the original text block so that the only text rendered is the adorner.
-                        trimmedTextBlock.Foreground = Brushes.Transparent;
                     }
+
+                    // Save the original brush for use later when setting is removed.
+                    trimmedTextBlock._originalBrush = trimmedTextBlock.Foreground;
+
+                    // Shroud the text block with a transparent brush so that when it's time to draw, there is
+                    // nothing visible the original text block so that the only text rendered is the adorner.
+                    trimmedTextBlock.Foreground = Brushes.Transparent;
 
                     // Add the text goodness to the adorner layer and let it handle the rendering.
                     adornerLayer.Add(trimmedTextBlock._adorner);
