@@ -241,12 +241,18 @@ namespace Talrotro.OfficeTools.WPF.Controls
             BuildStoryboard("HideRight", FarRightFormulaX(), _yCenter + (_itemHeight * _yScaleFar), 0.00, 0.00, duration);
             BuildStoryboard("HideMiddle", MiddleFormulaX(), _yCenter + (_itemHeight * _yScaleFar), 0.00, 0.00, duration);
 
+            // With fewer items than visible spots, only the items there are take spots.
+            _carouselItemCount = Math.Min(_carouselItemCount, _items.Count);
+
             // Storyboards must exist as resources before this runs, because ArrangeItems starts
             // them by name.
             ArrangeItems();
 
             //add event handler for resize of container canvas
             _containerCanvas.SizeChanged += new SizeChangedEventHandler(ContainerCanvas_SizeChanged);
+
+            // Set up once: a reload (e.g. switching tabs) keeps the storyboards, items and handlers.
+            this.Loaded -= Carousel_Loaded;
         }
 
         // Handle the container canvas size changing
@@ -344,7 +350,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
         /// </summary>
         public void Reset()
         {
-            // Expects at least _carouselItemCount items; fewer items throws on the list index.
+            // Every item goes back to its starting spot, as on load.
+            _frontItem = 1;
+            for (int i = 0; i < spotArray.Length; i++)
+                spotArray[i] = i;
+
             for (int i = 0; i < _carouselItemCount; i++)
             {
                 // Every visible item starts at the front position at full size and then animates
