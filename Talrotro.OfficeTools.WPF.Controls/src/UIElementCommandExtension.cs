@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 
@@ -7,8 +7,9 @@ namespace Talrotro.OfficeTools.WPF.Controls
     /// <summary>Command Extensions for Generic UI elements.</summary>
     public class UIElementCommandExtension
     {
-        //Dictionary to store GenericCommand associated with the UIElement
-        private static Dictionary<int, ICommand> _genericCommandsManager = new Dictionary<int, ICommand>();
+        //Table to store GenericCommand associated with the UIElement; it holds each element weakly,
+        //so an entry goes when its element is collected
+        private static ConditionalWeakTable<UIElement, ICommand> _genericCommandsManager = new ConditionalWeakTable<UIElement, ICommand>();
 
         /// <summary>
         /// Defaults to null. The callback runs on every change and keeps the dictionary and mouse
@@ -36,12 +37,13 @@ namespace Talrotro.OfficeTools.WPF.Controls
         private static void OnGenericCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var uiElement = d as UIElement;
-            // Entries are keyed by the element's hash code. The mouse handler is attached only
+            ICommand command;
+            // Entries are keyed by the element itself. The mouse handler is attached only
             // when the key is first added, so it is hooked once per element.
-            if (!_genericCommandsManager.ContainsKey(uiElement.GetHashCode()))
+            if (!_genericCommandsManager.TryGetValue(uiElement, out command))
             {
                 uiElement.MouseLeftButtonDown += MouseLeftButtonDown;
-                _genericCommandsManager.Add(uiElement.GetHashCode(), e.NewValue as ICommand);
+                _genericCommandsManager.Add(uiElement, e.NewValue as ICommand);
             }
             else
             {
@@ -49,12 +51,13 @@ namespace Talrotro.OfficeTools.WPF.Controls
                 // detaches the handler.
                 if (e.NewValue == null)
                 {
-                    _genericCommandsManager.Remove(uiElement.GetHashCode());
+                    _genericCommandsManager.Remove(uiElement);
                     uiElement.MouseLeftButtonDown -= MouseLeftButtonDown;
                 }
                 else
                 {
-                    _genericCommandsManager[uiElement.GetHashCode()] = e.NewValue as ICommand;
+                    _genericCommandsManager.Remove(uiElement);
+                    _genericCommandsManager.Add(uiElement, e.NewValue as ICommand);
                 }
             }
         }
@@ -63,10 +66,11 @@ namespace Talrotro.OfficeTools.WPF.Controls
         private static void MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             var uiElement = sender as UIElement;
-            if (_genericCommandsManager.ContainsKey(uiElement.GetHashCode()))
+            ICommand command;
+            if (_genericCommandsManager.TryGetValue(uiElement, out command))
             {
                 // The command runs with a null parameter, and CanExecute is not consulted.
-                _genericCommandsManager[uiElement.GetHashCode()].Execute(null);
+                command.Execute(null);
             }
         }
     }
