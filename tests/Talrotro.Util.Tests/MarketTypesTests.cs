@@ -63,6 +63,7 @@ namespace Talrotro.Util.Tests
             // A copy of a marker, made from its text or by Clone, reads and compares as that marker.
             Assert.Equal("SD", new DateAnchor("SD").ToString());
             Assert.Equal(DateAnchor.End, DateAnchor.End.Clone());
+            Assert.Throws<ArgumentException>(() => new ExtendedDateRange(new ExtendedDate(new DateAnchor("ED")), new ExtendedDate(DateAnchor.Start)));
             Assert.Throws<FormatException>(() => DateAnchor.Parse("SD1"));
             Assert.Throws<ArgumentException>(() => new DateOffset(OffsetDirection.Positive, 1, CalendarType.Fiscal, PeriodUnit.Week));
         }

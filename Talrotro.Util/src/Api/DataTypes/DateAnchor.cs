@@ -14,8 +14,8 @@ namespace Talrotro.Util.Api.DataTypes
     {
         internal const string ValidationRegex = "^(?:(?<A1>\\d{4}\\d{2}\\d{2})|(?<A2>\\d{2}/\\d{2}/\\d{4})|(?<A3>SD|ED|LRP)|(?<A4>(?<AT>[CF])(?:(?<AU>Q)(?<AC>[1234])|(?<AU>S)(?<AC>[12])|(?:(?<AU>Y)(?<AC>1)|(?<AU>Y)))(?<AY>\\d{4})))$";
         /// <summary>
-        /// ToString tells the markers apart by their marker text, which copies made by Clone or the
-        /// copy constructor carry too; the range checks compare against these exact instances.
+        /// The markers are told apart by their marker text, which copies made by Clone or the copy
+        /// constructor carry too, so a copy reads and compares as its marker.
         /// </summary>
         public static readonly DateAnchor Start = new DateAnchor { _marker = "SD" };
         public static readonly DateAnchor End = new DateAnchor { _marker = "ED" };

@@ -113,7 +113,7 @@ namespace Talrotro.Util.Api.DataTypes
                 {
                     extended = true;
                 }
-                else if (this == ExtendedDate.Today || this.Anchor == DateAnchor.Start || this.Anchor == DateAnchor.End)
+                else if (this == ExtendedDate.Today || DateAnchor.Start.Equals(this.Anchor) || DateAnchor.End.Equals(this.Anchor))
                 {
                     extended = true;
                 }

@@ -41,8 +41,8 @@ namespace Talrotro.Util.Api.DataTypes
             }
 
             // invalid cases
-            if (((startDate.Anchor == DateAnchor.End) && (endDate.Anchor == DateAnchor.Start || endDate.Anchor == DateAnchor.End)) ||
-                ((endDate.Anchor == DateAnchor.Start) && (startDate.Anchor == DateAnchor.Start || startDate.Anchor == DateAnchor.End)))
+            if ((DateAnchor.End.Equals(startDate.Anchor) && (DateAnchor.Start.Equals(endDate.Anchor) || DateAnchor.End.Equals(endDate.Anchor))) ||
+                (DateAnchor.Start.Equals(endDate.Anchor) && (DateAnchor.Start.Equals(startDate.Anchor) || DateAnchor.End.Equals(startDate.Anchor))))
             {
                 throw new ArgumentException("Invalid Date Range");
             }
