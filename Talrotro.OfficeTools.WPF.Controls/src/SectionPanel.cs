@@ -12,10 +12,6 @@ namespace Talrotro.OfficeTools.WPF.Controls
     [ContentProperty("Content")]
     public class SectionPanel : Control
     {
-        String _header;
-        int _headerFontSize;
-		UIElement _content;
-
 		#region Dependency properties
 		public static readonly DependencyProperty HeaderProperty =
 					 DependencyProperty.Register("Header", typeof(string), typeof(SectionPanel),
